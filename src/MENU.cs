@@ -102,7 +102,7 @@ public class MENU : MonoBehaviour
 
 	void Awake ()
 	{
-		payModel = PlayerPrefs.GetInt("paymodel", 0) == 1 ? gameINFO.paymentModel.FREEMIUM : gameINFO.paymentModel.PAID;
+		payModel = PlayerPrefs.GetInt("paymodel", 0) == 1 ? gameINFO.paymentModel.FREEMIUM : gameINFO.paymentModel.PREMIUM;
 		backAnimator = backButton.transform.GetChild(0).GetComponent(typeof(UITweener)) as UITweener;
 
 		Screen.sleepTimeout = 300;
@@ -563,7 +563,7 @@ public class MENU : MonoBehaviour
 			galaxyManager.galaxies[2].galaxyState = Galaxy.GALAXY_STATE.AVAILABLE;
 		}
 
-		if(payModel == gameINFO.paymentModel.PAID )
+		if(payModel == gameINFO.paymentModel.PREMIUM )
 		{
 
 			if(PlayerPrefs.GetInt("earth_done", 0) > 0 || getTotalStarCount() >= getStarsNeeded(galaxyManager.galaxies[3]))

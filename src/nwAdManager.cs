@@ -127,6 +127,12 @@ public class nwAdManager : MonoBehaviour
             nwAdManager.vungleInitialized = true;
             VungleAndroid.init("YOUR_VUNGLE_APP_ID");
             VungleAndroidManager.onCachedAdAvailableEvent  += onCachedAdAvailableEvent;
+
+            ChartboostSDK.Chartboost.didCloseMoreApps += didCloseMoreApps;
+            ChartboostSDK.Chartboost.didFailToLoadMoreApps += failedMoreApps;
+            ChartboostSDK.Chartboost.didClickMoreApps += didClickMoreApps;
+            ChartboostSDK.Chartboost.didCacheRewardedVideo += CBvidCached;
+            ChartboostSDK.Chartboost.didFailToLoadRewardedVideo += didFailToLoadRewardedVideo;
         }
     }
 

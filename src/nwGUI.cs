@@ -373,7 +373,7 @@ public class nwGUI : MonoBehaviour
 		// is neither MOBILE nor TABLET, CTRLSTATE stays 0.
 		if (PlayerPrefs.GetInt("controls", -10) < -5)
 		{
-			if (mainScript.device == nwMAIN.DEVICE.MOBILE)
+			if (mainScript.device == nwMAIN.DEVICE.PHONE)
 		{
 				CTRLSTATE = 0;
 		}
@@ -386,7 +386,7 @@ public class nwGUI : MonoBehaviour
 		
 		if (PlayerPrefs.GetInt("ROT", -1) == -1)
 		{
-			if (mainScript.device == nwMAIN.DEVICE.MOBILE)
+			if (mainScript.device == nwMAIN.DEVICE.PHONE)
 			{
 				PlayerPrefs.SetInt("ROT", 1);
 

@@ -378,7 +378,7 @@ public class nwLevelSelection : MonoBehaviour
 			}
 				
 			// Outside the STABLE state every level is locked, overriding the rules above.
-			if(Galaxy.currentGalaxy.galaxyState != Galaxy.GALAXY_STATE.STABLE)
+			if(Galaxy.currentGalaxy.galaxyState != Galaxy.GALAXY_STATE.AVAILABLE)
 				levelObj.levelActive = false;
 			
 			//show the golden watch if we completed the level in time/steps

@@ -364,7 +364,7 @@ public class nwMAIN : MonoBehaviour
         galaxyThemeManager GTM = GameObject.Find("GALAXY_THEME_MANAGER").GetComponent(typeof(galaxyThemeManager)) as galaxyThemeManager;
         GTM.GTI = (int)currentTheme;
 
-        if (currentTheme == galaxyThemeManager.galaxyTheme.HELLO)
+        if (currentTheme == galaxyThemeManager.galaxyTheme.HELLOWORLD)
         {
             helloTheme = true;
         }

@@ -15,7 +15,7 @@ public class optionsCharacterTmp : MonoBehaviour {
 	/// <summary>
 	/// Plays the default clip of the attached Animation.
 	/// </summary>
-	void OnEnabled () {
+	void OnEnable () {
 		animation.Play();
 	}
 }

@@ -2,6 +2,10 @@ using UnityEngine;
 using System.Collections;
 
 public class popChar : MonoBehaviour {
+
+	public TweenPosition 	popIn;
+	public UITexture 		charRend;
+	public Texture[] 		chartextures;
 	private Animation _anim;
 	private GameObject _instanceObject;
 	private void init()
@@ -22,6 +26,13 @@ public class popChar : MonoBehaviour {
 
 	public void SHOW()
 	{
+		// The integer Range excludes its maximum, so every texture can be picked. The array must
+		// not be empty.
+		charRend.mainTexture = chartextures[UnityEngine.Random.Range(0, chartextures.Length)];
+		popIn.Reset();
+		popIn.enabled = true;
+		popIn.Play();
+		popIn.gameObject.SetActive(true);
 		SHOW(0);
 
 	}
