@@ -2,16 +2,42 @@
 // wired as the scene would wire them, and the assets the scripts load.
 using System;
 using UnityEngine;
+using Theme = galaxyThemeManager.galaxyTheme;
 
 static partial class Scenes
 {
+	/// <summary>The galaxies in the menu's order, with their theme and level names (scene "LVL_" + name).</summary>
+	internal static readonly (string name, Theme theme, string[] levels)[] Galaxies =
+	{
+		("Hello World", Theme.HELLOWORLD, new[] { "S_00", "S_01", "S_02", "S_03", "S_04", "S_05" }),
+		("High Grounds", Theme.HIGHGROUNDS, new[] { "H_00", "H_01" }),
+		("Earth", Theme.EARTH, new[] { "E_00", "E_01" }),
+		("Core", Theme.CORE, new[] { "C_00", "C_01" }),
+		("Tr0n", Theme.TRON, new[] { "T_00", "T_01" }),
+	};
+
+	/// <summary>Registers every scene in build order, then lets each part of the player build its own.</summary>
 	internal static void Register()
 	{
 		Engine.RegisterScene("start", Boot);
 		Engine.RegisterScene("MAIN", () => { });
+		Engine.RegisterScene("lvl1_start", () => { });
+		foreach (var g in Galaxies)
+			foreach (string level in g.levels) Engine.RegisterScene("LVL_" + level, () => { });
 		Resources.assets["eyes"] = new TextAsset("eyes", new byte[0]);
 		Resources.assets["eyesSD"] = new TextAsset("eyesSD", new byte[0]);
+		RegisterLevels();
+		RegisterMenu();
+		RegisterTutorials();
+		RegisterAfterLevel();
+		RegisterComponents();
 	}
+
+	static partial void RegisterLevels();
+	static partial void RegisterMenu();
+	static partial void RegisterTutorials();
+	static partial void RegisterAfterLevel();
+	static partial void RegisterComponents();
 
 	/// <summary>A new object with the given components, under the given parent.</summary>
 	internal static GameObject Obj(string name, Transform parent, params Type[] components)
