@@ -1,0 +1,43 @@
+// The scenes' small components (screen fit, motion, fades, lights, lifetime, music): builders that
+// place each group where the game's scenes hold them, for the menu, level and after-level builders.
+using UnityEngine;
+
+static partial class Scenes
+{
+	static partial void RegisterComponents() => Resources.assets["qubEnd"] = new TextAsset("qubEnd", new byte[0]);
+
+	/// <summary>Menu screen fit on the UI root: tablet or phone layout, background, sun, logo, the
+	/// options button aligned to the right anchor; drag momentum on the galaxy panel; the wheel scale
+	/// on the galaxy prefab that nwGalaxyManager clones.</summary>
+	internal static void AddMenuFit(Transform ui, UIDraggablePanel galaxies, GameObject galaxyPrefab)
+	{
+		var t = Add<ifTablet>("ifTablet", ui);
+		t.tabletObject = Obj("tablet", t.transform);
+		t.phoneObject = Obj("phone", t.transform);
+		Add<bgScaler>("BG", ui);
+		Add<sun>("sun", ui).transform.localPosition = new Vector3(-200, 150, 0);
+		var logo = Add<dpiScaler>("logo", ui);
+		logo.X = logo.Y = true;
+		var anchor = Add<UIAnchor>("anchor_right", ui);
+		anchor.transform.localPosition = new Vector3(Screen.width / 2f, 0, 0);
+		var al = Add<nwAlign>("optionsButton", ui);
+		al.alignBy = anchor; al.x = true; al.xOffset = 0.1f;
+		galaxies.gameObject.AddComponent<dpiDragValue>().uiDragPanel = galaxies;
+		galaxyPrefab.AddComponent<cartWheelMenuScaler>();
+	}
+
+	/// <summary>Level screen fit: the touch area sized to the screen and the HUD scaled by it on the UI
+	/// root; a level's camera zoom, and its field of view where the level overrides it (fov &gt; 0).</summary>
+	internal static void AddLevelFit(Transform ui, Camera cam, float zoomOut, float fov)
+	{
+		var sc = Add<nwScreenCollider>("touchArea", ui);
+		sc.col = sc.gameObject.AddComponent<BoxCollider>();
+		Add<nwScaleByScreenSize>("pauseButton", ui);
+		Add<screenRatioScaler>("starsHUD", ui);
+		Add<screenSizeScaler>("timerHUD", ui);
+		Add<cameraInit>("cameraInit").zoomOut = zoomOut;
+		if (fov <= 0) return;
+		var f = Add<overrideFOV>("overrideFOV");
+		f.theCam = cam; f.newFov = fov;
+	}
+}

@@ -1,0 +1,90 @@
+using System;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class ComponentTests : IDisposable
+{
+	public void Dispose() => SetScreen(1280, 720, 320);
+
+	static void SetScreen(int w, int h, float dpi) { Screen.width = w; Screen.height = h; Screen.dpi = dpi; }
+
+	/// <summary>A fresh game with the player's scenes, then a small scene built by the given builder.</summary>
+	static void Load(Action build)
+	{
+		Engine.Reset();
+		Scenes.Register();
+		Engine.RegisterScene("test", build);
+		Engine.LoadNow("test");
+	}
+
+	static Camera Cam(Vector3 pos)
+	{
+		var c = Scenes.Add<Camera>("Main Camera");
+		c.tag = "MainCamera";
+		c.transform.position = pos;
+		return c;
+	}
+
+	static GameObject Go(string name) => GameObject.Find(name);
+	static void Near(float want, float got) => Assert.InRange(got, want - 1e-3f, want + 1e-3f);
+	static void Near(Vector3 want, Vector3 got) => Assert.True(Vector3.Distance(want, got) < 1e-3f, "want " + want + " got " + got);
+
+	[Fact]
+	public void ScreenFitSizesMenuAndLevelToThePhone()
+	{
+		SetScreen(480, 800, 240);
+		Camera cam = null;
+		GameObject prefab = Engine.Prefab(() => new GameObject("galaxy"));
+		Load(() =>
+		{
+			cam = Cam(new Vector3(0, 0, -10));
+			Transform ui = Scenes.Obj("UI Root", null).transform;
+			Scenes.AddMenuFit(ui, Scenes.Add<UIDraggablePanel>("galaxyDrag", ui), prefab);
+			Scenes.AddLevelFit(ui, cam, 3, 40);
+		});
+		var galaxy = (GameObject)Object.Instantiate(prefab);
+		galaxy.transform.position = new Vector3(2, 0, 0);
+		Game.Do("wait", "0.1");
+
+		Assert.Null(Go("tablet"));
+		Assert.NotNull(Go("phone"));
+		Near(new Vector3(480, 800, 1), Go("BG").transform.localScale);
+		Near(-177.5f, Go("sun").transform.localPosition.x);
+		Near(new Vector3(0.42f, 0.42f, 1), Go("logo").transform.localScale);
+		Near(216, Go("optionsButton").transform.localPosition.x);
+		Near(70, Go("galaxyDrag").GetComponent<UIDraggablePanel>().momentumAmount);
+		Near(0.7f + 0.5f / 3, galaxy.transform.localScale.y);
+		Near(new Vector3(480, 800, 1), Go("touchArea").GetComponent<BoxCollider>().size);
+		Near(7f / 6, Go("pauseButton").transform.localScale.x);
+		Near(0.6f, Go("starsHUD").transform.localScale.x);
+		Near(0.98f, Go("timerHUD").transform.localScale.x);
+		Near(-13, cam.transform.position.z);
+		Near(40, cam.fieldOfView);
+		Assert.Null(Go("overrideFOV"));
+		Assert.Null(Go("logo").GetComponent<dpiScaler>());
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void TabletByScreenInchesAndDefaultsForAnUnknownDpi()
+	{
+		foreach (float dpi in new[] { 132f, 0f })
+		{
+			SetScreen(dpi > 0 ? 1024 : 800, dpi > 0 ? 768 : 480, dpi);
+			Load(() =>
+			{
+				Transform ui = Scenes.Obj("UI Root", null).transform;
+				Scenes.AddMenuFit(ui, Scenes.Add<UIDraggablePanel>("galaxyDrag", ui), Engine.Prefab(() => new GameObject("galaxy")));
+				Scenes.AddLevelFit(ui, Cam(Vector3.zero), 0, 0);
+			});
+			Game.Do("wait", "0.1");
+			Assert.NotNull(Go("tablet"));
+			Assert.Null(Go("phone"));
+			if (dpi > 0) continue;
+			Near(800 / 300f * 35, Go("galaxyDrag").GetComponent<UIDraggablePanel>().momentumAmount);
+			Near(1.1f, Go("timerHUD").transform.localScale.x);
+			Near((8 - 480 / 126f) / 4, Go("pauseButton").transform.localScale.x);
+		}
+	}
+}
