@@ -40,4 +40,26 @@ static partial class Scenes
 		var f = Add<overrideFOV>("overrideFOV");
 		f.theCam = cam; f.newFov = fov;
 	}
+
+	/// <summary>Menu motion: a planet spins and the menu character floats on the UI root, the title's
+	/// letters bob, the menu camera sways.</summary>
+	internal static void AddMenuMotion(Transform ui, Camera cam)
+	{
+		Add<simpleRotate>("planet", ui).speed = new[] { 0f, 0f, 10f };
+		var pw = Add<nwPositionWiggle>("floatingChar", ui);
+		pw.WiggleIntensity = new[] { 5f, 5f, 0f }; pw.WiggleSpeed = new[] { 10f, 10f, 0f };
+		var sm = Add<sineMove>("title", ui);
+		sm.height = 10;
+		sm.objToMove = new[] { Obj("Q", sm.transform), Obj("U", sm.transform), Obj("B", sm.transform) };
+		var rw = cam.gameObject.AddComponent<rotateWiggle>();
+		rw.WiggleIntensity = new[] { 1f, 1f, 0f }; rw.WiggleSpeed = new[] { 5f, 5f, 0f };
+	}
+
+	/// <summary>Level motion: a collectable spins, the portal's glow pulses.</summary>
+	internal static void AddLevelMotion(GameObject collectable, GameObject portalGlow)
+	{
+		collectable.AddComponent<nwSpinAndOrient>().rotateSpeed = new[] { 0f, 90f, 0f };
+		var sw = portalGlow.AddComponent<nwScaleWiggle>();
+		sw.WiggleIntensity = new[] { 0.1f, 0f, 0f }; sw.WiggleSpeed = new[] { 20f, 0f, 0f };
+	}
 }

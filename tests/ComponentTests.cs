@@ -87,4 +87,26 @@ public class ComponentTests : IDisposable
 			Near((8 - 480 / 126f) / 4, Go("pauseButton").transform.localScale.x);
 		}
 	}
+
+	[Fact]
+	public void MotionSpinsWigglesAndBobsFromTheStart()
+	{
+		Camera cam = null;
+		Load(() =>
+		{
+			cam = Cam(Vector3.zero);
+			Scenes.AddMenuMotion(Scenes.Obj("UI Root", null).transform, cam);
+			Scenes.AddLevelMotion(Scenes.Obj("star", null), Scenes.Obj("portalGlow", null));
+		});
+		Game.Do("wait", "1");
+		float t = Time.time;
+		Near(10 * t, Go("planet").transform.localEulerAngles.z);
+		Near(new Vector3(Mathf.Sin(t) * 5, Mathf.Cos(t) * 5, 0), Go("floatingChar").transform.localPosition);
+		for (int c = 0; c < 3; c++)
+			Near(Mathf.Sin(t * 2 + c / 10f) * 10, Go("title").transform.GetChild(c).localPosition.y);
+		Near(Quaternion.Euler(Mathf.Sin(t / 2), Mathf.Cos(t / 2), 0).eulerAngles, cam.transform.localEulerAngles);
+		Near(90 * t, Go("star").transform.localEulerAngles.y);
+		Near(Vector3.one * (1 + Mathf.Sin(t * 2) * 0.1f), Go("portalGlow").transform.localScale);
+		Assert.Empty(Engine.errors);
+	}
 }
