@@ -1,5 +1,6 @@
 // The scenes' small components (screen fit, motion, fades, lights, lifetime, music): builders that
 // place each group where the game's scenes hold them, for the menu, level and after-level builders.
+// Called while a scene is built, so Awake and OnEnable see the wired fields.
 using UnityEngine;
 
 static partial class Scenes
@@ -61,5 +62,60 @@ static partial class Scenes
 		collectable.AddComponent<nwSpinAndOrient>().rotateSpeed = new[] { 0f, 90f, 0f };
 		var sw = portalGlow.AddComponent<nwScaleWiggle>();
 		sw.WiggleIntensity = new[] { 0.1f, 0f, 0f }; sw.WiggleSpeed = new[] { 20f, 0f, 0f };
+	}
+
+	/// <summary>Menu fades on the UI root: the start label blinks, the loading label pulses, the music
+	/// fades in, a popup panel starts hidden, the lock button's sprite takes its alpha on the button's
+	/// event, the galaxy arrows follow the galaxy panel, the warp ring (MENU.transition, returned) flashes,
+	/// the popup's tween restarts on each show, the achievements tween ends on a press.</summary>
+	internal static transitionFX AddMenuFades(Transform ui, Transform galaxyDrag, AudioSource music)
+	{
+		var b = Add<blink>("tapToStart", ui);
+		b.widget = b.gameObject.AddComponent<UILabel>(); b.speed = 3;
+		var st = Add<sinTrans>("loading", ui);
+		st.loading = st.gameObject.AddComponent<UILabel>();
+		music.gameObject.AddComponent<nwSoundFadeIn>();
+		var sa = Add<setAlphaAtStart>("popupPanel", ui);
+		sa.panel = sa.gameObject.AddComponent<UIPanel>(); sa.alpha = 0;
+		var lb = Add<setAlpha>("lockButton", ui);
+		lb.xSprite = lb.gameObject.AddComponent<UISprite>(); lb.alpha = 0.5f;
+		foreach (bool right in new[] { false, true })
+		{
+			var arrow = Obj(right ? "arrowRight" : "arrowLeft", ui, typeof(UITexture)).AddComponent<nwMenuArrow>();
+			arrow.invert = right; arrow.target = galaxyDrag;
+		}
+		var popup = Add<TweenScale>("popup", ui);
+		popup.from = Vector3.zero;
+		popup.gameObject.AddComponent<resetTweenOnEnable>().tweener = popup;
+		popup.gameObject.SetActive(false);
+		var ach = Add<TweenPosition>("achievements", ui);
+		ach.to = new Vector3(0, 100, 0); ach.duration = 5;
+		ach.gameObject.AddComponent<achPress>().tweeny = ach;
+		var fx = Obj("transition", ui, typeof(MeshRenderer));
+		fx.renderer.sharedMaterial = new Material("transition");
+		return fx.AddComponent<transitionFX>();
+	}
+
+	/// <summary>Level fades on the UI root: the level's name fades in, the recording dot blinks, the
+	/// tutorial pointer pulses and the guide line fades in and out along its points.</summary>
+	internal static void AddLevelFades(Transform ui)
+	{
+		var fi = Add<nwSimpleFadeIn>("levelName", ui);
+		fi.widgetsToFade = new UIWidget[] { fi.gameObject.AddComponent<UILabel>(), Add<UILabel>("levelNumber", fi.transform) };
+		fi.delay = 0.5f;
+		var rb = Add<nwRecBlink>("rec", ui);
+		rb.wd = rb.gameObject.AddComponent<UISprite>();
+		Obj("pointer", ui, typeof(UITexture), typeof(uiTextureAddBlink));
+		Add<lineSmoother>("guideLine", ui).positions = new[] { Vector3.zero, new Vector3(2, 0, 0) };
+	}
+
+	/// <summary>Win screen: a sparkle over each star, one after another, removed once it has faded.</summary>
+	internal static void AddStarBlings(Transform[] stars)
+	{
+		for (int i = 0; i < stars.Length; i++)
+		{
+			var sb = Add<nwStarBling>("bling", stars[i]);
+			sb.targetW = sb.gameObject.AddComponent<UISprite>(); sb.blingDelay = 0.3f * i; sb.destroyAfter = true;
+		}
 	}
 }

@@ -109,4 +109,67 @@ public class ComponentTests : IDisposable
 		Near(Vector3.one * (1 + Mathf.Sin(t * 2) * 0.1f), Go("portalGlow").transform.localScale);
 		Assert.Empty(Engine.errors);
 	}
+
+	[Fact]
+	public void FadesAndBlinksRunTheirCourse()
+	{
+		transitionFX fx = null;
+		Load(() =>
+		{
+			Transform ui = Scenes.Obj("UI Root", null).transform;
+			Transform drag = Scenes.Obj("galaxyDrag", ui).transform;
+			drag.localPosition = new Vector3(-100, 0, 0);
+			fx = Scenes.AddMenuFades(ui, drag, Scenes.Add<AudioSource>("music"));
+			Scenes.AddLevelFades(ui);
+			Scenes.AddStarBlings(new[] { Scenes.Obj("star1", ui).transform, Scenes.Obj("star2", ui).transform, Scenes.Obj("star3", ui).transform });
+		});
+		UIWidget W(string name) => Go(name).GetComponent<UIWidget>();
+		Game.Do("wait", "0.3");
+		float t = Time.time;
+		Near(Mathf.Sin(t * 3) + 1, W("tapToStart").alpha);
+		Near((Mathf.Sin(t * 2) + 1) / 5, W("loading").alpha);
+		Near((Mathf.Sin(t * 5) + 1) / 2, W("pointer").color.g);
+		Near(0, W("levelName").alpha);
+		Near(0, Go("popupPanel").GetComponent<UIPanel>().alpha);
+		Near(0.54f / 1.5f + 0.01f, W("arrowLeft").alpha);
+		Near(0.01f, W("arrowRight").alpha);
+		Near(Mathf.Sin((t - 1 / 30f) * Mathf.PI), fx.renderer.material.GetColor("_TintColor").a);
+		Near(t, Go("music").GetComponent<AudioSource>().volume);
+		Assert.Equal(0, Go("star3").transform.GetChild(0).GetComponent<UISprite>().alpha);
+
+		Game.Do("send", "lockButton", "set_Alpha");
+		Near(0.5f, W("lockButton").alpha);
+		Assert.InRange(Go("achievements").transform.localPosition.y, 1, 20);
+		Game.Do("press", "achievements");
+		Near(100, Go("achievements").transform.localPosition.y);
+		GameObject popup = Engine.objects.Find(g => g.name == "popup");
+		popup.SetActive(true);
+		Near(Vector3.zero, popup.transform.localScale);
+		Game.Do("wait", "0.5");
+		Near(Vector3.one * 0.5f, popup.transform.localScale);
+		Game.Do("wait", "0.6");
+		popup.SetActive(false);
+		popup.SetActive(true);
+		Near(Vector3.zero, popup.transform.localScale);
+
+		Game.Do("wait", "1.5");
+		Assert.False(fx.gameObject.activeSelf);
+		Assert.Null(Go("music").GetComponent<nwSoundFadeIn>());
+		Assert.InRange(Go("music").GetComponent<AudioSource>().volume, 0.5f, 0.54f);
+		Assert.Null(Go("bling"));
+		Near(1, W("levelName").alpha);
+		Near(1, Go("levelNumber").GetComponent<UILabel>().alpha);
+		Assert.False(Go("levelName").GetComponent<nwSimpleFadeIn>().enabled);
+
+		Game.Do("wait", "1.2");
+		Near(Mathf.Clamp01((1 + Mathf.Sin(Time.time)) * 5), W("rec").alpha);
+		Assert.InRange(W("rec").alpha, 0.01f, 0.99f);
+		var line = Go("guideLine").GetComponent<LineRenderer>();
+		Near(0.5f, line.startColor.a);
+		Assert.Equal(8, line.positions.Count);
+		Near(new Vector3(2, 0, 0), line.positions[8]);
+		Game.Do("wait", "3");
+		Assert.Null(Go("guideLine"));
+		Assert.Empty(Engine.errors);
+	}
 }
