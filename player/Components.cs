@@ -1,7 +1,9 @@
 // The scenes' small components (screen fit, motion, fades, lights, lifetime, music): builders that
 // place each group where the game's scenes hold them, for the menu, level and after-level builders.
 // Called while a scene is built, so Awake and OnEnable see the wired fields.
+using System.Linq;
 using UnityEngine;
+using Theme = galaxyThemeManager.galaxyTheme;
 
 static partial class Scenes
 {
@@ -118,4 +120,56 @@ static partial class Scenes
 			sb.targetW = sb.gameObject.AddComponent<UISprite>(); sb.blingDelay = 0.3f * i; sb.destroyAfter = true;
 		}
 	}
+
+	static Renderer Mesh(string name, Transform parent, string material)
+	{
+		var r = Obj(name, parent, typeof(MeshRenderer)).GetComponent<Renderer>();
+		r.sharedMaterial = new Material(material);
+		return r;
+	}
+
+	static Light Lamp(string name, Transform parent) => Add<Light>(name, parent);
+
+	/// <summary>Level lights on the level root: the rig (mobile light switched on, child lights without
+	/// shadows), the galaxy's ambient colour, the portal's orb light, a flickering lamp and a scrolling
+	/// surface.</summary>
+	internal static void AddLevelLights(Transform level, Theme theme, Color ambient)
+	{
+		var rig = Add<iphoneLight>("lights", level);
+		foreach (string n in new[] { "key", "fill" }) Lamp(n, rig.transform).shadows = LightShadows.Soft;
+		rig.xlight = Lamp("mobileLight", level);
+		rig.xlight.gameObject.SetActive(false);
+		if (theme == Theme.HIGHGROUNDS) Add<galaxyLight_HG>("ambient", level).ambientLight = ambient;
+		else Add<galaxyLight_HW>("ambient", level).ambientLight = ambient;
+		Lamp("orbLight", level).gameObject.AddComponent<nwOrbLightAnimator>();
+		var fl = Lamp("flickerLight", level).gameObject.AddComponent<nwSimpleLightFlicker>();
+		fl.intensity = 0.5f; fl.frequency = 3;
+		Mesh("flow", level, "flow").gameObject.AddComponent<textureScroller>();
+	}
+
+	/// <summary>Tron levels: the blocks take the blue, cyan and purple glow in turn, and the glow
+	/// materials and the character's body scroll.</summary>
+	internal static void AddTronMaterials(Transform level, GameObject[] blocks)
+	{
+		var mats = new[] { new Material("tron_blue"), new Material("tron_cyan"), new Material("tron_purple"), new Material("tron_grid") };
+		var ta = Add<tronMaterialAssign>("tronMaterials", level);
+		ta.mat_blue = mats[0]; ta.mat_cyan = mats[1]; ta.mat_purple = mats[2];
+		ta.blueGameObjects = blocks.Where((b, i) => i % 3 == 0).ToArray();
+		ta.cyanGameObjects = blocks.Where((b, i) => i % 3 == 1).ToArray();
+		ta.purpleGameObjects = blocks.Where((b, i) => i % 3 == 2).ToArray();
+		ta.gameObject.AddComponent<tronMaterialAnimator>().tronMaterials = mats;
+	}
+
+	/// <summary>Menu materials: the background's texture, the galaxy prefab's glow drawn after the
+	/// galaxy, the menu character's body and face.</summary>
+	internal static void AddMenuMaterials(Transform ui, GameObject galaxyPrefab, Renderer menuChar)
+	{
+		Mesh("spaceBG", ui, "bg").gameObject.AddComponent<setTexture>().newTexture = new Texture2D(1, 1) { name = "space" };
+		Engine.Prefab(() => Mesh("glow", galaxyPrefab.transform, "glow").gameObject).AddComponent<renderQueueOrder>().queueOrder = 1;
+		var am = menuChar.gameObject.AddComponent<nwAssignCharacterMaterials>();
+		am.meshRender = menuChar; am.materials = new[] { new Material("body"), new Material("face") };
+	}
+
+	/// <summary>The end picture on a screen: its texture loaded from the "qubEnd" asset.</summary>
+	internal static void AddQubEnd(Transform screen) => Mesh("qubEnd", screen, "qubEnd").gameObject.AddComponent<qubEndTextureLoad>();
 }

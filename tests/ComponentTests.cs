@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -28,7 +29,7 @@ public class ComponentTests : IDisposable
 
 	static GameObject Go(string name) => GameObject.Find(name);
 	static void Near(float want, float got) => Assert.InRange(got, want - 1e-3f, want + 1e-3f);
-	static void Near(Vector3 want, Vector3 got) => Assert.True(Vector3.Distance(want, got) < 1e-3f, "want " + want + " got " + got);
+	static void Near(Vector3 want, Vector3 got) => Assert.True(Vector3.Distance(want, got) < 1e-3f, $"want {want.x:F4} {want.y:F4} {want.z:F4} got {got.x:F4} {got.y:F4} {got.z:F4}");
 
 	[Fact]
 	public void ScreenFitSizesMenuAndLevelToThePhone()
@@ -170,6 +171,64 @@ public class ComponentTests : IDisposable
 		Near(new Vector3(2, 0, 0), line.positions[8]);
 		Game.Do("wait", "3");
 		Assert.Null(Go("guideLine"));
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void LightsAndMaterialsAnimateAndAssign()
+	{
+		GameObject prefab = Engine.Prefab(() => new GameObject("galaxy"));
+		Renderer menuChar = null, body = null;
+		GameObject[] blocks = null;
+		Color ambient = new Color(0.2f, 0.3f, 0.4f);
+		Load(() =>
+		{
+			Transform level = Scenes.Obj("LEVEL", null).transform;
+			Scenes.AddLevelLights(level, galaxyThemeManager.galaxyTheme.HELLOWORLD, ambient);
+			body = Scenes.Add<SkinnedMeshRenderer>("qub_character", Scenes.Obj("CHARACTER", Scenes.Obj("CHARACTER_SYSTEM", null).transform).transform);
+			body.sharedMaterial = new Material("body");
+			blocks = new[] { "b0", "b1", "b2", "b3" }.Select(n => Scenes.Obj(n, level, typeof(MeshRenderer))).ToArray();
+			Scenes.AddTronMaterials(level, blocks);
+			Transform ui = Scenes.Obj("UI Root", null).transform;
+			menuChar = Scenes.Add<SkinnedMeshRenderer>("menuChar", ui);
+			Scenes.AddMenuMaterials(ui, prefab, menuChar);
+			Scenes.AddQubEnd(ui);
+		});
+		var galaxy = (GameObject)Object.Instantiate(prefab);
+		Game.Do("wait", "0.2");
+		float t = Time.time;
+		Assert.NotNull(Go("mobileLight"));
+		Assert.All(new[] { "key", "fill" }, n => Assert.Equal(LightShadows.None, Go(n).GetComponent<Light>().shadows));
+		Assert.Equal(ambient, RenderSettings.ambientLight);
+		Assert.False(Go("ambient").GetComponent<galaxyLight_HW>().enabled);
+		Color orb = Go("orbLight").GetComponent<Light>().color;
+		Near((Mathf.Sin(t * 5) + 1) / 3, orb.r);
+		Near((Mathf.Cos(t * 5) + 1.5f) / 4, orb.g);
+		Near(1 + Mathf.Sin(t * 3) * 0.5f, Go("flickerLight").GetComponent<Light>().intensity);
+		Near(new Vector3(0.15f * t, 0.6f * t, 0), Go("flow").GetComponent<Renderer>().sharedMaterial.GetTextureOffset("_AnimTex"));
+		var tron = Go("tronMaterials").GetComponent<tronMaterialAnimator>().tronMaterials;
+		int f = Engine.frame;
+		Vector3 step = new Vector3(0.003f, 0.002f, 0);
+		Near(step * (4 * f - 3), tron[0].GetTextureOffset("_AnimTex"));
+		Near(-step * (4 * f), tron[3].GetTextureOffset("_AnimTex"));
+		Near(-step * (4 * f - 4), body.sharedMaterial.GetTextureOffset("_AnimTex"));
+
+		Renderer bg = Go("spaceBG").GetComponent<Renderer>();
+		Assert.Equal("space", bg.sharedMaterial.mainTexture.name);
+		Assert.Equal("bg (Instance)", bg.sharedMaterial.name);
+		Renderer glow = galaxy.transform.GetChild(0).GetComponent<Renderer>();
+		Assert.Equal(2001, glow.sharedMaterial.renderQueue);
+		galaxy.SetActive(false);
+		galaxy.SetActive(true);
+		Assert.Equal(2001, glow.sharedMaterial.renderQueue);
+		Assert.Equal(new[] { "body", "face" }, menuChar.sharedMaterials.Select(m => m.name));
+		Assert.NotNull(Go("qubEnd").GetComponent<Renderer>().sharedMaterial.mainTexture);
+		Assert.Null(Go("qubEnd").GetComponent<qubEndTextureLoad>());
+
+		Game.Do("wait", "0.4");
+		Assert.Equal(new[] { "tron_blue", "tron_cyan", "tron_purple", "tron_blue" }, blocks.Select(b => b.renderer.sharedMaterial.name));
+		Assert.Equal(0f, blocks[0].renderer.sharedMaterial.GetFloat("_Alpha"));
+		Assert.Null(Go("tronMaterials").GetComponent<tronMaterialAssign>());
 		Assert.Empty(Engine.errors);
 	}
 }
