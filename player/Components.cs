@@ -172,4 +172,60 @@ static partial class Scenes
 
 	/// <summary>The end picture on a screen: its texture loaded from the "qubEnd" asset.</summary>
 	internal static void AddQubEnd(Transform screen) => Mesh("qubEnd", screen, "qubEnd").gameObject.AddComponent<qubEndTextureLoad>();
+
+	static Animation Anim(string name, Transform parent, string clip, float length)
+	{
+		var a = Add<Animation>(name, parent);
+		a.AddClip(new AnimationClip(clip, length));
+		return a;
+	}
+
+	/// <summary>Menu lifetime and layout on the UI root: the title's animation starts late, the menu
+	/// character idles on and its shadow keeps its time, the options character idles whenever shown, the
+	/// reminder hides on its button, the level list starts out of view; returns the galaxies' delayed
+	/// enable (MENU.galaxyDelay), which shows the galaxy panel and plays the woosh.</summary>
+	internal static delayedEnable AddMenuLayout(Transform ui, GameObject galaxies, AudioSource woosh)
+	{
+		var ad = Add<nwAnimDelay>("title", ui);
+		ad.anim = Anim("titleAnim", ad.transform, "titleIn", 1); ad.delay = 0.5f;
+		Animation ch = Anim("menuChar", ui, "idle", 2);
+		ch.gameObject.AddComponent<nwMenuCharTemp>();
+		var ba = Add<bindAnimation>("charShadow", ui);
+		ba.ac1 = Anim("shadowAnim", ba.transform, "shadowIdle", 2); ba.ac2 = ch;
+		Animation oc = Anim("optionsChar", ui, "idle", 2);
+		oc.gameObject.AddComponent<nwPlayCharIdleAnim>().mAnim = oc;
+		oc.gameObject.SetActive(false);
+		Add<nwHideGameobject>("reminder", ui);
+		var it = Add<nwInitTransform>("levelSelection", ui);
+		it.setPos = true; it.initPosition = new Vector3(0, -2000, 0);
+		var de = Add<delayedEnable>("galaxyDelay", ui);
+		de.Object2Enable = galaxies; de.audioToPlay = woosh; de.delay = 1;
+		return de;
+	}
+
+	/// <summary>Level lifetime and layout: the sky rides on the camera, the decor joins "LEVEL MAIN",
+	/// the trail follows the character, the start hint hides and the poof is removed after a while.</summary>
+	internal static void AddLevelLayout(Transform level)
+	{
+		Add<nwReparent>("sky").specialTarget = nwReparent.enumTarget.CAMERA;
+		Add<nwReparent>("decor").specialTarget = nwReparent.enumTarget.LEVEL;
+		Add<parentToChar>("trail", level);
+		Add<nwHideRemove>("startHint", level).time = 3;
+		var hr = Add<nwHideRemove>("poof", level);
+		hr.time = 1; hr.removeObject = true;
+	}
+
+	/// <summary>Win screen: the score's shadow shows the score half a second in, the medal moves into
+	/// its slot with its shine.</summary>
+	internal static void AddWinLayout(Transform screen, UILabel score)
+	{
+		var cl = Add<copyLabelValue>("scoreCopy", screen);
+		cl.labelFrom = score; cl.labelTo = Add<UILabel>("scoreShadow", screen);
+		var pp = Add<parentPosition>("medal", screen);
+		pp.parentTarget = Obj("medalSlot", screen);
+		pp.parentTarget.transform.localPosition = new Vector3(50, 20, 0);
+		pp.objToPosition = new[] { Obj("medalShine", screen) };
+		pp.targetPosition = new[] { Obj("shineSlot", pp.parentTarget.transform) };
+		pp.targetPosition[0].transform.localPosition = new Vector3(0, 10, 0);
+	}
 }

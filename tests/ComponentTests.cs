@@ -231,4 +231,66 @@ public class ComponentTests : IDisposable
 		Assert.Null(Go("tronMaterials").GetComponent<tronMaterialAssign>());
 		Assert.Empty(Engine.errors);
 	}
+
+	[Fact]
+	public void LifetimeAndLayoutMoveHideAndShowOnTime()
+	{
+		Camera cam = null;
+		GameObject galaxies = null, levelMain = null, chr = null;
+		AudioSource woosh = null;
+		UILabel score = null;
+		Load(() =>
+		{
+			cam = Cam(Vector3.zero);
+			levelMain = Scenes.Obj("LEVEL MAIN", null);
+			chr = Scenes.Obj("CHARACTER_SYSTEM", null);
+			chr.transform.position = new Vector3(1, 2, 3);
+			Scenes.AddLevelLayout(Scenes.Obj("LEVEL", levelMain.transform).transform);
+			Transform ui = Scenes.Obj("UI Root", null).transform;
+			galaxies = Scenes.Obj("galaxies", ui);
+			woosh = Scenes.Add<AudioSource>("woosh", ui);
+			woosh.clip = new AudioClip("woosh", 1);
+			Scenes.AddMenuLayout(ui, galaxies, woosh);
+			score = Scenes.Add<UILabel>("score", ui);
+			Scenes.AddWinLayout(ui, score);
+		});
+		Assert.False(galaxies.activeSelf);
+		Near(new Vector3(0, -2000, 0), Go("levelSelection").transform.localPosition);
+		Assert.Same(cam.transform, Go("sky").transform.parent);
+		Assert.Same(levelMain.transform, Go("decor").transform.parent);
+
+		Game.Do("wait", "0.2");
+		score.text = "1234";
+		Assert.Null(Go("scoreShadow"));
+		Assert.Same(chr.transform, Go("trail").transform.parent);
+		Near(chr.transform.position, Go("trail").transform.position);
+		Assert.Same(Go("medalSlot").transform, Go("medal").transform.parent);
+		Near(new Vector3(50, 20, 0), Go("medal").transform.position);
+		Near(new Vector3(50, 30, 0), Go("medalShine").transform.position);
+
+		Game.Do("wait", "0.4");
+		var title = Go("titleAnim").GetComponent<Animation>();
+		Assert.Equal(new[] { "titleIn" }, title.Playing);
+		Assert.Equal(1f, title["titleIn"].speed);
+		Assert.Null(Go("title").GetComponent<nwAnimDelay>());
+		Assert.Equal("1234", Go("scoreShadow").GetComponent<UILabel>().text);
+
+		Game.Do("wait", "0.5");
+		Assert.True(galaxies.activeSelf);
+		Assert.True(woosh.isPlaying);
+		Assert.DoesNotContain(Engine.objects, g => g.name == "poof");
+		Game.Do("send", "reminder", "hide");
+		Assert.Null(Go("reminder"));
+		GameObject oc = Engine.objects.Find(g => g.name == "optionsChar");
+		oc.SetActive(true);
+		Assert.Equal(new[] { "idle" }, oc.GetComponent<Animation>().Playing);
+		Assert.Equal(WrapMode.Loop, oc.GetComponent<Animation>().wrapMode);
+
+		Game.Do("wait", "2");
+		Assert.Null(Go("startHint"));
+		var ch = Go("menuChar").GetComponent<Animation>();
+		Assert.Equal(new[] { "idle" }, ch.Playing);
+		Near(ch["idle"].time - Time.deltaTime, Go("shadowAnim").GetComponent<Animation>()["shadowIdle"].time);
+		Assert.Empty(Engine.errors);
+	}
 }
