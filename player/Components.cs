@@ -228,4 +228,13 @@ static partial class Scenes
 		pp.targetPosition = new[] { Obj("shineSlot", pp.parentTarget.transform) };
 		pp.targetPosition[0].transform.localPosition = new Vector3(0, 10, 0);
 	}
+
+	/// <summary>Menu options: the music button, which plays the next of three tracks on the menu's
+	/// music source at each release.</summary>
+	internal static void AddMusicButton(Transform options, AudioSource music)
+	{
+		var m = Add<nwMusic>("musicButton", options);
+		m.aSource = music;
+		m.clips = new[] { new AudioClip("track1", 60), new AudioClip("track2", 60), new AudioClip("track3", 60) };
+	}
 }

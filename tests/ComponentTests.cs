@@ -293,4 +293,19 @@ public class ComponentTests : IDisposable
 		Near(ch["idle"].time - Time.deltaTime, Go("shadowAnim").GetComponent<Animation>()["shadowIdle"].time);
 		Assert.Empty(Engine.errors);
 	}
+
+	[Fact]
+	public void MusicButtonPlaysTheNextTrackOnEachRelease()
+	{
+		AudioSource music = null;
+		Load(() => Scenes.AddMusicButton(Scenes.Obj("OPTIONS", null).transform, music = Scenes.Add<AudioSource>("music")));
+		foreach (string track in new[] { "track1", "track2", "track3", "track1" })
+		{
+			Game.Do("press", "musicButton");
+			Assert.Equal(track, music.clip.name);
+			Assert.True(music.isPlaying);
+		}
+		Assert.Equal(4, music.plays);
+		Assert.Empty(Engine.errors);
+	}
 }
