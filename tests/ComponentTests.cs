@@ -308,4 +308,35 @@ public class ComponentTests : IDisposable
 		Assert.Equal(4, music.plays);
 		Assert.Empty(Engine.errors);
 	}
+
+	[Fact]
+	public void InertPartsDoNothingAndSelfRemoversLeave()
+	{
+		typeof(nwVUNGLE).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		Type[] inert = { typeof(nwCinematicIntro), typeof(initLEVEL), typeof(platformCollider), typeof(nwChartBoost), typeof(levelAO), typeof(nwGuideArrowAnim) };
+		GameObject target = null;
+		Load(() =>
+		{
+			foreach (Type t in inert) Scenes.Obj(t.Name, null, t);
+			Scenes.Obj("levelInfo", null, typeof(nwLevelInfo));
+			Scenes.Obj("showVungleAD", null, typeof(showVungleAD));
+			Scenes.Obj("overrideCamFollow", null, typeof(overrideCamFollow));
+			target = Scenes.Obj("target", null);
+			var dbg = Scenes.Add<s_23Debug>("s_23Debug");
+			dbg.obj_rot = dbg.obj_pos = new[] { target };
+			dbg.rot = dbg.pos = new[] { new Vector3(0, 45, 0) };
+			Scenes.Obj("vungle1", null, typeof(nwVUNGLE));
+			Scenes.Obj("vungle2", null, typeof(nwVUNGLE));
+		});
+		Game.Do("wait", "2");
+		foreach (Type t in inert) Assert.NotNull(Go(t.Name).GetComponent(t));
+		Assert.Null(Go("levelInfo").GetComponent<nwLevelInfo>());
+		foreach (string n in new[] { "showVungleAD", "overrideCamFollow", "s_23Debug", "vungle2" }) Assert.Null(Go(n));
+		Near(Vector3.zero, target.transform.position);
+		Near(Vector3.zero, target.transform.eulerAngles);
+		Engine.LoadNow("test");
+		Game.Do("wait", "0.1");
+		Assert.Single(Object.FindObjectsOfType(typeof(nwVUNGLE)));
+		Assert.Empty(Engine.errors);
+	}
 }
