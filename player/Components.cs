@@ -237,4 +237,22 @@ static partial class Scenes
 		m.aSource = music;
 		m.clips = new[] { new AudioClip("track1", 60), new AudioClip("track2", 60), new AudioClip("track3", 60) };
 	}
+
+	/// <summary>Level parts that turn toward something: the portal's halo eases toward the camera, the
+	/// moon decal joins "LEVEL" and faces the camera, a spot light aims at its target.</summary>
+	internal static void AddFacers(Transform level, Transform target)
+	{
+		Add<nwLookAtCamera>("halo", level);
+		Add<nwMoonDecal>("moonDecal");
+		Lamp("spot", level).gameObject.AddComponent<nwLookAtTarget>().mTrans = target;
+	}
+
+	/// <summary>The face animator on the level's "_MAIN SCRIPT" (nwMAIN hands it to the character, which
+	/// gives it the face material): a sheet of 16 x 16 frames played at 10 a second.</summary>
+	internal static nwCharacterFaceAnimator AddFaceAnimator(GameObject mainScript)
+	{
+		var fa = mainScript.AddComponent<nwCharacterFaceAnimator>();
+		fa.columns = fa.rows = 16;
+		return fa;
+	}
 }

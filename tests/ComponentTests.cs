@@ -339,4 +339,60 @@ public class ComponentTests : IDisposable
 		Assert.Single(Object.FindObjectsOfType(typeof(nwVUNGLE)));
 		Assert.Empty(Engine.errors);
 	}
+
+	[Fact]
+	public void FacersTurnTowardCameraAndTarget()
+	{
+		Camera cam = null;
+		GameObject level = null, target = null;
+		Load(() =>
+		{
+			cam = Cam(new Vector3(0, 0, -10));
+			level = Scenes.Obj("LEVEL", null);
+			target = Scenes.Obj("target", null);
+			target.transform.position = new Vector3(2, 0, 0);
+			Scenes.AddFacers(level.transform, target.transform);
+			Go("halo").transform.position = new Vector3(5, 0, 0);
+			Go("moonDecal").transform.position = new Vector3(0, 5, 0);
+			Go("spot").transform.position = new Vector3(0, 3, 0);
+		});
+		float Off(string name, Vector3 to) => Quaternion.Angle(Go(name).transform.rotation, Quaternion.LookRotation(to - Go(name).transform.position));
+		Game.Do("wait", "0.03");
+		Assert.InRange(Off("halo", cam.transform.position), 60, 150);
+		Game.Do("wait", "1");
+		Assert.InRange(Off("halo", cam.transform.position), 0, 0.5f);
+		Assert.Same(level.transform, Go("moonDecal").transform.parent);
+		Assert.InRange(Off("moonDecal", cam.transform.position), 0, 0.1f);
+		Assert.InRange(Off("spot", target.transform.position), 0, 0.1f);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void FaceAnimatorLoopsIdleAndReturnsToItAfterOtherRanges()
+	{
+		var face = new Material("face");
+		Load(() => Scenes.AddFaceAnimator(Scenes.Obj("_MAIN SCRIPT", null)).targetMaterial = face);
+		var seen = new System.Collections.Generic.List<int>();
+		void Play(float seconds)
+		{
+			seen.Clear();
+			for (float t = 0; t < seconds; t += 1 / 30f)
+			{
+				Engine.Step(1 / 30f);
+				Vector2 o = face.GetTextureOffset("_MainTex");
+				int i = (15 - Mathf.RoundToInt(o.y * 16)) * 16 + Mathf.RoundToInt(o.x * 16) + 1;
+				if (seen.Count == 0 || seen[seen.Count - 1] != i) seen.Add(i);
+			}
+		}
+		Play(9);
+		Assert.Equal(Enumerable.Range(1, 64).Concat(new[] { 1, 2 }), seen.Take(66));
+		Game.Do("send", "_MAIN SCRIPT", "setAnimation", "idle_look");
+		Play(4);
+		Assert.Equal(Enumerable.Range(70, 27).Concat(new[] { 1, 2 }), seen.Take(29));
+		int last = seen[seen.Count - 1];
+		Game.Do("send", "_MAIN SCRIPT", "setAnimation", "none");
+		Play(0.5f);
+		Assert.InRange(seen[0], last, last + 2);
+		Assert.Empty(Engine.errors);
+	}
 }
