@@ -37,7 +37,12 @@ static class Commands
 		return o.ToString();
 	}
 
-	static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.name == name);
+	/// <summary>The active object of that name; "NAME#N" is the N-th of several (e.g. the cards of a list).</summary>
+	static GameObject Find(string name)
+	{
+		string[] p = name.Split('#');
+		return Engine.objects.Where(g => !g.destroyed && g.activeInHierarchy && g.name == p[0]).Skip(p.Length > 1 ? int.Parse(p[1]) - 1 : 0).FirstOrDefault();
+	}
 
 	internal static void Tap(Vector3 p)
 	{

@@ -1,7 +1,7 @@
 // Working replacement of the NGUI interface kit (global namespace): widgets with colour and alpha,
 // labels, sprites, textures, panels, tweens that move their value over time and switch themselves
-// off at the end, a grid that lays out its children, a spring that moves a panel to its target,
-// anchors and press feedback. Only what the game's scripts call.
+// off at the end (sending the scene's finish message), a grid that lays out its children, a panel
+// the finger drags, a spring that moves a panel to its target, anchors and press feedback. Only what the game's scripts call.
 using System.Linq;
 using UnityEngine;
 
@@ -43,6 +43,8 @@ public class UIPanel : MonoBehaviour
 public abstract class UITweener : MonoBehaviour
 {
 	internal float factor;
+	internal GameObject eventReceiver;
+	internal string callWhenFinished;
 	public float duration { get; set; } = 1f;
 	protected abstract void Sample(float t);
 
@@ -54,7 +56,9 @@ public abstract class UITweener : MonoBehaviour
 	{
 		factor = duration > 0f ? Mathf.Clamp01(factor + RealTime.deltaTime / duration) : 1f;
 		Sample(factor);
-		if (factor >= 1f) enabled = false;
+		if (factor < 1f) return;
+		enabled = false;
+		if (eventReceiver != null) Engine.Broadcast(eventReceiver, callWhenFinished);
 	}
 }
 
@@ -112,11 +116,31 @@ public class UIGrid : MonoBehaviour
 	}
 }
 
+/// <summary>A finger dragged across the screen moves the panel sideways (a pixel a unit); letting go after
+/// a move raises onDragFinished.</summary>
 public class UIDraggablePanel : MonoBehaviour
 {
 	public delegate void OnDragFinished();
 	public OnDragFinished onDragFinished;
 	public float momentumAmount { get; set; } = 35f;
+	float lastX;
+	bool down, moved;
+
+	void Update()
+	{
+		float x = Input.mousePosition.x;
+		if (Input.GetMouseButtonDown(0)) { down = true; moved = false; }
+		else if (down && x != lastX)
+		{
+			transform.localPosition += new Vector3(x - lastX, 0f, 0f);
+			moved = true;
+			if (GetComponent<SpringPanel>() is SpringPanel s) s.enabled = false;
+		}
+		lastX = x;
+		if (!Input.GetMouseButtonUp(0) || !down) return;
+		down = false;
+		if (moved) onDragFinished?.Invoke();
+	}
 }
 
 /// <summary>Moves its object toward the target, then switches itself off.</summary>

@@ -49,4 +49,11 @@ public static class Unibiller
 		counts[id] = GetPurchaseCount(id) + 1;
 		onPurchaseComplete?.Invoke(GetPurchasableItemById(id));
 	}
+
+	/// <summary>Host side: a fresh start of the game forgets the listeners of earlier runs and every purchase.</summary>
+	internal static void Reset()
+	{
+		onBillerReady = null; onPurchaseCancelled = onPurchaseComplete = onPurchaseFailed = onPurchaseRefunded = null; onTransactionsRestored = null;
+		counts.Clear(); Initialised = false; AllPurchasableItems = new PurchasableItem[0];
+	}
 }
