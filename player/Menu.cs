@@ -124,7 +124,6 @@ static partial class Scenes
 		manager.GalaxyObj = card.gameObject;
 		manager.grid = grid;
 		manager.dragPanel = menu.DRAG.GetComponent<UIDraggablePanel>();
-		manager.rewards = new[] { new Material("bronze"), new Material("silver"), new Material("gold") };
 		manager.galaxies = Galaxies.Select((g, i) => new Galaxy
 		{
 			galaxyName = g.name, galaxyTexture = Tex(g.name), levelSelectBGTexture = Tex(g.name + " levels"),
@@ -153,11 +152,9 @@ static partial class Scenes
 		sel.progressBar = Sprite("LevelProgressBar", ls);
 		sel.progressText = Label("LevelProgress", ls);
 		sel.cupTextures = new[] { "bronzeCup", "silverCup", "goldCup" }.Select(n => Add<UITexture>(n, ls)).ToArray();
-		sel.starTextures = new Texture[] { Tex("starEmpty"), Tex("starFilled") };
 		sel.defaultThumb = Tex("defaultThumb");
 		sel.arrowLeft = Add<UITexture>("arrowLeft", ls).gameObject;
 		sel.arrowRight = Add<UITexture>("arrowRight", ls).gameObject;
-		sel.rightAnchor = Obj("RightAnchor", ls).transform;
 		GameObject pages = Obj("Pages", ls);
 		sel.levelPosTween = Tw<TweenPosition>(pages, 0.5f);
 		sel.levelSheet = Obj("levelSheet", pages.transform);
