@@ -4,9 +4,12 @@ using UnityEngine;
 using Xunit;
 using State = Galaxy.GALAXY_STATE;
 
-public class MenuTests
+public class MenuTests : System.IDisposable
 {
 	const string Core = "com.calvatia.twistyplanets.core", Tron = "com.calvatia.twistyplanets.tr0n", Bundle = "com.calvatia.twistyplanets.bundle";
+
+	/// <summary>Leaves no video flag or billing listener of these menus to the next test.</summary>
+	public void Dispose() { nwAdManager.vungleVidReady = false; Unibiller.Reset(); }
 
 	/// <summary>A fresh start on the menu with the given saved prefs ("key=value", ints unless adString).</summary>
 	static MENU Menu(string prefs = "", float wait = 3f, System.Action before = null, string scene = "MAIN")
