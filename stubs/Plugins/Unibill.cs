@@ -53,7 +53,7 @@ public static class Unibiller
 	/// <summary>Host side: a fresh start of the game forgets the listeners of earlier runs and every purchase.</summary>
 	internal static void Reset()
 	{
-		onBillerReady = null; onPurchaseCancelled = onPurchaseComplete = onPurchaseFailed = onPurchaseRefunded = null; onTransactionsRestored = null;
+		onBillerReady = null; onPurchaseComplete = onPurchaseFailed = null; onTransactionsRestored = null;
 		counts.Clear(); Initialised = false; AllPurchasableItems = new PurchasableItem[0];
 	}
 }
