@@ -312,7 +312,6 @@ public class ComponentTests : IDisposable
 	[Fact]
 	public void InertPartsDoNothingAndSelfRemoversLeave()
 	{
-		typeof(nwVUNGLE).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		Type[] inert = { typeof(nwCinematicIntro), typeof(initLEVEL), typeof(platformCollider), typeof(nwChartBoost), typeof(levelAO), typeof(nwGuideArrowAnim) };
 		GameObject target = null;
 		Load(() =>

@@ -42,6 +42,7 @@ namespace UnityEngine
 		/// <summary>Host side: forgets every object, pref, asset and log, as a fresh start of the game.</summary>
 		internal static void Reset()
 		{
+			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); destroyQueue.Clear(); routines.Clear(); loads.Clear(); scenes.Clear(); sceneOrder.Clear();
 			log.Clear(); errors.Clear(); Resources.assets.Clear(); PlayerPrefs.prefs.Clear(); Application.openedUrls.Clear();
 			Application.quitRequested = false; Social.Reset(); Application.loadedLevel = -1; Application.loadedLevelName = "";
