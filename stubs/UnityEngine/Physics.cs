@@ -44,7 +44,17 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshCollider : Collider { public Mesh sharedMesh { get; set; } }
+	/// <summary>A unit box scaled by the transform; a hit reports its mesh's texture coordinate.</summary>
+	public class MeshCollider : Collider
+	{
+		public Mesh sharedMesh { get; set; }
+		internal override bool Shape(out Vector3 a, out Vector3 b, out Quaternion rot, out float r)
+		{
+			a = transform.position; b = transform.lossyScale * 0.5f; b = new Vector3(Math.Abs(b.x), Math.Abs(b.y), Math.Abs(b.z));
+			rot = transform.rotation; r = 0;
+			return true;
+		}
+	}
 
 	[Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
@@ -106,7 +116,7 @@ namespace UnityEngine
 			}
 		}
 
-		bool Blocked() => Physics.All().Any(c => !c.isTrigger && c.transform.root != transform.root && Physics.Overlap(this, c));
+		bool Blocked() => Physics.All().Any(c => !c.isTrigger && !Physics.Under(c.transform, transform) && Physics.Overlap(this, c));
 	}
 
 	public class Rigidbody : Component
@@ -171,7 +181,8 @@ namespace UnityEngine
 					Vector3 half = new Vector3(r, (b - a).magnitude * 0.5f + r, r);
 					t = a == b ? RaySphere(ray, a, r + radius) : RayBox(ray, mid, half + Vector3.one * radius, Quaternion.identity);
 				}
-				if (t >= 0 && t <= distance) hits.Add(new RaycastHit { collider = c, distance = t, point = ray.GetPoint(t) });
+				// As in Unity, a cast does not hit a collider it starts inside (t == 0).
+				if (t > 0 && t <= distance) hits.Add(new RaycastHit { collider = c, distance = t, point = ray.GetPoint(t), textureCoord = (c as MeshCollider)?.sharedMesh?.uv ?? default });
 			}
 			return hits;
 		}
@@ -251,7 +262,7 @@ namespace UnityEngine
 				if (body == null) continue;
 				foreach (Collider other in all)
 				{
-					if (other.transform.root == mover.transform.root || !Overlap(mover, other)) continue;
+					if (Under(other.transform, body.transform) || !Overlap(mover, other)) continue;
 					if (!now.Add((body, other)) || touching.Contains((body, other))) continue;
 					bool trigger = mover.isTrigger || other.isTrigger;
 					Send(body, other, mover, trigger);
@@ -267,6 +278,12 @@ namespace UnityEngine
 		{
 			if (trigger) Engine.Broadcast(to, "OnTriggerEnter", other);
 			else Engine.Broadcast(to, "OnCollisionEnter", new Collision { collider = other });
+		}
+
+		internal static bool Under(Transform t, Transform p)
+		{
+			for (; t != null; t = t.parent) if (t == p) return true;
+			return false;
 		}
 
 		static GameObject Body(Collider c)

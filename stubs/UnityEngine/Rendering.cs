@@ -44,7 +44,7 @@ namespace UnityEngine
 		public void SetPosition(int index, Vector3 position) => positions[index] = position;
 	}
 
-	public class Mesh : Object { }
+	public class Mesh : Object { internal Vector2 uv; }
 	public class MeshFilter : Component { public Mesh mesh { get; set; } }
 
 	public class Shader : Object

@@ -1,0 +1,379 @@
+// The level scenes ("LVL_" + each level of the Galaxies table), built as the game's level scenes hold
+// them: "_MAIN SCRIPT", "CHARACTER_SYSTEM", "USER INTERFACE", "GALAXY_THEME_MANAGER", "LEVEL" (container,
+// rotate dummy, "LEVEL MAIN" with the blocks and level objects of a layout), "_LEVELCENTER", "_LIGHTS",
+// "CAMERA" and "2D Camera"; and the resources a level loads. Missing art is a blank placeholder.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Theme = galaxyThemeManager.galaxyTheme;
+
+static partial class Scenes
+{
+	/// <summary>Level layouts, a top view: W walks up a line, A left along it. Cells: '.' nothing, '#' floor
+	/// block, '2' wall (two blocks), 'u' floor under a ceiling block, 'S' start, '*' star, 'E' level end,
+	/// 'w' switch (moves every 'g' gate up one), 'g' sunken gate, 'p' portal to 'q' (and back), 'b'
+	/// springboard, 'm' moving platform (two cells along -z), 'h' hidden object, 'd' hole over the darwin
+	/// trigger, 'c' crumbling block, 'L' lava block on the floor.</summary>
+	internal static readonly Dictionary<string, string[]> Layouts = new Dictionary<string, string[]>
+	{
+		["plain"] = new[] { "*#E#.", "##*#.", "*#S#2", "#.###", "#####" },
+		["objects"] = new[] { "q..p...", "..hu..*", ".b#Sw*E", "...*d..", "...m...", ".......", ".....g." },
+		["core"] = new[] { "#*E#", "#SL#", "#c##" },
+	};
+
+	internal static string LayoutOf(string level) => level == "S_04" ? "objects" : level.StartsWith("C_") ? "core" : "plain";
+
+	static partial void RegisterLevels()
+	{
+		foreach (var g in Galaxies)
+			foreach (string l in g.levels)
+			{
+				string level = l;
+				Theme theme = g.theme;
+				Engine.RegisterScene("LVL_" + level, () => BuildLevel(level, theme));
+			}
+		Resources.assets["blobShadow"] = Engine.Prefab(() => Level.Rend(Obj("blobShadow", null, typeof(nwShadowScript)), Level.Mat("shadow")));
+		Resources.assets["DUST_PREFAB"] = Engine.Prefab(() => new GameObject("DUST_PREFAB"));
+		Resources.assets["DISCO"] = Engine.Prefab(() => new GameObject("DISCO"));
+	}
+
+	/// <summary>Builds a level scene from its layout (by default the level's own).</summary>
+	internal static Level BuildLevel(string levelName, Theme theme, string[] layout = null) => new Level(theme, layout ?? Layouts[LayoutOf(levelName)]);
+
+	/// <summary>A built level and its key objects, for the parts that build on it.</summary>
+	internal sealed class Level
+	{
+		internal readonly nwMAIN main;
+		internal readonly nwCharacter character;
+		internal readonly nwGUI gui;
+		internal readonly GameObject container, dummy, levelMain, camera;
+		/// <summary>The objects made for each layout cell kind, in layout order.</summary>
+		internal readonly Dictionary<char, List<GameObject>> cells = new Dictionary<char, List<GameObject>>();
+
+		static readonly string[] CharClips = "idle idle1 idle2 idle3 idle4 step1 step2 run jump_spring jump_start jump_fall portal fall fall2 level_end intro dance1 dance2 dance3 fallWin fallWin2 fallWin3".Split(' ');
+		static readonly string[] Achievements = "darwin animal bang heisenberg boson bridge lightyear horizon singularity velocity traveller walker nucleo one infinity".Split(' ');
+
+		internal static Material Mat(string name, string shader = "Diffuse") => new Material(name) { shader = Shader.Find(shader) };
+		internal static GameObject Rend(GameObject go, Material m)
+		{
+			(go.renderer ?? go.AddComponent<MeshRenderer>()).sharedMaterial = m;
+			return go;
+		}
+		static Texture Tex() => new Texture2D(1, 1);
+		static GameObject At(GameObject go, Vector3 p) { go.transform.localPosition = p; return go; }
+		static GameObject Off(GameObject go) { go.SetActive(false); return go; }
+		static AudioSource Sound(GameObject go, string clip)
+		{
+			AudioSource a = go.audio ?? go.AddComponent<AudioSource>();
+			a.clip = new AudioClip(clip, 0.5f);
+			return a;
+		}
+		static Animation Anim(GameObject go, params string[] clips)
+		{
+			Animation a = go.animation ?? go.AddComponent<Animation>();
+			foreach (string c in clips) a.AddClip(new AnimationClip(c, c.StartsWith("step") ? 0.3f : 1f));
+			return a;
+		}
+		static T Trigger<T>(GameObject go) where T : Collider
+		{
+			T c = go.GetComponent<T>() ?? go.AddComponent<T>();
+			c.isTrigger = true;
+			return c;
+		}
+		static T Tween<T>(string name, Transform p, params Type[] more) where T : UITweener
+		{
+			T t = (T)Obj(name, p, more.Append(typeof(T)).ToArray()).GetComponent(typeof(T));
+			t.enabled = false;
+			return t;
+		}
+
+		internal Level(Theme theme, string[] layout)
+		{
+			int ti = (int)theme;
+			Material levelMat = Mat("level", "nw/CubeShader");
+			galaxyThemeIngame[] themes = Enumerable.Range(0, 5).Select(i => new galaxyThemeIngame
+			{
+				theme = (Theme)i, characterBody = Mat("body" + i), characterFace = Mat("face" + i),
+				levelMaterial = i == ti ? levelMat : Mat("level" + i, "nw/CubeShader"),
+				ambientLight = new Color(0.2f + i * 0.1f, 0.3f, 0.5f), arrowColor = new Color(1, 1, 1, 0.5f),
+				arrowColorHighlight = new Color(0, 1, 0.2f * i, 1), timerColor = new Color(1, 0.2f * i, 0),
+			}).ToArray();
+
+			GameObject ms = Obj("_MAIN SCRIPT", null, typeof(nwMAIN), typeof(nwCharacterFaceAnimator));
+			main = ms.GetComponent<nwMAIN>();
+			main.currentTheme = theme;
+			ms.GetComponent<nwCharacterFaceAnimator>().targetMaterial = themes[ti].characterFace;
+
+			GameObject cs = Obj("CHARACTER_SYSTEM", null, typeof(nwCharacter), typeof(SphereCollider), typeof(CharacterController), typeof(Rigidbody), typeof(AudioSource));
+			cs.tag = "Player";
+			main.mainCharacter = cs;
+			character = cs.GetComponent<nwCharacter>();
+			character.stepAudio = new AudioClip("step", 0.2f);
+			character.fallAudio = new AudioClip("fall", 1f);
+			character.fxMATS = new[] { Mat("charFX"), Mat("charFaceFX") };
+			character.antennaAnim = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.3f, 1), new Keyframe(1, 0));
+			GameObject fbx = Obj("CHARACTER", Obj("character_orient", cs.transform).transform);
+			Anim(fbx, CharClips);
+			GameObject qub = Obj("qub_character", fbx.transform, typeof(SkinnedMeshRenderer));
+			qub.renderer.sharedMaterials = new[] { Mat("qub_body"), Mat("qub_face") };
+			At(Obj("Antenna_E", At(Obj("Antenna1", qub.transform), new Vector3(0, 0.85f, 0)).transform), new Vector3(0, 0.2f, 0));
+
+			gui = BuildInterface();
+			main.USER_INTERFACE = gui;
+			Add<galaxyThemeManager>("GALAXY_THEME_MANAGER").themes = themes;
+
+			GameObject level = Obj("LEVEL", null);
+			container = Obj("LEVEL CONTAINER", level.transform);
+			dummy = Obj("_rotateDummy", level.transform);
+			levelMain = Obj("LEVEL MAIN", container.transform);
+			main.levelContainer = container;
+			main._rotateDummy = dummy;
+			int cx = layout.Max(r => r.Length) / 2, cz = layout.Length / 2;
+			for (int r = 0; r < layout.Length; r++)
+				for (int c = 0; c < layout[r].Length; c++) Cell(layout[r][c], new Vector3(cx - c, 0, cz - r), levelMat, cs);
+			foreach (GameObject s in Of('w'))
+				s.GetComponent<nwSwitch>().Objects2Switch = Of('g').Select(gt => new nwSwitch.switchObject { OBJ = gt, goalPositionRelative = Vector3.up }).ToArray();
+			foreach (GameObject p in Of('p').Concat(Of('q')))
+				p.GetComponent<nwPortal>().destinationPortal = Of(p.name == "portal" ? 'q' : 'p').FirstOrDefault()?.GetComponent<nwPortal>();
+
+			Obj("_LEVELCENTER", null);
+			Transform lights = Obj("_LIGHTS", null).transform;
+			Add<Light>("light1", lights);
+			Add<Light>("light2", lights).intensity = 0.5f;
+			camera = Obj("CAMERA", null);
+			main.cameraAnimations = Anim(camera, "cameraRES", "cameraOUT");
+			Camera cam = Add<Camera>("Main Camera", camera.transform);
+			cam.tag = "MainCamera";
+			cam.fieldOfView = 40f;
+			cam.transform.localPosition = new Vector3(0, 0, -14);
+			camera.transform.rotation = Quaternion.Euler(35, 135, 0);
+			Add<Camera>("2D Camera").clearFlags = CameraClearFlags.Depth;
+		}
+
+		List<GameObject> Of(char k) => cells.TryGetValue(k, out List<GameObject> l) ? l : new List<GameObject>();
+
+		GameObject Put(char k, GameObject go)
+		{
+			if (!cells.ContainsKey(k)) cells[k] = new List<GameObject>();
+			cells[k].Add(go);
+			return go;
+		}
+
+		GameObject Block(Vector3 p, Material m) => Rend(At(Obj("block", levelMain.transform, typeof(BoxCollider)), p), m);
+
+		GameObject Thing(string name, Vector3 p, params Type[] types) => At(Obj(name, levelMain.transform, types), p);
+
+		void Cell(char k, Vector3 p, Material levelMat, GameObject cs)
+		{
+			Vector3 up = Vector3.up;
+			if ("#2uS*EwpqbhcL".IndexOf(k) >= 0)
+			{
+				GameObject floor = Block(p - up * 0.5f, levelMat);
+				if (k == 'c') floor.tag = "Crumbling";
+			}
+			GameObject go = null;
+			switch (k)
+			{
+				case '2': go = Block(p + up * 0.5f, levelMat); break;
+				case 'u': go = Block(p + up * 1.5f, levelMat); break;
+				case 'g': go = Block(p - up * 1.5f, levelMat); break;
+				case 'S': cs.transform.position = p + up * 0.5f; break;
+				case 'L':
+					go = Rend(Thing("lava", p + up * 0.5f, typeof(MeshFilter), typeof(MeshCollider)), levelMat);
+					var mesh = new Mesh { name = "lava", uv = new Vector2(0.9f, 0.1f) };
+					go.GetComponent<MeshFilter>().mesh = mesh;
+					go.GetComponent<MeshCollider>().sharedMesh = mesh;
+					break;
+				case '*':
+					go = Thing("star", p + up * 0.5f, typeof(AudioSource), typeof(nwCollectable));
+					go.tag = "CollectableItem";
+					Trigger<SphereCollider>(go).radius = 0.4f;
+					Sound(go, "star");
+					var star = go.GetComponent<nwCollectable>();
+					star.collectMesh = Rend(Obj("starMesh", go.transform), Mat("star"));
+					star.particlesCollect = Off(Obj("collectFX", go.transform, typeof(ParticleSystem))).GetComponent<ParticleSystem>();
+					star.particlesAfter = Off(Obj("afterFX", go.transform, typeof(ParticleSystem))).GetComponent<ParticleSystem>();
+					break;
+				case 'E':
+					go = Thing("LEVEL_END", p, typeof(AudioSource), typeof(nwLevelEnd));
+					go.tag = "Finish";
+					Trigger<BoxCollider>(go);
+					Anim(go, "portalStartAnim", "levelEndAnim");
+					var end = go.GetComponent<nwLevelEnd>();
+					end.portalOpenSound = new AudioClip("portalOpen", 1f);
+					end.winSound = new AudioClip("win", 1f);
+					end.inActiveSound = new AudioClip("inactive", 0.5f);
+					end.activeColor = new Color(0, 0.6f, 1);
+					end.inactiveColor = new Color(1, 0.2f, 0);
+					end.cubeRend = Rend(Obj("portalCube", go.transform), Mat("portalCube")).renderer;
+					end.levelFloor = Rend(Obj("portalFloor", go.transform), Mat("portalFloor")).renderer;
+					end.particleSys = Rend(Obj("portalFX", go.transform, typeof(ParticleSystem)), Mat("portalFX")).GetComponent<ParticleSystem>();
+					Obj("lvlEndLight", go.transform, typeof(Light));
+					end.redTexture = Tex(); end.blueTexture = Tex(); end.redParticleTexture = Tex(); end.blueParticleTexture = Tex();
+					end.floorActive = Tex(); end.floorInactive = Tex();
+					break;
+				case 'w':
+					go = Thing("switch", p, typeof(nwSwitch));
+					Trigger<BoxCollider>(go).size = new Vector3(0.8f, 0.4f, 0.8f);
+					var sw = go.GetComponent<nwSwitch>();
+					sw.switchBtn = Rend(Obj("switchBtn", go.transform), Mat("switchBtn"));
+					Sound(sw.switchBtn, "switch");
+					sw.Objects2Switch = new nwSwitch.switchObject[0];
+					break;
+				case 'p':
+				case 'q':
+					go = Thing(k == 'p' ? "portal" : "portal_exit", p - up * 0.2f, typeof(nwPortal));
+					go.tag = "Portal";
+					Trigger<BoxCollider>(go);
+					Sound(Obj("portalSound", go.transform), "teleport");
+					var portal = go.GetComponent<nwPortal>();
+					portal.portalDirection = nwPortal.direction.up;
+					if (k == 'q') portal.rotationOffset = new Vector3(0, 90, 0);
+					break;
+				case 'b':
+					go = Thing("springboard", p - up * 0.2f, typeof(nwSpringBoard));
+					go.tag = "Springboard";
+					Trigger<BoxCollider>(go).size = new Vector3(0.8f, 0.6f, 0.8f);
+					Sound(go, "spring");
+					Anim(go, "springBoard");
+					Obj("springBase", go.transform);
+					Rend(Obj("springTop", go.transform), Mat("springTop"));
+					go.GetComponent<nwSpringBoard>().springTextures = new[] { Tex(), Tex(), Tex() };
+					break;
+				case 'm':
+					go = Thing("platform", p - up * 0.5f, typeof(nwMovingPlatform));
+					var mp = go.GetComponent<nwMovingPlatform>();
+					mp.direction = -Vector3.forward;
+					mp.travelDistance = 2;
+					Rend(Obj("MovingPlatform", go.transform, typeof(BoxCollider)), levelMat);
+					break;
+				case 'h':
+					go = Thing("hidden", p + up * 0.5f, typeof(nwSpecialObject));
+					Trigger<SphereCollider>(go).radius = 0.4f;
+					Sound(go, "hidden");
+					go.GetComponent<nwSpecialObject>().SREND = Rend(Obj("hiddenMesh", go.transform), Mat("hidden")).renderer;
+					break;
+				case 'd':
+					go = Thing("darwin", p - up * 3f, typeof(darwin));
+					Trigger<BoxCollider>(go);
+					break;
+			}
+			if (go != null) Put(k, go);
+		}
+
+		/// <summary>"USER INTERFACE": nwGUI with its HUD, pause menu, win screen, fades and achievements.</summary>
+		static nwGUI BuildInterface()
+		{
+			GameObject ui = At(Obj("USER INTERFACE", null, typeof(nwGUI)), new Vector3(0, 500, 0));
+			Transform u = ui.transform;
+			nwGUI gui = ui.GetComponent<nwGUI>();
+			gui.badStar = new AudioClip("badStar", 0.5f);
+			gui.awardTextSound = new[] { new AudioClip("award1", 1f), new AudioClip("award2", 1f), new AudioClip("award3", 1f) };
+			gui.music = Sound(Obj("MUSIC", u), "music");
+			gui.music.clip = new AudioClip("music", 120f);
+
+			gui.gameUI = Add<UIPanel>("GAME UI", u);
+			Transform g = gui.gameUI.transform;
+			gui.ingameTimer = Add<UILabel>("TIMER", g);
+			gui.stars = Enumerable.Range(1, 3).Select(i =>
+			{
+				GameObject s = Obj("STAR" + i, g, typeof(UISprite), typeof(nwStarUI_Activator));
+				var tween = Tween<TweenScale>("STAR GLOW" + i, s.transform, typeof(UISprite));
+				tween.gameObject.SetActive(false);
+				var act = s.GetComponent<nwStarUI_Activator>();
+				act.objToActivate = new[] { tween.gameObject };
+				act.scriptsToActivate = new UITweener[] { tween };
+				return s.GetComponent<UISprite>();
+			}).ToArray();
+			gui.starsBG = Add<UISprite>("STARS BG", g);
+			Transform lives = Obj("LIVES", g).transform;
+			gui.lives = Enumerable.Range(1, 3).Select(i => Add<UITexture>("LIFE" + i, lives)).ToArray();
+			gui.pauseUI_Handle = Add<UISprite>("PAUSE BUTTON", g);
+			gui.PHONEUI = Obj("PHONE UI", g);
+			gui.TABLETUI = Obj("TABLET UI", g);
+			gui.DPADUI = Obj("DPAD UI", g);
+			gui.arrowSprites = new[] { "TL", "TR", "BL", "BR" }.Select(n => Obj("ARROW_" + n, gui.DPADUI.transform, typeof(UISprite), typeof(UIButtonColor), typeof(BoxCollider)).GetComponent<UISprite>()).ToArray();
+			gui.arrowColliders = gui.arrowSprites.Select(s => s.collider).ToArray();
+			var highlighter = Add<rotationHighlighter>("ROTATION ARROWS", g);
+			highlighter.arrows = Enumerable.Range(0, 6).Select(i => (UIWidget)Add<UISprite>("ROT ARROW" + i, highlighter.transform)).ToArray();
+			gui.rotationHighlighter = highlighter;
+			var rot = Add<rotationToggle>("ROT TOGGLE", g);
+			rot.icon = Add<UITexture>("ROT ICON", rot.transform);
+			rot.tiptext = Add<UILabel>("ROT TIP", g);
+			rot.icon_ss = Tex();
+			rot.icon_sw = Tex();
+
+			gui.tipText = Add<UILabel>("TIP TEXT", u);
+			gui.portalTip = Tween<TweenAlpha>("PORTAL TIP", u, typeof(UILabel));
+			gui.portalTip.from = 1f;
+			gui.portalTip.to = 0f;
+			gui.portalTip.duration = 3f;
+			Off(gui.portalTip.gameObject);
+			gui.customText = Add<UILabel>("CUSTOM TEXT", u);
+			Off(gui.customText.gameObject);
+			gui.debugLabel = Add<UILabel>("DEBUG LABEL", u);
+			gui.walkIndicator = Off(Rend(Obj("WALK INDICATOR", u), Mat("walkIndicator")));
+			gui.rec = Off(Add<UISprite>("REC", u).gameObject).GetComponent<UISprite>();
+			gui.blackFade = Add<UIPanel>("BLACK FADE", u);
+			gui.whiteFade = Add<UIPanel>("WHITE FADE", u);
+
+			gui.pausePanel = Add<UIPanel>("PAUSE MENU", u);
+			Transform pm = gui.pausePanel.transform;
+			gui.pauseText = Add<UILabel>("PAUSE TEXT", pm);
+			gui.pauseText.text = "PAUSE";
+			var sceneName = Add<nwSceneName>("LEVEL NAME", pm);
+			sceneName.myLabel = sceneName.gameObject.AddComponent<UILabel>();
+			gui.ctrlCFG_Pause = Add<UILabel>("CONTROLS", pm);
+			gui.musicSprite = Add<UISprite>("MUSIC BUTTON", pm);
+			gui.pauseSubMenu = Obj("PAUSE SUBMENU", pm);
+			gui.pauseTweener = Tween<TweenPosition>("PAUSE SLIDE", pm);
+			Add<goToMAIN_MENU>("MENU BUTTON", pm).menuActionType = goToMAIN_MENU.actionType.GALAXY_SELECTION;
+			Add<goToMAIN_MENU>("LEVELS BUTTON", pm).menuActionType = goToMAIN_MENU.actionType.LEVEL_SELECTION;
+
+			gui.winUI = Obj("WIN UI", u);
+			Transform w = gui.winUI.transform;
+			gui.levelEndButtons = Obj("WIN BUTTONS", w);
+			gui.levelEndWinStars = Enumerable.Range(1, 3).Select(i => Obj("WIN STAR" + i, w, typeof(UISprite))).ToArray();
+			gui.LvlEndStars = Enumerable.Range(1, 3).Select(i => Add<UISprite>("END STAR" + i, w)).ToArray();
+			gui.perfectRun = Obj("PERFECT RUN", w);
+			gui.perfectRun2 = Obj("PERFECT RUN 2", w);
+			gui.levelEndTimeInfo = Obj("TIME INFO", w);
+			gui.win_STEP2 = Obj("WIN STEP2", w);
+			gui.praiseLabel = Obj("PRAISE", w, typeof(UILabel), typeof(AudioSource)).GetComponent<UILabel>();
+			gui.praiseTexts = new[] { "Good", "Great", "Excellent" };
+			gui.juriPerfectRun = true;
+			gui.timeWin = Add<UILabel>("TIME WIN LABEL", Off(Obj("TIME WIN", w)).transform);
+			gui.timeFail = Add<UILabel>("TIME FAIL LABEL", Off(Obj("TIME FAIL", w)).transform);
+			gui.timeTweenAnim = Tween<TweenPosition>("TIME TWEEN", w);
+			gui.winBG_Texture = Add<UITexture>("WIN BG", w);
+			gui.galaxyObjectsToColor = new[] { gui.winBG_Texture };
+			gui.galaxyColors = new[] { new Color(0.2f, 0.6f, 1f, 1f), new Color(0.4f, 1f, 0.4f, 1f), new Color(0.3f, 0.5f, 1f, 0.8f) };
+			gui.starglowSprite = Add<UISprite>("WIN STAR GLOW", w);
+			gui.EP_TEX = Add<UITexture>("EP TEX", w);
+			gui.EP2_Buttons = Obj("EP BUTTONS", w);
+			gui.EveryPlayStep = Off(Obj("EP STEP", w));
+			Obj("EP STEP ANIM", gui.EveryPlayStep.transform);
+
+			GameObject win3D = Obj("WIN UI 3D", u);
+			gui.winUI3D = win3D;
+			gui.galaxyWinStuff = Enumerable.Range(0, 5).Select(i => Off(Obj("GALAXY WIN " + (Theme)i, win3D.transform))).ToArray();
+			gui.characterWin3D = Obj("CHAR WIN 3D", u);
+			gui.charHolder = Obj("char_holder", gui.characterWin3D.transform).transform;
+			Obj("timeMedal", gui.characterWin3D.transform, typeof(AudioSource));
+			Add<charWinScreen_Init>("WIN CHARACTER", gui.characterWin3D.transform).charHolderTF = gui.charHolder;
+
+			var ach = Add<nwAchievements>("ACHIEVEMENTS", u);
+			gui.nwSocial = ach;
+			ach.posTweener = Tween<TweenPosition>("ACH BANNER", ach.transform);
+			Transform banner = ach.posTweener.transform;
+			ach.title = Add<UILabel>("ACH TITLE", banner);
+			ach.desc = Add<UILabel>("ACH DESC", banner);
+			ach.image = Add<UITexture>("ACH IMAGE", banner);
+			ach.widgets = new UIWidget[] { ach.title, ach.desc, ach.image };
+			ach.PS = Obj("ACH FX", ach.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+			ach.achievements = Achievements.Select(n => new achievement { name = n, full_name = n, description = n }).ToArray();
+			return gui;
+		}
+	}
+}
