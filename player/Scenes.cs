@@ -1,6 +1,7 @@
 // The host's part: registers the game's scenes, each built in code from the game's own components and
 // wired as the scene would wire them, and the assets the scripts load.
 using System;
+using System.Linq;
 using UnityEngine;
 using Theme = galaxyThemeManager.galaxyTheme;
 
@@ -9,7 +10,7 @@ static partial class Scenes
 	/// <summary>The galaxies in the menu's order, with their theme and level names (scene "LVL_" + name).</summary>
 	internal static readonly (string name, Theme theme, string[] levels)[] Galaxies =
 	{
-		("Hello World", Theme.HELLOWORLD, new[] { "S_00", "S_01", "S_02", "S_03", "S_04", "S_05" }),
+		("Hello World", Theme.HELLOWORLD, Enumerable.Range(0, 20).Select(i => "S_" + i.ToString("00")).ToArray()),
 		("High Grounds", Theme.HIGHGROUNDS, new[] { "H_00", "H_01" }),
 		("Earth", Theme.EARTH, new[] { "E_00", "E_01" }),
 		("Core", Theme.CORE, new[] { "C_00", "C_01" }),

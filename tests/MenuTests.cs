@@ -38,7 +38,7 @@ public class MenuTests : System.IDisposable
 		MENU m = Menu("hello_world_done=1,LVL_S_00_stars=3,LVL_S_01_stars=2,LVL_H_00_stars=1");
 		galaxyInstance[] cards = m.galaxyManager.galaxyInstanceObject.ToArray();
 		Assert.Equal("AALLL", States(m));
-		Assert.Equal(new[] { "5/18", "1/6" }, cards.Take(2).Select(c => c.progressText.text));
+		Assert.Equal(new[] { "5/60", "1/6" }, cards.Take(2).Select(c => c.progressText.text));
 		Assert.True(cards[2].lockedObject.activeSelf && !cards[2].ProgressBar.activeSelf && !cards[0].lockedObject.activeSelf);
 
 		Game.Do("press", "galaxy#3");
@@ -69,11 +69,11 @@ public class MenuTests : System.IDisposable
 		Assert.True(lv[1].goldenWatch.gameObject.activeSelf);
 		Assert.False(lv[3].goldenWatch.gameObject.activeSelf);
 		Assert.Equal(new[] { false, false, true, false, false, false }, lv.Select(l => l.bgBlob.activeSelf));
-		Assert.Equal("5/18", Text("LevelProgress"));
-		Assert.Equal(194, m.levelSelector.progressBar.width);
-		Assert.Equal((60 + 5) * 550f / 18, m.levelSelector.cupTextures[2].transform.localPosition.x, 3);
-		Assert.Equal("LVL_S_00&LVL_S_01&LVL_S_02&LVL_S_03&LVL_S_04&LVL_S_05", PlayerPrefs.GetString("galaxy_history", ""));
-		Assert.StartsWith("S_00, S_01, S_02, S_03, S_04, S_05,H_00, H_01,", PlayerPrefs.GetString("all_levels", ""));
+		Assert.Equal("5/60", Text("LevelProgress"));
+		Assert.Equal(58, m.levelSelector.progressBar.width);
+		Assert.Equal((60 + 5) * 550f / 60, m.levelSelector.cupTextures[2].transform.localPosition.x, 3);
+		Assert.Equal(string.Join("&", Scenes.Galaxies[0].levels.Select(l => "LVL_" + l)), PlayerPrefs.GetString("galaxy_history", ""));
+		Assert.StartsWith(string.Join(", ", Scenes.Galaxies[0].levels) + ",H_00, H_01,", PlayerPrefs.GetString("all_levels", ""));
 
 		Game.Do("send", "LEVEL_SELECTION", "NEXT_PAGE");
 		Game.Do("wait", "1");
