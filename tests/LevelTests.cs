@@ -1,18 +1,174 @@
+// Playing a level (issue 4): each job through the player's commands on the player's level scenes, then
+// the rules and error paths they rest on; and GAMEMANAGER after a win (issue 3).
+using System.Globalization;
 using System.Linq;
+using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
 public class LevelTests
 {
+	static nwMAIN Main => GameObject.Find("_MAIN SCRIPT").GetComponent<nwMAIN>();
+	static nwGUI Gui => GameObject.Find("USER INTERFACE").GetComponent<nwGUI>();
+	static Transform Char => GameObject.Find("CHARACTER_SYSTEM").transform;
+	static GameObject Find(string name) => Engine.objects.First(g => g.name == name && !g.destroyed);
+	static string S(float f) => f.ToString(CultureInfo.InvariantCulture);
+
+	/// <summary>Loads a level as the menu leaves it (galaxy, its level list, award thresholds) and lets the
+	/// character land.</summary>
+	static void Play(string level, string galaxy = "Hello World")
+	{
+		Game.Start("LVL_" + level);
+		PlayerPrefs.SetString("currentGalaxy", galaxy);
+		PlayerPrefs.SetString("galaxy_history", string.Join("&", Scenes.Galaxies.First(g => g.name == galaxy).levels.Select(l => "LVL_" + l)));
+		for (int i = 0; i < 3; i++) PlayerPrefs.SetInt("award" + i, 30 + 15 * i);
+		Game.Do("wait", "3");
+	}
+
+	static void Keys(string keys)
+	{
+		foreach (char k in keys) { Game.Do("key", k.ToString()); Game.Do("wait", "0.5"); }
+	}
+
+	static void Tap(Vector3 world)
+	{
+		Vector3 s = Camera.main.WorldToScreenPoint(world);
+		Game.Do("tap", S(s.x), S(s.y));
+		Game.Do("wait", "0.5");
+	}
+
+	static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.15f)
+	{
+		expected.y = actual.y = 0;
+		Assert.True(Vector3.Distance(expected, actual) < tolerance, "expected " + expected + ", was " + actual);
+	}
+
+	/// <summary>Runs frames until the condition holds, at most the given seconds.</summary>
+	static bool Until(System.Func<bool> done, float seconds = 5f)
+	{
+		for (float t = 0; t < seconds && !done(); t += 1f / 30f) Engine.Step(1f / 30f);
+		return done();
+	}
+
+	static void NoErrors() => Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
+
 	[Fact]
 	public void EveryLevelLoadsAndRunsWithoutErrors()
 	{
 		foreach (var g in Scenes.Galaxies)
 			foreach (string l in g.levels)
 			{
-				Game.Start("LVL_" + l);
-				Game.Do("wait", "4");
+				Play(l, g.name);
+				Game.Do("wait", "2");
 				Assert.True(Engine.errors.Count == 0, l + ": " + string.Join("\n", Engine.errors));
+				Assert.True(Char.position.y > 0.3f && Char.position.y < 0.5f, l + " " + Char.position);
 			}
+	}
+
+	[Fact]
+	public void MovesOneCellPerTapArrowOrKeyAndAWallStops()
+	{
+		Play("S_01");
+		Vector3 start = Char.position;
+		Keys("A");
+		Near(start + Vector3.right, Char.position);
+		Keys("D");
+		Near(start, Char.position);
+		Tap(start + Vector3.forward - Vector3.up * 0.4f);
+		Near(start + Vector3.forward, Char.position);
+		Game.Do("send", "USER INTERFACE", "moveTR2");
+		Game.Do("wait", "0.5");
+		Near(start, Char.position);
+		Game.Do("tap", "40", "700");
+		Game.Do("wait", "0.5");
+		Near(start + Vector3.right, Char.position);
+		Game.Do("send", "USER INTERFACE", "moveTL");
+		Game.Do("wait", "0.5");
+		Near(start + Vector3.right, Char.position);
+		Game.Do("send", "USER INTERFACE", "arrowPressed");
+		Game.Do("send", "USER INTERFACE", "moveBR");
+		Game.Do("wait", "0.5");
+		Near(start, Char.position);
+		Keys("DD");
+		Near(start + Vector3.left, Char.position);
+		Assert.Equal(8, Main.stepsTaken);
+		NoErrors();
+	}
+
+	/// <summary>Swipes in screen pixels from the character's screen position.</summary>
+	static void Swipe(float x1, float y1, float x2, float y2)
+	{
+		Vector3 c = Camera.main.WorldToScreenPoint(Char.position);
+		Game.Do("drag", S(c.x + x1), S(c.y + y1), S(c.x + x2), S(c.y + y2));
+	}
+
+	[Fact]
+	public void SwipesTurnAndTiltTheLevelInBothRotationSystems()
+	{
+		foreach (bool old in new[] { true, false })
+		{
+			Play("S_01");
+			Transform dummy = Main._rotateDummy.transform, level = Main.levelContainer.transform;
+			if (!old) Game.Do("send", "ROT TOGGLE", "inputRot");
+			Assert.Equal(old, Main.OLD_ROTATION_SYSTEM);
+			Assert.Equal(old ? 1 : 0, PlayerPrefs.GetInt("ROT", -1));
+			if (!old) Assert.Contains("SWIPE", GameObject.Find("ROT TIP").GetComponent<UILabel>().text);
+			Swipe(-300, -200, 300, -200);
+			UIWidget[] arrows = GameObject.Find("ROTATION ARROWS").GetComponent<rotationHighlighter>().arrows;
+			Assert.True(arrows[5].color.r < arrows[4].color.r - 0.2f, arrows[5].color + " " + arrows[4].color);
+			Game.Do("wait", "1");
+			Assert.Equal(270f, dummy.eulerAngles.y, 1);
+			Assert.True(Quaternion.Angle(level.rotation, dummy.rotation) < 1f);
+			Quaternion turned = dummy.rotation;
+			Swipe(200, 150, 200, -250);
+			Game.Do("wait", "1");
+			Assert.Equal(90f, Quaternion.Angle(turned, dummy.rotation), 1);
+			Assert.Equal(0f, (dummy.rotation * Quaternion.Inverse(turned) * Vector3.forward - Vector3.forward).magnitude, 2);
+			Assert.True(Quaternion.Angle(level.rotation, dummy.rotation) < 1f);
+			NoErrors();
+		}
+	}
+
+	[Fact]
+	public void WalkingOntoAStarCollectsItFillsTheHudAndOpensThePortal()
+	{
+		Play("S_01");
+		nwLevelEnd end = Find("LEVEL_END").GetComponent<nwLevelEnd>();
+		Assert.False(end.collider.enabled);
+		Keys("AA");
+		Assert.Equal(1, Main.starsCollected);
+		nwCollectable star = Main.lastStar;
+		Near(star.transform.position, Char.position);
+		Assert.Equal(1, Main.starList.Count(s => s.Value));
+		Assert.True(Main.starList[star]);
+		Assert.Equal(1, star.audio.plays);
+		Assert.True(star.particlesCollect.gameObject.activeSelf && star.particlesAfter.gameObject.activeSelf);
+		Assert.False(star.collectMesh.renderer.enabled || star.collider.enabled);
+		Assert.True(Until(() => GameObject.Find("STAR1") != null, 1.1f));
+		Assert.Equal("LevelEnd_StarFill", GameObject.Find("STAR1").GetComponent<UISprite>().spriteName);
+		Assert.Null(GameObject.Find("STAR2"));
+		Assert.NotNull(GameObject.Find("STAR GLOW1"));
+		Assert.True(end.collider.enabled && end.initiated);
+		Assert.Same(end.blueTexture, end.cubeRend.material.mainTexture);
+		Assert.True(GameObject.Find("lvlEndLight").GetComponent<Light>().intensity > 0f);
+		Assert.Equal("portalStartAnim", end.animation.Playing.Single());
+		Game.Do("wait", "2");
+		Assert.Null(GameObject.Find("STAR GLOW1"));
+		Assert.Null(GameObject.Find("lvlEndLight"));
+		NoErrors();
+	}
+
+	[Fact]
+	public void AStarIsNotTakenWhileTheLevelTurns()
+	{
+		Play("S_01");
+		GameObject star = Find("star");
+		Collider her = Char.GetComponent<CharacterController>();
+		foreach (bool turning in new[] { true, false })
+		{
+			Main.beingRotated = Main.isRotating = turning;
+			Engine.Broadcast(star, "OnTriggerEnter", her);
+			Assert.Equal(turning ? 0 : 1, Main.starsCollected);
+		}
 	}
 }
