@@ -171,4 +171,64 @@ public class LevelTests
 			Assert.Equal(turning ? 0 : 1, Main.starsCollected);
 		}
 	}
+
+	[Fact]
+	public void AFallCostsAStarAndReturnsHerAboveTheLastStar()
+	{
+		Play("S_01");
+		Keys("AADS");
+		Assert.Equal(1, Main.starsCollectedMax);
+		Assert.True(Until(() => Main.falls == 1));
+		Assert.Equal(0, Main.starsCollected);
+		Game.Do("wait", "2");
+		Near(Main.lastStar.transform.position, Char.position);
+		Assert.True(Char.position.y > 0.3f && Char.position.y < 0.5f);
+		Assert.True(Main.starList[Main.lastStar]);
+		nwLevelEnd end = Find("LEVEL_END").GetComponent<nwLevelEnd>();
+		Assert.Same(end.redTexture, end.cubeRend.material.mainTexture);
+		NoErrors();
+	}
+
+	[Fact]
+	public void FallingThroughTheDarwinTriggerWithAStarReportsDarwin()
+	{
+		Play("S_04");
+		Keys("SD");
+		Assert.True(Until(() => Main.falls == 1));
+		Game.Do("wait", "1");
+		Assert.Contains("YOUR_ACHIEVEMENT_ID_DARWIN", PlayerPrefs.GetString("achieved", ""));
+		Assert.Equal("darwin", GameObject.Find("ACH TITLE").GetComponent<UILabel>().text);
+		NoErrors();
+	}
+
+	[Fact]
+	public void RespawnRules()
+	{
+		Play("S_01");
+		Vector3 start = Char.position;
+		Keys("AA");
+		Vector3 star = Main.lastStar.transform.position;
+		foreach (Vector3 at in new[] { star, star, start })
+		{
+			Main.respawn();
+			Game.Do("wait", "0.5");
+			Near(at, Char.position);
+		}
+		Assert.Equal(3, Main.falls);
+		Assert.Equal(1, Main.starList.Count(s => s.Value));
+		Play("C_00", "Core");
+		start = Char.position;
+		Keys("W");
+		Assert.Equal(1, Main.starsCollected);
+		Keys("W");
+		Assert.True(Until(() => Main.falls == 1));
+		Game.Do("wait", "0.5");
+		Near(start, Char.position);
+		Assert.Equal(0, Main.stepsTaken);
+		Assert.False(Main.starList.Single().Value);
+		Assert.True(Main.starList.Single().Key.collider.enabled);
+		Assert.True(Gui.blackFade.alpha > 0.5f && Gui.blackVisible);
+		Assert.Equal("cameraRES", Find("CAMERA").animation.Playing.Single());
+		NoErrors();
+	}
 }
