@@ -54,6 +54,15 @@ static partial class Scenes
 		static readonly string[] CharClips = "idle idle1 idle2 idle3 idle4 step1 step2 run jump_spring jump_start jump_fall portal fall fall2 level_end intro dance1 dance2 dance3 fallWin fallWin2 fallWin3".Split(' ');
 		static readonly string[] Achievements = "darwin animal bang heisenberg boson bridge lightyear horizon singularity velocity traveller walker nucleo one infinity".Split(' ');
 
+		// A new object sits at its parent's origin (Scenes.Obj keeps the world position, as Unity does).
+		static GameObject Obj(string name, Transform p, params Type[] t)
+		{
+			GameObject go = Scenes.Obj(name, p, t);
+			go.transform.localPosition = Vector3.zero;
+			return go;
+		}
+		static T Add<T>(string name, Transform p = null) where T : Component => Obj(name, p, typeof(T)).GetComponent<T>();
+
 		internal static Material Mat(string name, string shader = "Diffuse") => new Material(name) { shader = Shader.Find(shader) };
 		internal static GameObject Rend(GameObject go, Material m)
 		{
@@ -118,6 +127,7 @@ static partial class Scenes
 			GameObject qub = Obj("qub_character", fbx.transform, typeof(SkinnedMeshRenderer));
 			qub.renderer.sharedMaterials = new[] { Mat("qub_body"), Mat("qub_face") };
 			At(Obj("Antenna_E", At(Obj("Antenna1", qub.transform), new Vector3(0, 0.85f, 0)).transform), new Vector3(0, 0.2f, 0));
+			foreach (Component t in cs.GetComponentsInChildren(typeof(Transform))) t.gameObject.layer = 8;
 
 			gui = BuildInterface();
 			main.USER_INTERFACE = gui;

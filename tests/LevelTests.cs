@@ -231,4 +231,97 @@ public class LevelTests
 		Assert.Equal("cameraRES", Find("CAMERA").animation.Playing.Single());
 		NoErrors();
 	}
+
+	[Fact]
+	public void ASwitchTogglesWhenSteppedOnAndARespawnRestoresItsSavedState()
+	{
+		Play("S_04");
+		nwSwitch sw = Find("switch").GetComponent<nwSwitch>();
+		Transform gate = Engine.objects.First(g => g.name == "block" && g.transform.localPosition.y < -1f).transform;
+		float y = gate.localPosition.y;
+		Keys("D");
+		Game.Do("wait", "1");
+		Assert.True(sw.switchState);
+		Assert.Equal(Color.green, sw.switchBtn.renderer.material.GetColor("_Color"));
+		Assert.True(sw.switchBtn.transform.localPosition.y < -0.3f);
+		Assert.Equal(1, sw.switchBtn.audio.plays);
+		Assert.Equal(y + 1f, gate.localPosition.y, 1);
+		Keys("DA");
+		Game.Do("wait", "0.5");
+		Assert.False(sw.switchState);
+		Keys("S");
+		Assert.True(Until(() => Main.falls == 1));
+		Game.Do("wait", "1");
+		Assert.True(sw.switchState);
+		Near(Main.lastStar.transform.position, Char.position);
+		NoErrors();
+	}
+
+	[Fact]
+	public void UnderACeilingTheAntennaBendsAndAPortalTeleportsHerWithItsFacing()
+	{
+		Play("S_04");
+		nwAntennaCollider antenna = GameObject.Find("Antenna_E").GetComponent<nwAntennaCollider>();
+		Keys("W");
+		Game.Do("wait", "0.5");
+		Assert.True(antenna.isUnder && Main.charScript.isUnder);
+		Assert.Equal(290f, GameObject.Find("Antenna1").transform.localEulerAngles.y, 0);
+		Keys("W");
+		Transform exit = Find("portal_exit").transform;
+		Assert.True(Until(() => Vector3.Distance(exit.position, Char.position) < 3f));
+		Game.Do("wait", "3");
+		Near(exit.position, Char.position);
+		Assert.Equal(90f, Main._rotateDummy.transform.eulerAngles.y, 1);
+		Assert.False(antenna.isUnder);
+		Assert.Equal(1, Find("portal").transform.GetChild(0).audio.plays);
+		NoErrors();
+	}
+
+	[Fact]
+	public void ASpringboardThrowsHerUp()
+	{
+		Play("S_04");
+		Keys("A");
+		Game.Do("key", "A");
+		Assert.True(Until(() => Char.position.y > 3f, 2f));
+		Assert.Equal(1, Find("springboard").audio.plays);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AMovingPlatformGoesBackAndForthAndCarriesHer()
+	{
+		Play("S_04");
+		nwMovingPlatform platform = Find("platform").GetComponent<nwMovingPlatform>();
+		Vector3 home = platform.transform.position;
+		Assert.True(Until(() => platform.transform.position.z < home.z - 1.9f));
+		Keys("S");
+		Assert.True(Until(() => platform.newDir == -1 && platform.transform.position.z > home.z - 0.05f));
+		Game.Do("key", "S");
+		Assert.True(Until(() => Main.charScript.isAttached, 1f));
+		Assert.True(Until(() => platform.transform.position.z < home.z - 1.9f));
+		Near(platform.transform.position, Char.position, 0.3f);
+		Assert.Same(platform.transform, Char.parent.parent);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AHiddenObjectCountsAndReportsItsGalaxyAchievement()
+	{
+		Play("S_04");
+		for (int i = 2; i <= 4; i++) PlayerPrefs.SetInt("hello_world_H" + i, i == 4 ? 0 : 1);
+		Keys("AW");
+		Game.Do("wait", "0.5");
+		UILabel text = GameObject.Find("CUSTOM TEXT").GetComponent<UILabel>();
+		Assert.Equal("3/4 Hidden objects found!", text.text);
+		Assert.Equal(1, PlayerPrefs.GetInt("hello_world_H1"));
+		Assert.DoesNotContain("BANG", PlayerPrefs.GetString("achieved", ""));
+		Play("S_04");
+		for (int i = 2; i <= 4; i++) PlayerPrefs.SetInt("hello_world_H" + i, 1);
+		Keys("AW");
+		Game.Do("wait", "0.5");
+		Assert.Equal("4/4 Hidden objects found!", GameObject.Find("CUSTOM TEXT").GetComponent<UILabel>().text);
+		Assert.Contains("YOUR_ACHIEVEMENT_ID_BANG", PlayerPrefs.GetString("achieved", ""));
+		NoErrors();
+	}
 }
