@@ -11,13 +11,13 @@ using Theme = galaxyThemeManager.galaxyTheme;
 static partial class Scenes
 {
 	/// <summary>Level layouts, a top view: W walks up a line, A left along it. Cells: '.' nothing, '#' floor
-	/// block, '2' wall (two blocks), 'u' floor under a ceiling block, 'S' start, '*' star, 'E' level end,
+	/// block, '2' and '3' walls (two and three blocks), 'u' floor under a ceiling block, 'S' start, '*' star, 'E' level end,
 	/// 'w' switch (moves every 'g' gate up one), 'g' sunken gate, 'p' portal to 'q' (and back), 'b'
 	/// springboard, 'm' moving platform (two cells along -z), 'h' hidden object, 'd' hole over the darwin
 	/// trigger, 'c' crumbling block, 'L' lava block on the floor.</summary>
 	internal static readonly Dictionary<string, string[]> Layouts = new Dictionary<string, string[]>
 	{
-		["plain"] = new[] { "*#E#.", "##*#.", "*#S#2", "#.###", "#####" },
+		["plain"] = new[] { "*#E#.", "##*2.", "*#S#2", "#.###", "#####" },
 		["objects"] = new[] { "q..p...", "..hu..*", ".b#Sw*E", "...*d..", "...m...", ".......", ".....g." },
 		["core"] = new[] { "#*E#", "#SL#", "#c##" },
 	};
@@ -177,7 +177,7 @@ static partial class Scenes
 		void Cell(char k, Vector3 p, Material levelMat, GameObject cs)
 		{
 			Vector3 up = Vector3.up;
-			if ("#2uS*EwpqbhcL".IndexOf(k) >= 0)
+			if ("#23uS*EwpqbhcL".IndexOf(k) >= 0)
 			{
 				GameObject floor = Block(p - up * 0.5f, levelMat);
 				if (k == 'c') floor.tag = "Crumbling";
@@ -185,6 +185,7 @@ static partial class Scenes
 			GameObject go = null;
 			switch (k)
 			{
+				case '3': Block(p + up * 1.5f, levelMat); goto case '2';
 				case '2': go = Block(p + up * 0.5f, levelMat); break;
 				case 'u': go = Block(p + up * 1.5f, levelMat); break;
 				case 'g': go = Block(p - up * 1.5f, levelMat); break;

@@ -324,4 +324,171 @@ public class LevelTests
 		Assert.Contains("YOUR_ACHIEVEMENT_ID_BANG", PlayerPrefs.GetString("achieved", ""));
 		NoErrors();
 	}
+
+	[Fact]
+	public void EnteringTheOpenPortalWithStarsWinsSavesAndGoesOn()
+	{
+		Play("S_01");
+		PlayGamesPlatform games = PlayGamesPlatform.Activate();
+		Social.localUser.Authenticate(null);
+		Keys("AAWWDSDW");
+		Assert.Equal(3, Main.starsCollected);
+		Assert.True(Until(() => Main.LEVEL_FINISHED, 3f));
+		Assert.True(Main.charScript.inFinish);
+		Assert.Equal("level_end", Main.charScript.charAnimations.Playing.First());
+		Assert.True(GameObject.Find("WHITE FADE") != null);
+		Assert.True(Until(() => GameObject.Find("WIN UI") != null, 3f));
+		Assert.Null(GameObject.Find("GAME UI"));
+		Assert.False(Main.levelContainer.activeSelf);
+		Game.Do("send", "USER INTERFACE", "nextLevel");
+		Assert.True(Until(() => Gui.levelSeqDone, 3f));
+		Assert.Equal("Perfect!", GameObject.Find("PRAISE").GetComponent<UILabel>().text);
+		Assert.Contains("Finished under", GameObject.Find("TIME WIN LABEL").GetComponent<UILabel>().text);
+		Assert.True(Enumerable.Range(1, 3).All(i => GameObject.Find("WIN STAR" + i) != null && GameObject.Find("END STAR" + i).GetComponent<UISprite>().spriteName == "LevelEnd_StarFill"));
+		Assert.Equal(3, PlayerPrefs.GetInt("LVL_S_01_stars"));
+		int time = PlayerPrefs.GetInt("LVL_S_01_time", -1);
+		Assert.InRange(time, 1, 10);
+		Assert.Equal(time, PlayerPrefs.GetInt("LVL_S_01_medal"));
+		Assert.Equal("3", PlayerPrefs.GetString("win_history", ""));
+		Assert.Equal(1, PlayerPrefs.GetInt("wintime_history"));
+		Assert.Equal("LEADERBOARD_ID_HELLO", games.scores.Single().board);
+		Assert.True(Until(() => GameObject.Find("timeMedal") != null, 2f));
+		Game.Do("send", "USER INTERFACE", "nextLevel");
+		Game.Do("wait", "0.5");
+		Assert.Equal("LVL_S_02", Application.loadedLevelName);
+		NoErrors();
+	}
+
+	[Fact]
+	public void WithNoStarThePortalShowsItsTip()
+	{
+		Play("S_01");
+		Keys("AADS");
+		Assert.True(Until(() => Main.falls == 1));
+		Game.Do("wait", "2");
+		Assert.Null(GameObject.Find("PORTAL TIP"));
+		Keys("WDWD");
+		Game.Do("wait", "2");
+		Assert.Equal(0, Main.starsCollected);
+		Assert.False(Main.LEVEL_FINISHED);
+		Assert.NotNull(GameObject.Find("PORTAL TIP"));
+		NoErrors();
+	}
+
+	/// <summary>Issue 3: GAMEMANAGER at work through nwGUI after a win; keys N and B.</summary>
+	[Fact]
+	public void AfterAWinNextLoadsTheFollowingLevelAndRetryReloadsThisOne()
+	{
+		Play("S_01");
+		Keys("N");
+		Assert.Equal(1, Main.starsCollected);
+		Assert.True(Until(() => Gui.levelSeqDone, 8f));
+		Game.Do("send", "USER INTERFACE", "nextLevel");
+		Game.Do("wait", "0.5");
+		Assert.Equal("LVL_S_02", Application.loadedLevelName);
+		Assert.Equal("LVL_S_01", PlayerPrefs.GetString("previousLevel", ""));
+		Game.Do("wait", "3");
+		Keys("N");
+		Assert.True(Until(() => Gui.levelSeqDone, 8f));
+		Game.Do("send", "USER INTERFACE", "reload");
+		Game.Do("wait", "0.5");
+		Assert.Equal("LVL_S_02", Application.loadedLevelName);
+		Assert.False(Main.LEVEL_FINISHED);
+		Game.Do("wait", "3");
+		Keys("B");
+		Assert.Equal("LVL_S_01", Application.loadedLevelName);
+		NoErrors();
+	}
+
+	[Fact]
+	public void OnTheCoreThemeLavaRefusesAStepAndATiltIntoItCrumblesHer()
+	{
+		Play("C_00", "Core");
+		Vector3 start = Char.position;
+		Keys("D");
+		Near(start, Char.position);
+		Assert.Equal(0, Main.stepsTaken);
+		Swipe(200, 150, 200, -250);
+		Assert.True(Until(() => GameObject.Find("DUST_PREFAB") != null, 2f));
+		Assert.False(Main.charScript.characterMesh.renderer.enabled);
+		Assert.True(Until(() => Main.falls == 1, 3f));
+		Game.Do("wait", "1");
+		Assert.True(Main.charScript.characterMesh.renderer.enabled);
+		Near(start, Char.position);
+		NoErrors();
+	}
+
+	[Fact]
+	public void PauseNearlyStopsTimeAndItsTogglesKeepTheirPrefsBetweenLevels()
+	{
+		Play("S_01");
+		Game.Do("key", "Escape");
+		Game.Do("wait", "0.5");
+		Assert.True(Main.PAUSE);
+		Assert.Equal(0.01f, Time.timeScale);
+		Assert.Equal("LEVEL: Hello_1", GameObject.Find("LEVEL NAME").GetComponent<UILabel>().text);
+		Game.Do("send", "USER INTERFACE", "toggleCTRL");
+		Game.Do("send", "USER INTERFACE", "toggleMusic");
+		Assert.Equal(1, PlayerPrefs.GetInt("controls"));
+		Assert.Equal(1, PlayerPrefs.GetInt("soundOn"));
+		Game.Do("send", "USER INTERFACE", "pauseMenu");
+		Game.Do("wait", "1.5");
+		Assert.False(Main.PAUSE);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Null(GameObject.Find("PAUSE MENU"));
+		Game.Do("key", "Escape");
+		Game.Do("wait", "0.5");
+		Game.Do("key", "Escape");
+		Assert.Equal("MAIN", Application.loadedLevelName);
+		Time.timeScale = 1f;
+		Application.LoadLevel("LVL_S_02");
+		Game.Do("wait", "3.4");
+		Assert.NotNull(GameObject.Find("DPAD UI"));
+		Assert.Null(GameObject.Find("PHONE UI"));
+		Assert.False(Gui.music.isPlaying);
+		Game.Do("key", "Escape");
+		Game.Do("wait", "0.5");
+		Assert.Equal("b", GameObject.Find("CONTROLS").GetComponent<UILabel>().text);
+		Assert.Equal("Btn_Music_OnOff", GameObject.Find("MUSIC BUTTON").GetComponent<UISprite>().spriteName);
+		Game.Do("send", "USER INTERFACE", "toggleMusic");
+		Assert.Equal(0f, AudioListener.volume);
+		Game.Do("send", "USER INTERFACE", "toggleCTRL");
+		Assert.Null(GameObject.Find("DPAD UI") ?? GameObject.Find("PHONE UI"));
+		Game.Do("press", "LEVELS BUTTON");
+		Assert.Equal("MAIN", Application.loadedLevelName);
+		Assert.Equal(2, PlayerPrefs.GetInt("menu"));
+		AudioListener.volume = 1f;
+		NoErrors();
+	}
+
+	[Fact]
+	public void TheHudShowsTimeAndFadesAndTheGalaxyThemeIsApplied()
+	{
+		Play("S_01");
+		Assert.Null(GameObject.Find("BLACK FADE"));
+		Assert.Equal(new Color(0.2f, 0.3f, 0.5f).ToString(), RenderSettings.ambientLight.ToString());
+		Assert.Equal(new Color(1, 0, 0, 0).ToString(), (Gui.ingameTimer.color * new Color(1, 1, 1, 0)).ToString());
+		Assert.Equal("body0", Main.charScript.characterMesh.renderer.sharedMaterials[0].name);
+		Assert.Same(Main.LEVEL_MATERIAL, Find("block").renderer.sharedMaterial);
+		Assert.True(Find("GALAXY WIN HELLOWORLD").activeSelf);
+		Vector2 scroll = Main.LEVEL_MATERIAL.GetTextureOffset("_AnimTex");
+		Game.Do("wait", "2");
+		Assert.Equal("00:01", Gui.ingameTimer.text);
+		Assert.True(Main.LEVEL_MATERIAL.GetTextureOffset("_AnimTex").x > scroll.x + 0.3f);
+		Keys("S");
+		Game.Do("wait", "1");
+		Assert.False(Main.characterOccluded);
+		Keys("W");
+		Game.Do("wait", "1");
+		Assert.True(Main.characterOccluded);
+		Assert.True(Main.LEVEL_MATERIAL.GetFloat("_Alpha") > 0.5f);
+		Keys("N");
+		Assert.NotNull(GameObject.Find("WHITE FADE"));
+		Play("C_00", "Core");
+		Assert.Equal(new Color(0.6f, 0.3f, 0.5f).ToString(), RenderSettings.ambientLight.ToString());
+		scroll = Main.LEVEL_MATERIAL.GetTextureOffset("_AnimTex");
+		Game.Do("wait", "1");
+		Assert.True(Main.LEVEL_MATERIAL.GetTextureOffset("_AnimTex").y > scroll.y + 0.04f);
+		NoErrors();
+	}
 }
