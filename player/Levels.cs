@@ -11,18 +11,18 @@ using Theme = galaxyThemeManager.galaxyTheme;
 static partial class Scenes
 {
 	/// <summary>Level layouts, a top view: W walks up a line, A left along it. Cells: '.' nothing, '#' floor
-	/// block, '2' and '3' walls (two and three blocks), 'u' floor under a ceiling block, 'S' start, '*' star, 'E' level end,
-	/// 'w' switch (moves every 'g' gate up one), 'g' sunken gate, 'p' portal to 'q' (and back), 'b'
-	/// springboard, 'm' moving platform (two cells along -z), 'h' hidden object, 'd' hole over the darwin
-	/// trigger, 'c' crumbling block, 'L' lava block on the floor.</summary>
-	internal static readonly Dictionary<string, string[]> Layouts = new Dictionary<string, string[]>
+	/// block, '2' and '3' walls (two and three blocks high), 'u' floor under a ceiling block, 'S' start,
+	/// '*' star, 'E' level end, 'w' switch (moves every 'g' gate up one), 'g' sunken gate, 'p' portal to
+	/// 'q' (and back), 'b' springboard, 'm' moving platform (two cells along -z), 'h' hidden object, 'd'
+	/// hole over the darwin trigger, 'c' crumbling block, 'L' lava block on the floor.</summary>
+	internal static readonly Dictionary<string, string[]> LevelLayouts = new Dictionary<string, string[]>
 	{
 		["plain"] = new[] { "*#E#.", "##*2.", "*#S#2", "#.###", "#####" },
 		["objects"] = new[] { "q..p...", "..hu..*", ".b#Sw*E", "...*d..", "...m...", ".......", ".....g." },
 		["core"] = new[] { "#*E#", "#SL#", "#c##" },
 	};
 
-	internal static string LayoutOf(string level) => level == "S_04" ? "objects" : level.StartsWith("C_") ? "core" : "plain";
+	internal static string LevelLayoutOf(string level) => level == "S_04" ? "objects" : level.StartsWith("C_") ? "core" : "plain";
 
 	static partial void RegisterLevels()
 	{
@@ -39,7 +39,7 @@ static partial class Scenes
 	}
 
 	/// <summary>Builds a level scene from its layout (by default the level's own).</summary>
-	internal static Level BuildLevel(string levelName, Theme theme, string[] layout = null) => new Level(theme, layout ?? Layouts[LayoutOf(levelName)]);
+	internal static Level BuildLevel(string levelName, Theme theme, string[] layout = null) => new Level(theme, layout ?? LevelLayouts[LevelLayoutOf(levelName)]);
 
 	/// <summary>A built level and its key objects, for the parts that build on it.</summary>
 	internal sealed class Level
@@ -279,7 +279,6 @@ static partial class Scenes
 			GameObject ui = At(Obj("USER INTERFACE", null, typeof(nwGUI)), new Vector3(0, 500, 0));
 			Transform u = ui.transform;
 			nwGUI gui = ui.GetComponent<nwGUI>();
-			gui.badStar = new AudioClip("badStar", 0.5f);
 			gui.awardTextSound = new[] { new AudioClip("award1", 1f), new AudioClip("award2", 1f), new AudioClip("award3", 1f) };
 			gui.music = Sound(Obj("MUSIC", u), "music");
 			gui.music.clip = new AudioClip("music", 120f);

@@ -59,9 +59,11 @@ public class LevelTests
 			foreach (string l in g.levels)
 			{
 				Play(l, g.name);
-				Game.Do("wait", "2");
+				Keys("A");
 				Assert.True(Engine.errors.Count == 0, l + ": " + string.Join("\n", Engine.errors));
 				Assert.True(Char.position.y > 0.3f && Char.position.y < 0.5f, l + " " + Char.position);
+				Assert.Equal(1, Main.stepsTaken);
+				Assert.Equal(g.theme == galaxyThemeManager.galaxyTheme.TRON, GameObject.Find("WALK INDICATOR") != null);
 			}
 	}
 
