@@ -11,7 +11,7 @@ using Theme = galaxyThemeManager.galaxyTheme;
 static partial class Scenes
 {
 	/// <summary>Level layouts, a top view: W walks up a line, A left along it. Cells: '.' nothing, '#' floor
-	/// block, '2' and '3' walls (two and three blocks high), 'u' floor under a ceiling block, 'S' start,
+	/// block, '2' wall (two blocks high), 'u' floor under a ceiling block, 'S' start,
 	/// '*' star, 'E' level end, 'w' switch (moves every 'g' gate up one), 'g' sunken gate, 'p' portal to
 	/// 'q' (and back), 'b' springboard, 'm' moving platform (two cells along -z), 'h' hidden object, 'd'
 	/// hole over the darwin trigger, 'c' crumbling block, 'L' lava block on the floor.</summary>
@@ -163,11 +163,10 @@ static partial class Scenes
 
 		List<GameObject> Of(char k) => cells.TryGetValue(k, out List<GameObject> l) ? l : new List<GameObject>();
 
-		GameObject Put(char k, GameObject go)
+		void Put(char k, GameObject go)
 		{
 			if (!cells.ContainsKey(k)) cells[k] = new List<GameObject>();
 			cells[k].Add(go);
-			return go;
 		}
 
 		GameObject Block(Vector3 p, Material m) => Rend(At(Obj("block", levelMain.transform, typeof(BoxCollider)), p), m);
@@ -177,7 +176,7 @@ static partial class Scenes
 		void Cell(char k, Vector3 p, Material levelMat, GameObject cs)
 		{
 			Vector3 up = Vector3.up;
-			if ("#23uS*EwpqbhcL".IndexOf(k) >= 0)
+			if ("#2uS*EwpqbhcL".IndexOf(k) >= 0)
 			{
 				GameObject floor = Block(p - up * 0.5f, levelMat);
 				if (k == 'c') floor.tag = "Crumbling";
@@ -185,7 +184,6 @@ static partial class Scenes
 			GameObject go = null;
 			switch (k)
 			{
-				case '3': Block(p + up * 1.5f, levelMat); goto case '2';
 				case '2': go = Block(p + up * 0.5f, levelMat); break;
 				case 'u': go = Block(p + up * 1.5f, levelMat); break;
 				case 'g': go = Block(p - up * 1.5f, levelMat); break;
@@ -314,7 +312,6 @@ static partial class Scenes
 			rot.icon_ss = Tex();
 			rot.icon_sw = Tex();
 
-			gui.tipText = Add<UILabel>("TIP TEXT", u);
 			gui.portalTip = Tween<TweenAlpha>("PORTAL TIP", u, typeof(UILabel));
 			gui.portalTip.from = 1f;
 			gui.portalTip.to = 0f;
@@ -332,6 +329,7 @@ static partial class Scenes
 			Transform pm = gui.pausePanel.transform;
 			gui.pauseText = Add<UILabel>("PAUSE TEXT", pm);
 			gui.pauseText.text = "PAUSE";
+			gui.tipText = Add<UILabel>("TIP TEXT", pm);
 			var sceneName = Add<nwSceneName>("LEVEL NAME", pm);
 			sceneName.myLabel = sceneName.gameObject.AddComponent<UILabel>();
 			gui.ctrlCFG_Pause = Add<UILabel>("CONTROLS", pm);
