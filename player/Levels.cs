@@ -11,18 +11,18 @@ using Theme = galaxyThemeManager.galaxyTheme;
 static partial class Scenes
 {
 	/// <summary>Level layouts, a top view: W walks up a line, A left along it. Cells: '.' nothing, '#' floor
-	/// block, '2' wall (two blocks), 'u' floor under a ceiling block, 'S' start, '*' star, 'E' level end,
-	/// 'w' switch (moves every 'g' gate up one), 'g' sunken gate, 'p' portal to 'q' (and back), 'b'
-	/// springboard, 'm' moving platform (two cells along -z), 'h' hidden object, 'd' hole over the darwin
-	/// trigger, 'c' crumbling block, 'L' lava block on the floor.</summary>
-	internal static readonly Dictionary<string, string[]> Layouts = new Dictionary<string, string[]>
+	/// block, '2' wall (two blocks high), 'u' floor under a ceiling block, 'S' start,
+	/// '*' star, 'E' level end, 'w' switch (moves every 'g' gate up one), 'g' sunken gate, 'p' portal to
+	/// 'q' (and back), 'b' springboard, 'm' moving platform (two cells along -z), 'h' hidden object, 'd'
+	/// hole over the darwin trigger, 'c' crumbling block, 'L' lava block on the floor.</summary>
+	internal static readonly Dictionary<string, string[]> LevelLayouts = new Dictionary<string, string[]>
 	{
-		["plain"] = new[] { "*#E#.", "##*#.", "*#S#2", "#.###", "#####" },
+		["plain"] = new[] { "*#E#.", "##*2.", "*#S#2", "#.###", "#####" },
 		["objects"] = new[] { "q..p...", "..hu..*", ".b#Sw*E", "...*d..", "...m...", ".......", ".....g." },
 		["core"] = new[] { "#*E#", "#SL#", "#c##" },
 	};
 
-	internal static string LayoutOf(string level) => level == "S_04" ? "objects" : level.StartsWith("C_") ? "core" : "plain";
+	internal static string LevelLayoutOf(string level) => level == "S_04" ? "objects" : level.StartsWith("C_") ? "core" : "plain";
 
 	static partial void RegisterLevels()
 	{
@@ -39,7 +39,7 @@ static partial class Scenes
 	}
 
 	/// <summary>Builds a level scene from its layout (by default the level's own).</summary>
-	internal static Level BuildLevel(string levelName, Theme theme, string[] layout = null) => new Level(theme, layout ?? Layouts[LayoutOf(levelName)]);
+	internal static Level BuildLevel(string levelName, Theme theme, string[] layout = null) => new Level(theme, layout ?? LevelLayouts[LevelLayoutOf(levelName)]);
 
 	/// <summary>A built level and its key objects, for the parts that build on it.</summary>
 	internal sealed class Level
@@ -53,6 +53,15 @@ static partial class Scenes
 
 		static readonly string[] CharClips = "idle idle1 idle2 idle3 idle4 step1 step2 run jump_spring jump_start jump_fall portal fall fall2 level_end intro dance1 dance2 dance3 fallWin fallWin2 fallWin3".Split(' ');
 		static readonly string[] Achievements = "darwin animal bang heisenberg boson bridge lightyear horizon singularity velocity traveller walker nucleo one infinity".Split(' ');
+
+		// A new object sits at its parent's origin (Scenes.Obj keeps the world position, as Unity does).
+		static GameObject Obj(string name, Transform p, params Type[] t)
+		{
+			GameObject go = Scenes.Obj(name, p, t);
+			go.transform.localPosition = Vector3.zero;
+			return go;
+		}
+		static T Add<T>(string name, Transform p = null) where T : Component => Obj(name, p, typeof(T)).GetComponent<T>();
 
 		internal static Material Mat(string name, string shader = "Diffuse") => new Material(name) { shader = Shader.Find(shader) };
 		internal static GameObject Rend(GameObject go, Material m)
@@ -118,6 +127,7 @@ static partial class Scenes
 			GameObject qub = Obj("qub_character", fbx.transform, typeof(SkinnedMeshRenderer));
 			qub.renderer.sharedMaterials = new[] { Mat("qub_body"), Mat("qub_face") };
 			At(Obj("Antenna_E", At(Obj("Antenna1", qub.transform), new Vector3(0, 0.85f, 0)).transform), new Vector3(0, 0.2f, 0));
+			foreach (Component t in cs.GetComponentsInChildren(typeof(Transform))) t.gameObject.layer = 8;
 
 			gui = BuildInterface();
 			main.USER_INTERFACE = gui;
@@ -153,11 +163,10 @@ static partial class Scenes
 
 		List<GameObject> Of(char k) => cells.TryGetValue(k, out List<GameObject> l) ? l : new List<GameObject>();
 
-		GameObject Put(char k, GameObject go)
+		void Put(char k, GameObject go)
 		{
 			if (!cells.ContainsKey(k)) cells[k] = new List<GameObject>();
 			cells[k].Add(go);
-			return go;
 		}
 
 		GameObject Block(Vector3 p, Material m) => Rend(At(Obj("block", levelMain.transform, typeof(BoxCollider)), p), m);
@@ -268,7 +277,6 @@ static partial class Scenes
 			GameObject ui = At(Obj("USER INTERFACE", null, typeof(nwGUI)), new Vector3(0, 500, 0));
 			Transform u = ui.transform;
 			nwGUI gui = ui.GetComponent<nwGUI>();
-			gui.badStar = new AudioClip("badStar", 0.5f);
 			gui.awardTextSound = new[] { new AudioClip("award1", 1f), new AudioClip("award2", 1f), new AudioClip("award3", 1f) };
 			gui.music = Sound(Obj("MUSIC", u), "music");
 			gui.music.clip = new AudioClip("music", 120f);
@@ -304,7 +312,6 @@ static partial class Scenes
 			rot.icon_ss = Tex();
 			rot.icon_sw = Tex();
 
-			gui.tipText = Add<UILabel>("TIP TEXT", u);
 			gui.portalTip = Tween<TweenAlpha>("PORTAL TIP", u, typeof(UILabel));
 			gui.portalTip.from = 1f;
 			gui.portalTip.to = 0f;
@@ -322,6 +329,7 @@ static partial class Scenes
 			Transform pm = gui.pausePanel.transform;
 			gui.pauseText = Add<UILabel>("PAUSE TEXT", pm);
 			gui.pauseText.text = "PAUSE";
+			gui.tipText = Add<UILabel>("TIP TEXT", pm);
 			var sceneName = Add<nwSceneName>("LEVEL NAME", pm);
 			sceneName.myLabel = sceneName.gameObject.AddComponent<UILabel>();
 			gui.ctrlCFG_Pause = Add<UILabel>("CONTROLS", pm);
