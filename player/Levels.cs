@@ -52,7 +52,7 @@ static partial class Scenes
 		internal readonly Dictionary<char, List<GameObject>> cells = new Dictionary<char, List<GameObject>>();
 
 		static readonly string[] CharClips = "idle idle1 idle2 idle3 idle4 step1 step2 run jump_spring jump_start jump_fall portal fall fall2 level_end intro dance1 dance2 dance3 fallWin fallWin2 fallWin3".Split(' ');
-		static readonly string[] Achievements = "darwin animal bang heisenberg boson bridge lightyear horizon singularity velocity traveller walker nucleo one infinity".Split(' ');
+		internal static readonly string[] Achievements = "darwin animal bang heisenberg boson bridge lightyear horizon singularity velocity traveller walker nucleo one infinity spacecadet redshift qgrav mverse voyager operator super hyper jackpot".Split(' ');
 
 		// A new object sits at its parent's origin (Scenes.Obj keeps the world position, as Unity does).
 		static GameObject Obj(string name, Transform p, params Type[] t)
@@ -278,7 +278,7 @@ static partial class Scenes
 			Transform u = ui.transform;
 			nwGUI gui = ui.GetComponent<nwGUI>();
 			gui.awardTextSound = new[] { new AudioClip("award1", 1f), new AudioClip("award2", 1f), new AudioClip("award3", 1f) };
-			gui.music = Sound(Obj("MUSIC", u), "music");
+			gui.music = Sound(Obj("music", u), "music");
 			gui.music.clip = new AudioClip("music", 120f);
 
 			gui.gameUI = Add<UIPanel>("GAME UI", u);
@@ -321,7 +321,8 @@ static partial class Scenes
 			Off(gui.customText.gameObject);
 			gui.debugLabel = Add<UILabel>("DEBUG LABEL", u);
 			gui.walkIndicator = Off(Rend(Obj("WALK INDICATOR", u), Mat("walkIndicator")));
-			gui.rec = Off(Add<UISprite>("REC", u).gameObject).GetComponent<UISprite>();
+			var blink = Add<nwRecBlink>("REC", u);
+			gui.rec = blink.wd = Off(blink.gameObject).AddComponent<UISprite>();
 			gui.blackFade = Add<UIPanel>("BLACK FADE", u);
 			gui.whiteFade = Add<UIPanel>("WHITE FADE", u);
 
@@ -338,6 +339,7 @@ static partial class Scenes
 			gui.pauseTweener = Tween<TweenPosition>("PAUSE SLIDE", pm);
 			Add<goToMAIN_MENU>("MENU BUTTON", pm).menuActionType = goToMAIN_MENU.actionType.GALAXY_SELECTION;
 			Add<goToMAIN_MENU>("LEVELS BUTTON", pm).menuActionType = goToMAIN_MENU.actionType.LEVEL_SELECTION;
+			Add<everyPlayPauseMenu>("EVERYPLAY", pm).objList = new[] { Obj("REC BUTTON", pm, typeof(UISprite)) };
 
 			gui.winUI = Obj("WIN UI", u);
 			Transform w = gui.winUI.transform;
@@ -362,6 +364,31 @@ static partial class Scenes
 			gui.EP2_Buttons = Obj("EP BUTTONS", w);
 			gui.EveryPlayStep = Off(Obj("EP STEP", w));
 			Obj("EP STEP ANIM", gui.EveryPlayStep.transform);
+
+			var slot = Add<slotScript>("CASINO", w);
+			Transform c = slot.transform;
+			slot.nwUI = gui;
+			slot.reels = Enumerable.Range(1, 3).Select(i => Rend(Obj("REEL" + i, c), Mat("reel"))).ToArray();
+			slot.casinoParticles = Add<ParticleSystem>("CASINO FX", c);
+			slot.reelLoopSound = new AudioClip("reelLoop", 1f);
+			slot.reelStopSound = new AudioClip("reelStop", 0.2f);
+			slot.winSound = new AudioClip("jackpot", 2f);
+			slot.a = Add<AudioSource>("CASINO SOUND", c);
+			slot.b = Add<AudioSource>("REEL SOUND", c);
+			slot.casinoTexts = Obj("CASINO TEXTS", c);
+			slot.bigText = Add<UILabel>("CASINO TITLE", slot.casinoTexts.transform);
+			slot.bigText.text = "???";
+			slot.anim = Anim(slot.bigText.gameObject, "casinoWin");
+			slot.smallText = Add<UILabel>("CASINO HINT", slot.casinoTexts.transform).gameObject;
+			slot.smallText.GetComponent<UILabel>().text = "Three alike win all stars";
+			slot.noSpinsLeft = Tween<TweenAlpha>("NO SPINS LEFT", c, typeof(UILabel));
+			slot.noSpinsLeft.GetComponent<UILabel>().text = "No spins left";
+			((TweenAlpha)slot.noSpinsLeft).to = 0f;
+			slot.fadeout = Add<nwSimpleFadeIn>("CASINO COVER", c);
+			slot.fadeout.widgetsToFade = new UIWidget[] { slot.fadeout.gameObject.AddComponent<UISprite>() };
+			slot.fadeout.widgetsToFade[0].alpha = 0f;
+			slot.fadeout.enabled = false;
+			slot.pefectRun = gui.perfectRun;
 
 			GameObject win3D = Obj("WIN UI 3D", u);
 			gui.winUI3D = win3D;

@@ -1,0 +1,119 @@
+// After a level and the game's services (issue 6): the award and galaxy-end screens, the casino, the
+// disco, achievements and recording, each through the player's commands on the player's level scenes,
+// then the rules and error paths they rest on. Analytics (job 6) are in ServiceTests.
+using System;
+using System.Linq;
+using GooglePlayGames;
+using UnityEngine;
+using Xunit;
+
+public class AfterLevelTests
+{
+	static nwMAIN Main => GameObject.Find("_MAIN SCRIPT").GetComponent<nwMAIN>();
+	static nwGUI Gui => GameObject.Find("USER INTERFACE").GetComponent<nwGUI>();
+	static T Get<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+	static string Text(string name) => Get<UILabel>(name).text;
+	static string Achieved => PlayerPrefs.GetString("achieved", "");
+
+	static bool Until(Func<bool> done, float seconds = 8f)
+	{
+		for (float t = 0; t < seconds && !done(); t += 1f / 30f) Engine.Step(1f / 30f);
+		return done();
+	}
+
+	static void NoErrors() => Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
+
+	/// <summary>Loads a level as the menu leaves it (galaxy, its level list, award thresholds).</summary>
+	static void Play(string level, string galaxy = "Hello World")
+	{
+		Game.Start("LVL_" + level);
+		PlayerPrefs.SetString("currentGalaxy", galaxy);
+		PlayerPrefs.SetString("galaxy_history", string.Join("&", Scenes.Galaxies.First(g => g.name == galaxy).levels.Select(l => "LVL_" + l)));
+		for (int i = 0; i < 3; i++) PlayerPrefs.SetInt("award" + i, 30 + 15 * i);
+		Game.Do("wait", "3");
+	}
+
+	/// <summary>Key N finishes the level with one star; waits for the win sequence.</summary>
+	static void Win()
+	{
+		Game.Do("key", "N");
+		Assert.True(Until(() => Gui.levelSeqDone));
+	}
+
+	static void Next()
+	{
+		Game.Do("send", "USER INTERFACE", "nextLevel");
+		Game.Do("wait", "0.5");
+	}
+
+	/// <summary>Stars (and medals) saved for Hello World's levels from..to-1.</summary>
+	static void Saved(int from, int to, int stars, bool medal = false)
+	{
+		for (int i = from; i < to; i++)
+		{
+			PlayerPrefs.SetInt("LVL_S_" + i.ToString("00") + "_stars", stars);
+			if (medal) PlayerPrefs.SetInt("LVL_S_" + i.ToString("00") + "_medal", 40);
+		}
+	}
+
+	[Fact]
+	public void PassingAnAwardThresholdShowsTheAwardScreenAndNextGoesOn()
+	{
+		Play("S_01");
+		Saved(2, 12, 3);
+		Win();
+		Next();
+		GameObject award = GameObject.Find("AWARD_UI");
+		Assert.NotNull(award);
+		Assert.Null(GameObject.Find("WIN UI"));
+		Assert.Null(GameObject.Find("GAME UI"));
+		var ui = award.GetComponent<nwAwardUI>();
+		Assert.Equal("31/60", Text("PROGRESS"));
+		Assert.Equal(310, ui.progressBars[0].width);
+		Assert.Equal(new[] { 200f, 360f, 520f }, ui.cupTextures.Select(c => c.transform.localPosition.x));
+		Assert.Same(ui.awards[0], ui.bigCups[0].mainTexture);
+		Assert.Equal("Nice work!", Text("PRAISE HEADER"));
+		Assert.Equal("You have found half the Stars!", Text("PRAISE"));
+		Assert.Equal("award", award.audio.clip.name);
+		Assert.Equal(1, award.audio.plays);
+		Assert.Null(GameObject.Find("AWARD BG"));
+		Assert.Same(Get<Camera>("2D Camera"), ui.anchors[1].GetComponent<UIStretch>().uiCamera);
+		Assert.Equal(0, PlayerPrefs.GetInt("lastAward_Hello_World", -1));
+		Game.Do("send", "AWARD_UI", "nextLevel2");
+		Game.Do("wait", "0.5");
+		Assert.Equal("LVL_S_02", Application.loadedLevelName);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AfterTheGalaxysLastLevelTheEndScreenSumsItUpAndGoesToTheGalaxies()
+	{
+		Play("H_01", "High Grounds");
+		PlayerPrefs.SetInt("LVL_H_00_stars", 3);
+		PlayerPrefs.SetInt("LVL_H_00_time", 50);
+		Win();
+		Next();
+		var end = Get<nwGalaxyEndScreen>("GALAXY_END_SCREEN");
+		Assert.Null(GameObject.Find("WIN UI"));
+		Assert.Equal("HIGH GROUNDS finished!", Text("GALAXY COMPLETE"));
+		Assert.Equal("4/60", Text("STARS"));
+		float time = 50 + PlayerPrefs.GetInt("LVL_H_01_time");
+		Assert.Equal(Mathf.Round(time / 60) + "'" + time % 60 + "''", Text("TIME"));
+		Assert.Equal(Mathf.Round(5f / 60f * (10000f - time / 20f) * 12).ToString(), Text("SCORE"));
+		Assert.Same(end.characterTextures[1], end.character.mainTexture);
+		Assert.Same(end.cupTextures[0], end.cupAward_add.mainTexture);
+		Assert.Equal(1, PlayerPrefs.GetInt("high_grounds_done"));
+		Assert.Equal(9, PlayerPrefs.GetInt("rate"));
+		Assert.Contains("YOUR_ACHIEVEMENT_ID_QGRAV", Achieved);
+		Assert.Equal("qgrav", Text("ACH TITLE"));
+		PlayGamesPlatform games = PlayGamesPlatform.Activate();
+		Game.Do("send", "GALAXY_END_SCREEN", "submitLeaderboard");
+		Assert.True(Social.localUser.authenticated);
+		Assert.Equal(1, games.shownLeaderboards);
+		Game.Do("send", "GALAXY_END_SCREEN", "nextLevel2");
+		Game.Do("wait", "0.5");
+		Assert.Equal("MAIN", Application.loadedLevelName);
+		Assert.True(GameObject.Find("GALAXY_SELECTION") && !GameObject.Find("INTRO"));
+		NoErrors();
+	}
+}
