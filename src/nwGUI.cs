@@ -1107,6 +1107,7 @@ public class nwGUI : MonoBehaviour
 			// When the award is not shown, nothing else here advances the level.
 			if (totalStarsCollected < 50 || galaxyDone)
 			{
+				galaxyCompleted = galaxyDone;
 				showAward();
 				winUI.gameObject.SetActive(false);
 			}
@@ -1130,6 +1131,7 @@ public class nwGUI : MonoBehaviour
 		nwAwardUI awardScript = (nwAwardUI)awardScreen.GetComponent(typeof(nwAwardUI));
 		awardScript.nwSocial = nwSocial;
 		awardScript.nUI = this;
+		if (galaxyCompleted) awardScript.galaxyFinished();
 		awardScreen.transform.parent = gameUI.transform.parent;
 		awardScreen.transform.localScale = Vector3.one;
 		awardScreen.transform.localPosition = Vector3.zero;

@@ -141,7 +141,7 @@ public class nwGalaxyEndScreen : MonoBehaviour
 			int lvlstars=PlayerPrefs.GetInt("LVL_"+s.Trim()+"_stars",0);
 			totalStarsCollected+=lvlstars;
 			
-			int medal=PlayerPrefs.GetInt("LVL_"+s.Trim()+"_medal",0);
+			int medal=PlayerPrefs.GetInt(s.Trim()+"_medal",0);
 			
 			if(medal>0)
 				galaxyMedals++;

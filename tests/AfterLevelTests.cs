@@ -116,4 +116,75 @@ public class AfterLevelTests
 		Assert.True(GameObject.Find("GALAXY_SELECTION") && !GameObject.Find("INTRO"));
 		NoErrors();
 	}
+
+	/// <summary>Past 50 stars a new award is kept without a screen and the next press goes on; once the
+	/// galaxy is done the award screen tells it is completed.</summary>
+	[Fact]
+	public void AwardRules()
+	{
+		Play("S_01");
+		Saved(2, 19, 3);
+		Win();
+		Next();
+		Assert.Null(GameObject.Find("AWARD_UI"));
+		Assert.Equal("LVL_S_01", Application.loadedLevelName);
+		Assert.Equal(1, PlayerPrefs.GetInt("lastAward_Hello_World", -1));
+		Next();
+		Assert.Equal("LVL_S_02", Application.loadedLevelName);
+
+		Play("S_01");
+		Saved(2, 19, 3);
+		PlayerPrefs.SetInt("hello_world_done", 1);
+		Win();
+		Next();
+		var ui = Get<nwAwardUI>("AWARD_UI");
+		Assert.Equal("HELLO WORLD- COMPLETED!", Text("PRAISE"));
+		Assert.Equal("Well done!", Text("PRAISE HEADER"));
+		Assert.Equal("cup", ui.audio.clip.name);
+		Assert.True(GameObject.Find("AWARD BG") && GameObject.Find("COMPLETE FX"));
+		Assert.Same(ui.awards[1], ui.bigCups[0].mainTexture);
+		NoErrors();
+	}
+
+	/// <summary>A full galaxy reports its bonus achievements 5 s apart; a done galaxy goes on without the
+	/// end screen; signed in, the leaderboard opens at once; with no platform, nothing opens.</summary>
+	[Fact]
+	public void GalaxyEndRules()
+	{
+		Play("S_19");
+		Saved(0, 20, 3, true);
+		Win();
+		Next();
+		Assert.Equal("60/60", Text("STARS"));
+		Assert.Contains("YOUR_ACHIEVEMENT_ID_REDSHIFT", Achieved);
+		Assert.Equal((4f, 2f), (Gui.nwSocial.fadeTime, Gui.nwSocial.fadeSpeed));
+		Game.Do("wait", "4.4");
+		Assert.DoesNotContain("SUPER", Achieved);
+		Game.Do("wait", "0.4");
+		Assert.Contains("SUPER", Achieved);
+		Assert.Equal("super", Text("ACH TITLE"));
+		Game.Do("wait", "4.6");
+		Assert.DoesNotContain("HYPER", Achieved);
+		Game.Do("wait", "0.4");
+		Assert.Contains("HYPER", Achieved);
+		Game.Do("send", "GALAXY_END_SCREEN", "submitLeaderboard");
+		NoErrors();
+
+		Play("H_01", "High Grounds");
+		PlayerPrefs.SetInt("high_grounds_done", 1);
+		PlayGamesPlatform games = PlayGamesPlatform.Activate();
+		Social.localUser.Authenticate(null);
+		Win();
+		Next();
+		Assert.Equal("MAIN", Application.loadedLevelName);
+		Assert.Null(GameObject.Find("GALAXY_END_SCREEN"));
+		Play("H_01", "High Grounds");
+		games = PlayGamesPlatform.Activate();
+		Social.localUser.Authenticate(null);
+		Win();
+		Next();
+		Game.Do("send", "GALAXY_END_SCREEN", "submitLeaderboard");
+		Assert.Equal(1, games.shownLeaderboards);
+		NoErrors();
+	}
 }
