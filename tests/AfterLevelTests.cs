@@ -1,7 +1,7 @@
 // After a level and the game's services (issue 6): the award and galaxy-end screens, the casino, the
 // disco, achievements and recording, each through the player's commands on the player's level scenes,
 // then the rules and error paths they rest on. Analytics (job 6) are in ServiceTests.
-using System;
+using Func = System.Func<bool>;
 using System.Linq;
 using GooglePlayGames;
 using UnityEngine;
@@ -15,7 +15,7 @@ public class AfterLevelTests
 	static string Text(string name) => Get<UILabel>(name).text;
 	static string Achieved => PlayerPrefs.GetString("achieved", "");
 
-	static bool Until(Func<bool> done, float seconds = 8f)
+	static bool Until(Func done, float seconds = 8f)
 	{
 		for (float t = 0; t < seconds && !done(); t += 1f / 30f) Engine.Step(1f / 30f);
 		return done();
@@ -185,6 +185,91 @@ public class AfterLevelTests
 		Next();
 		Game.Do("send", "GALAXY_END_SCREEN", "submitLeaderboard");
 		Assert.Equal(1, games.shownLeaderboards);
+		NoErrors();
+	}
+
+	static float Reel(slotScript slot, int q) => slot.reels[q].renderer.material.GetTextureOffset("_MainTex").y;
+
+	[Fact]
+	public void ThreeMatchingReelsWinAllStarsAndTheJackpot()
+	{
+		Play("S_01");
+		Win();
+		Game.Do("wait", "3");
+		var slot = Get<slotScript>("CASINO");
+		Random.InitState(1);
+		Game.Do("send", "CASINO", "startSpin");
+		Assert.Equal(1, PlayerPrefs.GetInt("casinoDiscovered"));
+		Assert.Null(GameObject.Find("PERFECT RUN"));
+		int[] stopped = new int[3];
+		float[] last = new float[3];
+		Assert.True(Until(() =>
+		{
+			for (int q = 0; q < 3; q++) if (Reel(slot, q) != last[q]) { last[q] = Reel(slot, q); stopped[q] = Engine.frame; }
+			return Text("CASINO TITLE") == "You Won!";
+		}));
+		Assert.True(stopped[0] < stopped[1] && stopped[1] < stopped[2]);
+		Assert.Equal(2, Main.starsCollected);
+		Assert.Equal(2, PlayerPrefs.GetInt("LVL_S_01_stars"));
+		Assert.Equal("LevelEnd_StarFill", Get<UISprite>("END STAR2").spriteName);
+		Assert.NotNull(GameObject.Find("WIN STAR2"));
+		Assert.Equal(100, slot.casinoParticles.emitted);
+		Assert.Equal("jackpot", slot.a.clip.name);
+		Assert.Null(GameObject.Find("CASINO HINT"));
+		Game.Do("wait", "1");
+		Assert.Contains("JACKPOT", Achieved);
+		Game.Do("wait", "2");
+		Assert.Null(GameObject.Find("REEL1"));
+		Game.Do("send", "CASINO", "startSpin");
+		Assert.Null(GameObject.Find("REEL1"));
+		NoErrors();
+	}
+
+	/// <summary>No spin during the win sequence; five lost spins end the game (the cover fades in on the
+	/// fifth) and later presses show "no spins left"; a discovered casino has its title; no casino after
+	/// three stars.</summary>
+	[Fact]
+	public void CasinoRules()
+	{
+		Play("S_01");
+		Game.Do("key", "N");
+		Game.Do("send", "CASINO", "startSpin");
+		Assert.Null(GameObject.Find("REEL1"));
+		Assert.True(Until(() => Gui.levelSeqDone));
+		Game.Do("wait", "3");
+		var slot = Get<slotScript>("CASINO");
+		Random.InitState(0);
+		for (int i = 0; i < 5; i++)
+		{
+			Game.Do("send", "CASINO", "startSpin");
+			Assert.NotNull(GameObject.Find("REEL1"));
+			Assert.Equal("???", Text("CASINO TITLE"));
+			Assert.Equal(i == 4, slot.fadeout.enabled);
+			Game.Do("wait", "4");
+			Assert.Equal(1, Main.starsCollected);
+		}
+		Game.Do("wait", "1");
+		Assert.Equal("", Text("CASINO TITLE"));
+		Assert.Null(GameObject.Find("NO SPINS LEFT"));
+		Assert.Equal(1f, slot.fadeout.widgetsToFade[0].alpha);
+		Game.Do("send", "CASINO", "startSpin");
+		Assert.NotNull(GameObject.Find("NO SPINS LEFT"));
+		Assert.True(slot.noSpinsLeft.enabled);
+		Assert.Null(GameObject.Find("REEL1"));
+		NoErrors();
+
+		Play("S_01");
+		PlayerPrefs.SetInt("casinoDiscovered", 1);
+		Game.Do("key", "N");
+		Assert.True(Until(() => GameObject.Find("WIN UI")));
+		Game.Do("wait", "0.1");
+		Assert.Equal("miniGame", Get<slotScript>("CASINO").bigText.text);
+
+		Play("S_01");
+		foreach (char k in "AAWWDSDW") { Game.Do("key", k.ToString()); Game.Do("wait", "0.5"); }
+		Assert.True(Until(() => GameObject.Find("WIN UI")));
+		Game.Do("wait", "0.1");
+		Assert.Null(GameObject.Find("CASINO").GetComponent<slotScript>());
 		NoErrors();
 	}
 }
