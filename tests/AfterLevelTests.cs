@@ -24,9 +24,10 @@ public class AfterLevelTests
 	static void NoErrors() => Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
 
 	/// <summary>Loads a level as the menu leaves it (galaxy, its level list, award thresholds).</summary>
-	static void Play(string level, string galaxy = "Hello World")
+	static void Play(string level, string galaxy = "Hello World", int seed = 0)
 	{
 		Game.Start("LVL_" + level);
+		Random.InitState(seed);
 		PlayerPrefs.SetString("currentGalaxy", galaxy);
 		PlayerPrefs.SetString("galaxy_history", string.Join("&", Scenes.Galaxies.First(g => g.name == galaxy).levels.Select(l => "LVL_" + l)));
 		for (int i = 0; i < 3; i++) PlayerPrefs.SetInt("award" + i, 30 + 15 * i);
@@ -270,6 +271,71 @@ public class AfterLevelTests
 		Assert.True(Until(() => GameObject.Find("WIN UI")));
 		Game.Do("wait", "0.1");
 		Assert.Null(GameObject.Find("CASINO").GetComponent<slotScript>());
+		NoErrors();
+	}
+
+	/// <summary>Idles on a level with the given seed for the disco's draw.</summary>
+	static void Idle(string level, int seed, string galaxy = "Hello World")
+	{
+		Play(level, galaxy, seed);
+		Game.Do("wait", "38");
+	}
+
+	[Fact]
+	public void AfterFortyIdleSecondsSheDancesOnTheLitFloorUntilAKey()
+	{
+		Play("S_02", "Hello World", 6);
+		Transform cam = Camera.main.transform;
+		Vector3 camAt = cam.localPosition;
+		Color ambient = RenderSettings.ambientLight;
+		Game.Do("wait", "38");
+		Assert.True(Main.disco);
+		var disco = Get<discoScript>("DISCO");
+		GameObject[] floors = Engine.objects.Where(g => g.name == "LVL_S_02").ToArray();
+		Assert.Equal(2, floors.Length);
+		Assert.Same(disco.discoMaterial, floors[1].renderer.sharedMaterial);
+		Assert.False(floors[1].collider.enabled);
+		Assert.Equal(floors[0].transform.position.y + 1f / 30f, floors[1].transform.position.y, 4);
+		Assert.NotNull(GameObject.Find("DISCO LIGHTS"));
+		Game.Do("wait", "3");
+		Assert.Equal(nwCharacter.CHARACTER_ANIM.DANCE, Main.charScript.charAnim);
+		Assert.Contains("dance1", Main.charScript.charAnimations.Playing);
+		Assert.True(cam.localPosition.z < camAt.z - 1f);
+		Assert.Equal(0f, Get<AudioSource>("music").volume);
+		Assert.NotEqual(ambient, RenderSettings.ambientLight);
+		Assert.True(disco.discoMaterial.GetFloat("_Alpha") > 0.4f);
+		Game.Do("wait", "7");
+		Assert.Contains("ANIMAL", Achieved);
+		Game.Do("tap", "640", "700");
+		Assert.False(Main.disco);
+		Game.Do("wait", "2.5");
+		Assert.Null(GameObject.Find("DISCO"));
+		Assert.Single(Engine.objects.Where(g => g.name == "LVL_S_02"));
+		Assert.True(Vector3.Distance(camAt, cam.localPosition) < 0.1f);
+		NoErrors();
+	}
+
+	/// <summary>No disco on the first levels nor on the CORE theme; two draws in three leave it out;
+	/// a swipe ends the dance.</summary>
+	[Fact]
+	public void DiscoRules()
+	{
+		foreach (var (level, galaxy) in new[] { ("S_01", "Hello World"), ("C_00", "Core") })
+		{
+			Idle(level, 6, galaxy);
+			Assert.False(Main.disco);
+		}
+		Idle("S_02", 0);
+		Assert.True(Main.disco);
+		Assert.Null(GameObject.Find("DISCO"));
+		Game.Do("wait", "11");
+		Assert.DoesNotContain("ANIMAL", Achieved);
+		Idle("S_02", 6);
+		Assert.NotNull(GameObject.Find("DISCO"));
+		Vector3 c = Camera.main.WorldToScreenPoint(Main.charScript.transform.position);
+		Game.Do("drag", (c.x - 300).ToString(), (c.y - 200).ToString(), (c.x + 300).ToString(), (c.y - 200).ToString());
+		Game.Do("wait", "2.5");
+		Assert.Null(GameObject.Find("DISCO"));
 		NoErrors();
 	}
 }
