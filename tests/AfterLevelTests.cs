@@ -310,7 +310,7 @@ public class AfterLevelTests
 		Assert.False(Main.disco);
 		Game.Do("wait", "2.5");
 		Assert.Null(GameObject.Find("DISCO"));
-		Assert.Single(Engine.objects.Where(g => g.name == "LVL_S_02"));
+		Assert.Single(Engine.objects, g => g.name == "LVL_S_02");
 		Assert.True(Vector3.Distance(camAt, cam.localPosition) < 0.1f);
 		NoErrors();
 	}
@@ -336,6 +336,94 @@ public class AfterLevelTests
 		Game.Do("drag", (c.x - 300).ToString(), (c.y - 200).ToString(), (c.x + 300).ToString(), (c.y - 200).ToString());
 		Game.Do("wait", "2.5");
 		Assert.Null(GameObject.Find("DISCO"));
+		NoErrors();
+	}
+
+	[Fact]
+	public void WinsReachTheBannerWithItsIconAndTheAchievedList()
+	{
+		Play("S_01");
+		PlayerPrefs.SetString("win_history", "333");
+		PlayerPrefs.SetInt("wintime_history", 2);
+		foreach (char k in "AAWWDSDW") { Game.Do("key", k.ToString()); Game.Do("wait", "0.5"); }
+		Assert.True(Until(() => Gui.levelSeqDone));
+		Assert.Equal("horizon", Text("ACH TITLE"));
+		Assert.Same(Resources.Load("ach/horizon"), Get<UITexture>("ACH IMAGE").mainTexture);
+		Assert.Equal("horizon", Text("ACH DESC"));
+		Game.Do("wait", "5.5");
+		Assert.True(Get<UILabel>("ACH TITLE").alpha < 1f);
+		Assert.Null(GameObject.Find("ACH FX"));
+		Game.Do("wait", "1");
+		Assert.Null(GameObject.Find("ACH BANNER"));
+		Next();
+		Assert.Equal("LVL_S_02", Application.loadedLevelName);
+		Assert.Equal("YOUR_ACHIEVEMENT_ID_HORIZON,YOUR_ACHIEVEMENT_ID_TRAVELLER", Achieved);
+		NoErrors();
+	}
+
+	/// <summary>Values below 99 are ignored, each id is kept once, signed in the report goes to the
+	/// platform without a banner; the tutorial reports spacecadet once.</summary>
+	[Fact]
+	public void AchievementRules()
+	{
+		Play("S_01");
+		nwAchievements ach = Gui.nwSocial;
+		ach.ReportProgress("darwin", 98.9, null);
+		Assert.Equal("", Achieved);
+		Assert.Null(GameObject.Find("ACH BANNER"));
+		foreach (string a in new[] { "darwin", "darwin", "bang" }) ach.ReportProgress(a, 100, null);
+		Assert.Equal("YOUR_ACHIEVEMENT_ID_DARWIN,YOUR_ACHIEVEMENT_ID_BANG", Achieved);
+		Game.Do("wait", "7");
+		PlayGamesPlatform games = PlayGamesPlatform.Activate();
+		Social.localUser.Authenticate(null);
+		ach.ReportProgress("boson", 100, null);
+		Assert.Equal(("YOUR_ACHIEVEMENT_ID_BOSON", 100.0), games.progress.Single());
+		Assert.EndsWith(",YOUR_ACHIEVEMENT_ID_BOSON", Achieved);
+		Assert.Null(GameObject.Find("ACH BANNER"));
+
+		Play("S_00");
+		Assert.Equal("spacecadet", Text("ACH TITLE"));
+		Assert.Equal("YOUR_ACHIEVEMENT_ID_SPACECADET", Achieved);
+		Game.Do("wait", "7");
+		Engine.LoadNow("LVL_S_00");
+		Game.Do("wait", "2");
+		Assert.Null(GameObject.Find("ACH BANNER"));
+		NoErrors();
+	}
+
+	[Fact]
+	public void RecordingShowsTheDotSnapsOnUnpauseAndTheWinScreenSlidesInItsStep()
+	{
+		Play("S_01");
+		Everyplay.calls.Clear();
+		Game.Do("wait", "0.5");
+		Game.Do("send", "USER INTERFACE", "pauseMenu");
+		Assert.True(Main.PAUSE);
+		Assert.Null(GameObject.Find("REC BUTTON"));
+		Game.Do("wait", "0.5");
+		Game.Do("send", "USER INTERFACE", "pauseMenu");
+		Game.Do("wait", "1.5");
+		Game.Do("send", "USER INTERFACE", "startRecord");
+		Assert.True(Main.PAUSE && Gui.hasRecorded);
+		Assert.NotNull(GameObject.Find("REC"));
+		Game.Do("wait", "0.5");
+		Game.Do("send", "USER INTERFACE", "pauseMenu");
+		Game.Do("wait", "2");
+		Assert.False(Main.PAUSE);
+		Assert.Equal((int)(Screen.width * 0.6f), ((Texture2D)Gui.EP_TEX.mainTexture).width);
+		Assert.Equal(new[] { "StartRecording" }, Everyplay.calls);
+		Assert.Equal(Mathf.Clamp01((1 + Mathf.Sin(Time.time)) * 5), Gui.rec.alpha);
+		Win();
+		Assert.Equal("StopRecording", Everyplay.calls.Last());
+		Assert.Null(GameObject.Find("CASINO").GetComponent<slotScript>());
+		Game.Do("wait", "1.5");
+		Assert.NotNull(GameObject.Find("EP STEP"));
+		Game.Do("wait", "2");
+		Assert.True(GameObject.Find("EP STEP ANIM").transform.localPosition.magnitude < 0.5f);
+		Game.Do("send", "USER INTERFACE", "everyPlayReplay");
+		Assert.Equal("PlayLastRecording", Everyplay.calls.Last());
+		Game.Do("send", "USER INTERFACE", "startRecord");
+		Assert.Null(GameObject.Find("REC"));
 		NoErrors();
 	}
 }
