@@ -1,6 +1,6 @@
-// The scenes' small components (screen fit, motion, fades, lights, lifetime, music): builders that
-// place each group where the game's scenes hold them, for the menu, level and after-level builders.
-// Called while a scene is built, so Awake and OnEnable see the wired fields.
+// The scenes' small components (screen fit, camera and shadow, motion, fades, lights, lifetime, the
+// character's face, music), placed where the game's scenes hold them: AddMenuComponents ends the menu
+// builder, AddLevelComponents the level builder, while the scene is built, so Awake sees the wired fields.
 using System.Linq;
 using UnityEngine;
 using Theme = galaxyThemeManager.galaxyTheme;
@@ -9,139 +9,202 @@ static partial class Scenes
 {
 	static partial void RegisterComponents() => Resources.assets["qubEnd"] = new TextAsset("qubEnd", new byte[0]);
 
-	/// <summary>Menu screen fit on the UI root: tablet or phone layout, background, sun, logo, the
-	/// options button aligned to the right anchor; drag momentum on the galaxy panel; the wheel scale
-	/// on the galaxy prefab that nwGalaxyManager clones.</summary>
-	internal static void AddMenuFit(Transform ui, UIDraggablePanel galaxies, GameObject galaxyPrefab)
+	/// <summary>Every component of the menu scene, on the menu's own objects or on placeholders for the
+	/// missing art: the menu's music, the menu character, then each group.</summary>
+	internal static void AddMenuComponents(MENU m)
 	{
-		var t = Add<ifTablet>("ifTablet", ui);
-		t.tabletObject = Obj("tablet", t.transform);
-		t.phoneObject = Obj("phone", t.transform);
-		Add<bgScaler>("BG", ui);
-		Add<sun>("sun", ui).transform.localPosition = new Vector3(-200, 150, 0);
-		var logo = Add<dpiScaler>("logo", ui);
-		logo.X = logo.Y = true;
-		var anchor = Add<UIAnchor>("anchor_right", ui);
-		anchor.transform.localPosition = new Vector3(Screen.width / 2f, 0, 0);
-		var al = Add<nwAlign>("optionsButton", ui);
-		al.alignBy = anchor; al.x = true; al.xOffset = 0.1f;
-		galaxies.gameObject.AddComponent<dpiDragValue>().uiDragPanel = galaxies;
-		galaxyPrefab.AddComponent<cartWheelMenuScaler>();
+		Transform cam = m.posTweener.transform, ui = cam.parent;
+		var music = Put<AudioSource>("music", ui);
+		music.clip = new AudioClip("menuMusic", 60);
+		Animation ch = Anim("menuChar", ui, "idle", 2);
+		AddMenuFit(m, ui);
+		AddMenuMotion(ui, cam);
+		AddMenuFades(m, ui, music);
+		AddMenuLayout(m, ui, ch);
+		AddMenuMaterials(ui, m.galaxyManager.GalaxyObj, ch.gameObject.AddComponent<SkinnedMeshRenderer>());
+		AddMusicButton(m.OPTIONS.transform, music);
 	}
 
-	/// <summary>Level screen fit: the touch area sized to the screen and the HUD scaled by it on the UI
-	/// root; a level's camera zoom, and its field of view where the level overrides it (fov &gt; 0).</summary>
-	internal static void AddLevelFit(Transform ui, Camera cam, float zoomOut, float fov)
+	/// <summary>Every component of a level scene: the face animator on "_MAIN SCRIPT", then each group on
+	/// the level's objects or on placeholders.</summary>
+	internal static void AddLevelComponents(Level l)
 	{
-		var sc = Add<nwScreenCollider>("touchArea", ui);
+		nwGUI gui = l.gui;
+		Transform level = l.container.transform.parent;
+		Theme theme = l.main.currentTheme;
+		GameObject end = l.cells.TryGetValue('E', out var e) ? e[0] : null;
+		AddFaceAnimator(l.main.gameObject);
+		AddLevelFit(gui, theme == Theme.TRON ? 45 : 0);
+		AddLevelCamera(l, end);
+		AddFacers(level, end, l.character.transform);
+		AddLevelMotion(l.cells.TryGetValue('*', out var stars) ? stars : new System.Collections.Generic.List<GameObject>(), end);
+		AddLevelFades(gui, level);
+		AddStarBlings(gui.levelEndWinStars.Select(s => s.transform).ToArray());
+		AddWinLayout(gui);
+		AddQubEnd(gui.winUI.transform);
+		AddLevelLights(level, end, theme);
+		if (theme == Theme.TRON) AddTronMaterials(level, Engine.objects.Where(g => g.transform.parent == l.levelMain.transform && g.name == "block").ToArray());
+		AddLevelLayout(level);
+		AddWinCharacter(gui);
+	}
+
+	/// <summary>A new object at its parent's origin.</summary>
+	static GameObject Place(string name, Transform parent, params System.Type[] types)
+	{
+		GameObject go = Obj(name, parent, types);
+		go.transform.localPosition = Vector3.zero;
+		return go;
+	}
+
+	static T Put<T>(string name, Transform parent = null) where T : Component => Place(name, parent, typeof(T)).GetComponent<T>();
+
+	/// <summary>Menu screen fit on the UI root: tablet or phone layout, the background sized to the
+	/// screen, sun, logo, the options button aligned to the right anchor; drag momentum on the galaxy
+	/// panel; the wheel scale on the galaxy card that nwGalaxyManager clones.</summary>
+	static void AddMenuFit(MENU m, Transform ui)
+	{
+		var t = Put<ifTablet>("ifTablet", ui);
+		t.tabletObject = Place("tablet", t.transform);
+		t.phoneObject = Place("phone", t.transform);
+		m.BG_colorTween.gameObject.AddComponent<bgScaler>();
+		Put<sun>("sun", ui).transform.localPosition = new Vector3(-200, 150, 0);
+		var logo = Put<dpiScaler>("logo", ui);
+		logo.X = logo.Y = true;
+		var anchor = Put<UIAnchor>("anchor_right", ui);
+		anchor.transform.localPosition = new Vector3(Screen.width / 2f, 0, 0);
+		var al = Put<nwAlign>("optionsButton", ui);
+		al.alignBy = anchor; al.x = true; al.xOffset = 0.1f;
+		UIDraggablePanel drag = m.galaxyManager.dragPanel;
+		drag.gameObject.AddComponent<dpiDragValue>().uiDragPanel = drag;
+		m.galaxyManager.GalaxyObj.AddComponent<cartWheelMenuScaler>();
+	}
+
+	/// <summary>Level screen fit: the touch area sized to the screen, the pause button, rotation arrows
+	/// and timer scaled by it; where the galaxy sets its own view (fov &gt; 0), the camera's zoom and field of view.</summary>
+	static void AddLevelFit(nwGUI gui, float fov)
+	{
+		var sc = Put<nwScreenCollider>("TOUCH AREA", gui.transform);
 		sc.col = sc.gameObject.AddComponent<BoxCollider>();
-		Add<nwScaleByScreenSize>("pauseButton", ui);
-		Add<screenRatioScaler>("starsHUD", ui);
-		Add<screenSizeScaler>("timerHUD", ui);
-		Add<cameraInit>("cameraInit").zoomOut = zoomOut;
+		gui.pauseUI_Handle.gameObject.AddComponent<nwScaleByScreenSize>();
+		gui.rotationHighlighter.gameObject.AddComponent<screenRatioScaler>();
+		gui.ingameTimer.gameObject.AddComponent<screenSizeScaler>();
 		if (fov <= 0) return;
-		var f = Add<overrideFOV>("overrideFOV");
-		f.theCam = cam; f.newFov = fov;
+		Put<cameraInit>("cameraInit").zoomOut = 1;
+		var f = Put<overrideFOV>("overrideFOV");
+		f.theCam = Camera.main; f.newFov = fov;
+	}
+
+	/// <summary>The level's camera and its followers: camPedastal on the camera rig eases the rig and the
+	/// level centre toward the character, the camera aims at the level centre, the portal's rays stand
+	/// up after each turn, the backdrop follows the character.</summary>
+	static void AddLevelCamera(Level l, GameObject end)
+	{
+		var ped = l.camera.AddComponent<camPedastal>();
+		ped.camTarget = l.camera; ped.charLookAtLerp = 0.5f;
+		Camera.main.gameObject.AddComponent<nwLookAtObject>().targetName = "_LEVELCENTER";
+		if (end != null) Place("portalRays", end.transform).AddComponent<nwLookDir>().direction = Vector3.left;
+		Put<lerpChar>("backdrop").characterObj = l.character;
 	}
 
 	/// <summary>Menu motion: a planet spins and the menu character floats on the UI root, the title's
 	/// letters bob, the menu camera sways.</summary>
-	internal static void AddMenuMotion(Transform ui, Camera cam)
+	static void AddMenuMotion(Transform ui, Transform cam)
 	{
-		Add<simpleRotate>("planet", ui).speed = new[] { 0f, 0f, 10f };
-		var pw = Add<nwPositionWiggle>("floatingChar", ui);
+		Put<simpleRotate>("planet", ui).speed = new[] { 0f, 0f, 10f };
+		var pw = Put<nwPositionWiggle>("floatingChar", ui);
 		pw.WiggleIntensity = new[] { 5f, 5f, 0f }; pw.WiggleSpeed = new[] { 10f, 10f, 0f };
-		var sm = Add<sineMove>("title", ui);
+		var sm = Put<sineMove>("title", ui);
 		sm.height = 10;
-		sm.objToMove = new[] { Obj("Q", sm.transform), Obj("U", sm.transform), Obj("B", sm.transform) };
+		sm.objToMove = new[] { Place("Q", sm.transform), Place("U", sm.transform), Place("B", sm.transform) };
 		var rw = cam.gameObject.AddComponent<rotateWiggle>();
 		rw.WiggleIntensity = new[] { 1f, 1f, 0f }; rw.WiggleSpeed = new[] { 5f, 5f, 0f };
 	}
 
-	/// <summary>Level motion: a collectable spins, the portal's glow pulses.</summary>
-	internal static void AddLevelMotion(GameObject collectable, GameObject portalGlow)
+	/// <summary>Level motion: the stars spin, the portal's glow pulses.</summary>
+	static void AddLevelMotion(System.Collections.Generic.List<GameObject> stars, GameObject end)
 	{
-		collectable.AddComponent<nwSpinAndOrient>().rotateSpeed = new[] { 0f, 90f, 0f };
-		var sw = portalGlow.AddComponent<nwScaleWiggle>();
+		foreach (GameObject s in stars) s.AddComponent<nwSpinAndOrient>().rotateSpeed = new[] { 0f, 90f, 0f };
+		if (end == null) return;
+		var sw = Place("portalGlow", end.transform).AddComponent<nwScaleWiggle>();
 		sw.WiggleIntensity = new[] { 0.1f, 0f, 0f }; sw.WiggleSpeed = new[] { 20f, 0f, 0f };
 	}
 
-	/// <summary>Menu fades on the UI root: the start label blinks, the loading label pulses, the music
-	/// fades in, a popup panel starts hidden, the lock button's sprite takes its alpha on the button's
-	/// event, the galaxy arrows follow the galaxy panel, the warp ring (MENU.transition, returned) flashes,
-	/// the popup's tween restarts on each show, the achievements tween ends on a press.</summary>
-	internal static transitionFX AddMenuFades(Transform ui, Transform galaxyDrag, AudioSource music)
+	/// <summary>Menu fades: the start label blinks, the loading label pulses, the music fades in, a popup
+	/// panel starts hidden, the lock button's sprite takes its alpha on the button's event, the galaxy
+	/// arrows follow the galaxy panel, the popup's tween restarts on each show, the achievements tween
+	/// ends on a press; the warp ring (MENU.transition), hidden until the menu flies to a screen.</summary>
+	static void AddMenuFades(MENU m, Transform ui, AudioSource music)
 	{
-		var b = Add<blink>("tapToStart", ui);
+		var b = Put<blink>("tapToStart", ui);
 		b.widget = b.gameObject.AddComponent<UILabel>(); b.speed = 3;
-		var st = Add<sinTrans>("loading", ui);
+		var st = Put<sinTrans>("loading", ui);
 		st.loading = st.gameObject.AddComponent<UILabel>();
 		music.gameObject.AddComponent<nwSoundFadeIn>();
-		var sa = Add<setAlphaAtStart>("popupPanel", ui);
+		var sa = Put<setAlphaAtStart>("popupPanel", ui);
 		sa.panel = sa.gameObject.AddComponent<UIPanel>(); sa.alpha = 0;
-		var lb = Add<setAlpha>("lockButton", ui);
+		var lb = Put<setAlpha>("lockButton", ui);
 		lb.xSprite = lb.gameObject.AddComponent<UISprite>(); lb.alpha = 0.5f;
 		foreach (bool right in new[] { false, true })
 		{
-			var arrow = Obj(right ? "arrowRight" : "arrowLeft", ui, typeof(UITexture)).AddComponent<nwMenuArrow>();
-			arrow.invert = right; arrow.target = galaxyDrag;
+			var arrow = Place(right ? "galaxyArrowRight" : "galaxyArrowLeft", m.GALAXY_SELECTION.transform, typeof(UITexture)).AddComponent<nwMenuArrow>();
+			arrow.invert = right; arrow.target = m.DRAG.transform;
 		}
-		var popup = Add<TweenScale>("popup", ui);
+		var popup = Put<TweenScale>("infoPopup", ui);
 		popup.from = Vector3.zero;
 		popup.gameObject.AddComponent<resetTweenOnEnable>().tweener = popup;
 		popup.gameObject.SetActive(false);
-		var ach = Add<TweenPosition>("achievements", ui);
+		var ach = Put<TweenPosition>("achievements", ui);
 		ach.to = new Vector3(0, 100, 0); ach.duration = 5;
 		ach.gameObject.AddComponent<achPress>().tweeny = ach;
-		var fx = Obj("transition", ui, typeof(MeshRenderer));
-		fx.renderer.sharedMaterial = new Material("transition");
-		return fx.AddComponent<transitionFX>();
+		var fx = Mesh("Transition", m.posTweener.transform, "transition");
+		fx.gameObject.SetActive(false);
+		m.transition = fx.gameObject.AddComponent<transitionFX>();
 	}
 
-	/// <summary>Level fades on the UI root: the level's name fades in, the recording dot blinks, the
-	/// tutorial pointer pulses and the guide line fades in and out along its points.</summary>
-	internal static void AddLevelFades(Transform ui)
+	/// <summary>Level fades: the level's name fades in on the HUD, the recording dot blinks while shown,
+	/// the tutorial pointer pulses and the guide line fades in and out along its points.</summary>
+	static void AddLevelFades(nwGUI gui, Transform level)
 	{
-		var fi = Add<nwSimpleFadeIn>("levelName", ui);
-		fi.widgetsToFade = new UIWidget[] { fi.gameObject.AddComponent<UILabel>(), Add<UILabel>("levelNumber", fi.transform) };
+		Transform ui = gui.transform;
+		var fi = Put<nwSimpleFadeIn>("levelName", ui);
+		fi.widgetsToFade = new UIWidget[] { fi.gameObject.AddComponent<UILabel>(), Put<UILabel>("levelNumber", fi.transform) };
 		fi.delay = 0.5f;
-		var rb = Add<nwRecBlink>("rec", ui);
-		rb.wd = rb.gameObject.AddComponent<UISprite>();
-		Obj("pointer", ui, typeof(UITexture), typeof(uiTextureAddBlink));
-		Add<lineSmoother>("guideLine", ui).positions = new[] { Vector3.zero, new Vector3(2, 0, 0) };
+		gui.rec.gameObject.AddComponent<nwRecBlink>().wd = gui.rec;
+		Place("pointer", ui, typeof(UITexture), typeof(uiTextureAddBlink));
+		Put<lineSmoother>("guideLine", level).positions = new[] { Vector3.zero, new Vector3(2, 0, 0) };
 	}
 
 	/// <summary>Win screen: a sparkle over each star, one after another, removed once it has faded.</summary>
-	internal static void AddStarBlings(Transform[] stars)
+	static void AddStarBlings(Transform[] stars)
 	{
 		for (int i = 0; i < stars.Length; i++)
 		{
-			var sb = Add<nwStarBling>("bling", stars[i]);
+			var sb = Put<nwStarBling>("bling", stars[i]);
 			sb.targetW = sb.gameObject.AddComponent<UISprite>(); sb.blingDelay = 0.3f * i; sb.destroyAfter = true;
 		}
 	}
 
 	static Renderer Mesh(string name, Transform parent, string material)
 	{
-		var r = Obj(name, parent, typeof(MeshRenderer)).GetComponent<Renderer>();
+		var r = Place(name, parent, typeof(MeshRenderer)).GetComponent<Renderer>();
 		r.sharedMaterial = new Material(material);
 		return r;
 	}
 
-	static Light Lamp(string name, Transform parent) => Add<Light>(name, parent);
+	static Light Lamp(string name, Transform parent) => Put<Light>(name, parent);
 
-	/// <summary>Level lights on the level root: the rig (mobile light switched on, child lights without
-	/// shadows), the galaxy's ambient colour, the portal's orb light, a flickering lamp and a scrolling
-	/// surface.</summary>
-	internal static void AddLevelLights(Transform level, Theme theme, Color ambient)
+	/// <summary>Level lights: iphoneLight on the "_LIGHTS" rig (the mobile light switched on, the rig's
+	/// lights without shadows), the galaxy's ambient colour, the portal's orb light, a flickering lamp
+	/// and a scrolling surface.</summary>
+	static void AddLevelLights(Transform level, GameObject end, Theme theme)
 	{
-		var rig = Add<iphoneLight>("lights", level);
-		foreach (string n in new[] { "key", "fill" }) Lamp(n, rig.transform).shadows = LightShadows.Soft;
+		var rig = GameObject.Find("_LIGHTS").AddComponent<iphoneLight>();
 		rig.xlight = Lamp("mobileLight", level);
 		rig.xlight.gameObject.SetActive(false);
-		if (theme == Theme.HIGHGROUNDS) Add<galaxyLight_HG>("ambient", level).ambientLight = ambient;
-		else Add<galaxyLight_HW>("ambient", level).ambientLight = ambient;
-		Lamp("orbLight", level).gameObject.AddComponent<nwOrbLightAnimator>();
+		Color ambient = GameObject.Find("GALAXY_THEME_MANAGER").GetComponent<galaxyThemeManager>().themes[(int)theme].ambientLight;
+		if (theme == Theme.HIGHGROUNDS) Put<galaxyLight_HG>("ambient", level).ambientLight = ambient;
+		else Put<galaxyLight_HW>("ambient", level).ambientLight = ambient;
+		if (end != null) Lamp("orbLight", end.transform).gameObject.AddComponent<nwOrbLightAnimator>();
 		var fl = Lamp("flickerLight", level).gameObject.AddComponent<nwSimpleLightFlicker>();
 		fl.intensity = 0.5f; fl.frequency = 3;
 		Mesh("flow", level, "flow").gameObject.AddComponent<textureScroller>();
@@ -149,10 +212,10 @@ static partial class Scenes
 
 	/// <summary>Tron levels: the blocks take the blue, cyan and purple glow in turn, and the glow
 	/// materials and the character's body scroll.</summary>
-	internal static void AddTronMaterials(Transform level, GameObject[] blocks)
+	static void AddTronMaterials(Transform level, GameObject[] blocks)
 	{
 		var mats = new[] { new Material("tron_blue"), new Material("tron_cyan"), new Material("tron_purple"), new Material("tron_grid") };
-		var ta = Add<tronMaterialAssign>("tronMaterials", level);
+		var ta = Put<tronMaterialAssign>("tronMaterials", level);
 		ta.mat_blue = mats[0]; ta.mat_cyan = mats[1]; ta.mat_purple = mats[2];
 		ta.blueGameObjects = blocks.Where((b, i) => i % 3 == 0).ToArray();
 		ta.cyanGameObjects = blocks.Where((b, i) => i % 3 == 1).ToArray();
@@ -160,99 +223,104 @@ static partial class Scenes
 		ta.gameObject.AddComponent<tronMaterialAnimator>().tronMaterials = mats;
 	}
 
-	/// <summary>Menu materials: the background's texture, the galaxy prefab's glow drawn after the
+	/// <summary>Menu materials: the space background's texture, the galaxy card's glow drawn after the
 	/// galaxy, the menu character's body and face.</summary>
-	internal static void AddMenuMaterials(Transform ui, GameObject galaxyPrefab, Renderer menuChar)
+	static void AddMenuMaterials(Transform ui, GameObject galaxyCard, Renderer menuChar)
 	{
 		Mesh("spaceBG", ui, "bg").gameObject.AddComponent<setTexture>().newTexture = new Texture2D(1, 1) { name = "space" };
-		Engine.Prefab(() => Mesh("glow", galaxyPrefab.transform, "glow").gameObject).AddComponent<renderQueueOrder>().queueOrder = 1;
+		Mesh("glow", galaxyCard.transform, "glow").gameObject.AddComponent<renderQueueOrder>().queueOrder = 1;
 		var am = menuChar.gameObject.AddComponent<nwAssignCharacterMaterials>();
 		am.meshRender = menuChar; am.materials = new[] { new Material("body"), new Material("face") };
 	}
 
 	/// <summary>The end picture on a screen: its texture loaded from the "qubEnd" asset.</summary>
-	internal static void AddQubEnd(Transform screen) => Mesh("qubEnd", screen, "qubEnd").gameObject.AddComponent<qubEndTextureLoad>();
+	static void AddQubEnd(Transform screen) => Mesh("qubEnd", screen, "qubEnd").gameObject.AddComponent<qubEndTextureLoad>();
 
 	static Animation Anim(string name, Transform parent, string clip, float length)
 	{
-		var a = Add<Animation>(name, parent);
+		var a = Put<Animation>(name, parent);
 		a.AddClip(new AnimationClip(clip, length));
 		return a;
 	}
 
-	/// <summary>Menu lifetime and layout on the UI root: the title's animation starts late, the menu
-	/// character idles on and its shadow keeps its time, the options character idles whenever shown, the
-	/// reminder hides on its button, the level list starts out of view; returns the galaxies' delayed
-	/// enable (MENU.galaxyDelay), which shows the galaxy panel and plays the woosh.</summary>
-	internal static delayedEnable AddMenuLayout(Transform ui, GameObject galaxies, AudioSource woosh)
+	/// <summary>Menu lifetime and layout: the title's animation starts late, the menu character idles on
+	/// and its shadow keeps its time, the options character idles whenever the options show, the sign-in
+	/// reminder hides on its button, the level list starts out of view; the galaxies' delayed enable
+	/// (MENU.galaxyDelay) shows the galaxy panel a second in and plays the woosh (MENU.wooshStart).</summary>
+	static void AddMenuLayout(MENU m, Transform ui, Animation menuChar)
 	{
-		var ad = Add<nwAnimDelay>("title", ui);
+		var ad = Put<nwAnimDelay>("titleDelay", ui);
 		ad.anim = Anim("titleAnim", ad.transform, "titleIn", 1); ad.delay = 0.5f;
-		Animation ch = Anim("menuChar", ui, "idle", 2);
-		ch.gameObject.AddComponent<nwMenuCharTemp>();
-		var ba = Add<bindAnimation>("charShadow", ui);
-		ba.ac1 = Anim("shadowAnim", ba.transform, "shadowIdle", 2); ba.ac2 = ch;
-		Animation oc = Anim("optionsChar", ui, "idle", 2);
+		menuChar.gameObject.AddComponent<nwMenuCharTemp>();
+		var ba = Put<bindAnimation>("charShadow", ui);
+		ba.ac1 = Anim("shadowAnim", ba.transform, "shadowIdle", 2); ba.ac2 = menuChar;
+		Animation oc = Anim("optionsIdleChar", m.OPTIONS.transform, "idle", 2);
 		oc.gameObject.AddComponent<nwPlayCharIdleAnim>().mAnim = oc;
-		oc.gameObject.SetActive(false);
-		Add<nwHideGameobject>("reminder", ui);
-		var it = Add<nwInitTransform>("levelSelection", ui);
+		m.GC_Reminder.AddComponent<nwHideGameobject>();
+		var it = Put<nwInitTransform>("levelList", ui);
 		it.setPos = true; it.initPosition = new Vector3(0, -2000, 0);
-		var de = Add<delayedEnable>("galaxyDelay", ui);
-		de.Object2Enable = galaxies; de.audioToPlay = woosh; de.delay = 1;
-		return de;
+		var de = m.galaxyDelay = Put<delayedEnable>("GalaxyDelay", ui);
+		de.Object2Enable = m.galaxyDrag; de.delay = 1;
+		de.audioToPlay = m.wooshStart = de.gameObject.AddComponent<AudioSource>();
+		m.wooshStart.clip = new AudioClip("woosh", 1f);
 	}
 
 	/// <summary>Level lifetime and layout: the sky rides on the camera, the decor joins "LEVEL MAIN",
 	/// the trail follows the character, the start hint hides and the poof is removed after a while.</summary>
-	internal static void AddLevelLayout(Transform level)
+	static void AddLevelLayout(Transform level)
 	{
-		Add<nwReparent>("sky").specialTarget = nwReparent.enumTarget.CAMERA;
-		Add<nwReparent>("decor").specialTarget = nwReparent.enumTarget.LEVEL;
-		Add<parentToChar>("trail", level);
-		Add<nwHideRemove>("startHint", level).time = 3;
-		var hr = Add<nwHideRemove>("poof", level);
+		Put<nwReparent>("sky").specialTarget = nwReparent.enumTarget.CAMERA;
+		Put<nwReparent>("decor").specialTarget = nwReparent.enumTarget.LEVEL;
+		Put<parentToChar>("trail", level);
+		Put<nwHideRemove>("startHint", level).time = 3;
+		var hr = Put<nwHideRemove>("poof", level);
 		hr.time = 1; hr.removeObject = true;
 	}
 
-	/// <summary>Win screen: the score's shadow shows the score half a second in, the medal moves into
+	/// <summary>Win screen: the praise's shadow shows the praise half a second in, the medal moves into
 	/// its slot with its shine.</summary>
-	internal static void AddWinLayout(Transform screen, UILabel score)
+	static void AddWinLayout(nwGUI gui)
 	{
-		var cl = Add<copyLabelValue>("scoreCopy", screen);
-		cl.labelFrom = score; cl.labelTo = Add<UILabel>("scoreShadow", screen);
-		var pp = Add<parentPosition>("medal", screen);
-		pp.parentTarget = Obj("medalSlot", screen);
+		Transform screen = gui.winUI.transform;
+		var cl = Put<copyLabelValue>("praiseCopy", screen);
+		cl.labelFrom = gui.praiseLabel; cl.labelTo = Put<UILabel>("PRAISE SHADOW", screen);
+		var pp = Put<parentPosition>("medal", screen);
+		pp.parentTarget = Place("medalSlot", screen);
 		pp.parentTarget.transform.localPosition = new Vector3(50, 20, 0);
-		pp.objToPosition = new[] { Obj("medalShine", screen) };
-		pp.targetPosition = new[] { Obj("shineSlot", pp.parentTarget.transform) };
+		pp.objToPosition = new[] { Place("medalShine", screen) };
+		pp.targetPosition = new[] { Place("shineSlot", pp.parentTarget.transform) };
 		pp.targetPosition[0].transform.localPosition = new Vector3(0, 10, 0);
 	}
 
 	/// <summary>Menu options: the music button, which plays the next of three tracks on the menu's
 	/// music source at each release.</summary>
-	internal static void AddMusicButton(Transform options, AudioSource music)
+	static void AddMusicButton(Transform options, AudioSource music)
 	{
-		var m = Add<nwMusic>("musicButton", options);
+		var m = Put<nwMusic>("musicButton", options);
 		m.aSource = music;
 		m.clips = new[] { new AudioClip("track1", 60), new AudioClip("track2", 60), new AudioClip("track3", 60) };
 	}
 
 	/// <summary>Level parts that turn toward something: the portal's halo eases toward the camera, the
-	/// moon decal joins "LEVEL" and faces the camera, a spot light aims at its target.</summary>
-	internal static void AddFacers(Transform level, Transform target)
+	/// moon decal joins "LEVEL" and faces the camera, a spot light aims at the character.</summary>
+	static void AddFacers(Transform level, GameObject end, Transform character)
 	{
-		Add<nwLookAtCamera>("halo", level);
-		Add<nwMoonDecal>("moonDecal");
-		Lamp("spot", level).gameObject.AddComponent<nwLookAtTarget>().mTrans = target;
+		if (end != null) Put<nwLookAtCamera>("halo", end.transform);
+		Put<nwMoonDecal>("moonDecal").transform.position = new Vector3(0, 6, 0);
+		Lamp("spot", level).gameObject.AddComponent<nwLookAtTarget>().mTrans = character;
 	}
 
 	/// <summary>The face animator on the level's "_MAIN SCRIPT" (nwMAIN hands it to the character, which
 	/// gives it the face material): a sheet of 16 x 16 frames played at 10 a second.</summary>
-	internal static nwCharacterFaceAnimator AddFaceAnimator(GameObject mainScript)
+	static void AddFaceAnimator(GameObject mainScript)
 	{
 		var fa = mainScript.AddComponent<nwCharacterFaceAnimator>();
 		fa.columns = fa.rows = 16;
-		return fa;
 	}
+
+	/// <summary>The win screen's character: charWinScreen_Init clones the character into the holder at
+	/// level start (the level is hidden by the win), then takes its place in the 3D win screen, which
+	/// nwGUI hides at Awake and shows at the win, so the win replays the clip on the clone.</summary>
+	static void AddWinCharacter(nwGUI gui) =>
+		((charWinScreen_Init)gui.characterWin3D.GetComponentsInChildren(typeof(charWinScreen_Init))[0]).charHolderTF = Place("WIN CHAR SPOT", gui.winUI3D.transform).transform;
 }

@@ -109,10 +109,9 @@ static partial class Scenes
 				arrowColorHighlight = new Color(0, 1, 0.2f * i, 1), timerColor = new Color(1, 0.2f * i, 0),
 			}).ToArray();
 
-			GameObject ms = Obj("_MAIN SCRIPT", null, typeof(nwMAIN), typeof(nwCharacterFaceAnimator));
+			GameObject ms = Obj("_MAIN SCRIPT", null, typeof(nwMAIN));
 			main = ms.GetComponent<nwMAIN>();
 			main.currentTheme = theme;
-			ms.GetComponent<nwCharacterFaceAnimator>().targetMaterial = themes[ti].characterFace;
 
 			GameObject cs = Obj("CHARACTER_SYSTEM", null, typeof(nwCharacter), typeof(SphereCollider), typeof(CharacterController), typeof(Rigidbody), typeof(AudioSource));
 			cs.tag = "Player";
@@ -159,6 +158,7 @@ static partial class Scenes
 			cam.transform.localPosition = new Vector3(0, 0, -14);
 			camera.transform.rotation = Quaternion.Euler(35, 135, 0);
 			Add<Camera>("2D Camera").clearFlags = CameraClearFlags.Depth;
+			AddLevelComponents(this);
 		}
 
 		List<GameObject> Of(char k) => cells.TryGetValue(k, out List<GameObject> l) ? l : new List<GameObject>();

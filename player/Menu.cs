@@ -79,7 +79,6 @@ static partial class Scenes
 		menu.galaxyLockedLabel = Label("LockedLabel", cam);
 		menu.galaxyLockedTextTween = Fade(menu.galaxyLockedLabel.gameObject, 1f, 0f, 4f);
 		menu.fadeToBlack = Fade(Add<UITexture>("FadeToBlack", cam).gameObject, 0f, 1f);
-		menu.transition = Off(Mesh("Transition", cam)).AddComponent<transitionFX>();
 		menu.GC_Reminder = Off(Sprite("GC_Reminder", cam).gameObject);
 		menu.PFX = Off(Obj("PFX", root, typeof(ParticleSystem)));
 
@@ -130,12 +129,6 @@ static partial class Scenes
 			galaxyState = i == 0 ? State.AVAILABLE : i < 3 ? State.LOCKED : State.STORE_ITEM,
 		}).ToArray();
 		menu.galaxyManager = manager;
-
-		var delay = Add<delayedEnable>("GalaxyDelay", root);
-		delay.delay = 1f;
-		delay.audioToPlay = menu.wooshStart = delay.gameObject.AddComponent<AudioSource>();
-		menu.wooshStart.clip = new AudioClip("woosh", 1f);
-		menu.galaxyDelay = delay;
 
 		// Level selection: two pages of ten levels (the second page is a clone of the sheet), stars, cups.
 		menu.LEVEL_SELECTION = Obj("LEVEL_SELECTION", root);
@@ -251,6 +244,7 @@ static partial class Scenes
 		speech.trashTosay = new[] { "Twist the planet!", "Collect all the stars!", "Where is the portal?" };
 		speech.hideBubbleIn = 3f;
 
+		AddMenuComponents(menu);
 		root.localScale = Vector3.one * (2f / Screen.height);
 	}
 }
