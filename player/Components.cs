@@ -1,6 +1,7 @@
 // The scenes' small components (screen fit, camera and shadow, motion, fades, lights, lifetime, the
 // character's face, music), placed where the game's scenes hold them: AddMenuComponents ends the menu
 // builder, AddLevelComponents the level builder, while the scene is built, so Awake sees the wired fields.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Theme = galaxyThemeManager.galaxyTheme;
@@ -18,7 +19,7 @@ static partial class Scenes
 		music.clip = new AudioClip("menuMusic", 60);
 		Animation ch = Anim("menuChar", ui, "idle", 2);
 		AddMenuFit(m, ui);
-		AddMenuMotion(ui, cam);
+		AddMenuMotion(ui, cam, ch.transform);
 		AddMenuFades(m, ui, music);
 		AddMenuLayout(m, ui, ch);
 		AddMenuMaterials(ui, m.galaxyManager.GalaxyObj, ch.gameObject.AddComponent<SkinnedMeshRenderer>());
@@ -37,7 +38,7 @@ static partial class Scenes
 		AddLevelFit(gui, theme == Theme.TRON ? 45 : 0);
 		AddLevelCamera(l, end);
 		AddFacers(level, end, l.character.transform);
-		AddLevelMotion(l.cells.TryGetValue('*', out var stars) ? stars : new System.Collections.Generic.List<GameObject>(), end);
+		AddLevelMotion(l.cells.TryGetValue('*', out var stars) ? stars : new List<GameObject>(), end);
 		AddLevelFades(gui, level);
 		AddStarBlings(gui.levelEndWinStars.Select(s => s.transform).ToArray());
 		AddWinLayout(gui);
@@ -80,7 +81,8 @@ static partial class Scenes
 	}
 
 	/// <summary>Level screen fit: the touch area sized to the screen, the pause button, rotation arrows
-	/// and timer scaled by it; where the galaxy sets its own view (fov &gt; 0), the camera's zoom and field of view.</summary>
+	/// and timer scaled by it; where the galaxy sets its own view (fov &gt; 0), the camera's zoom and
+	/// field of view.</summary>
 	static void AddLevelFit(nwGUI gui, float fov)
 	{
 		var sc = Put<nwScreenCollider>("TOUCH AREA", gui.transform);
@@ -106,12 +108,12 @@ static partial class Scenes
 		Put<lerpChar>("backdrop").characterObj = l.character;
 	}
 
-	/// <summary>Menu motion: a planet spins and the menu character floats on the UI root, the title's
-	/// letters bob, the menu camera sways.</summary>
-	static void AddMenuMotion(Transform ui, Transform cam)
+	/// <summary>Menu motion: a planet spins, the menu character floats, the title's letters bob, the
+	/// menu camera sways.</summary>
+	static void AddMenuMotion(Transform ui, Transform cam, Transform menuChar)
 	{
 		Put<simpleRotate>("planet", ui).speed = new[] { 0f, 0f, 10f };
-		var pw = Put<nwPositionWiggle>("floatingChar", ui);
+		var pw = menuChar.gameObject.AddComponent<nwPositionWiggle>();
 		pw.WiggleIntensity = new[] { 5f, 5f, 0f }; pw.WiggleSpeed = new[] { 10f, 10f, 0f };
 		var sm = Put<sineMove>("title", ui);
 		sm.height = 10;
@@ -121,7 +123,7 @@ static partial class Scenes
 	}
 
 	/// <summary>Level motion: the stars spin, the portal's glow pulses.</summary>
-	static void AddLevelMotion(System.Collections.Generic.List<GameObject> stars, GameObject end)
+	static void AddLevelMotion(List<GameObject> stars, GameObject end)
 	{
 		foreach (GameObject s in stars) s.AddComponent<nwSpinAndOrient>().rotateSpeed = new[] { 0f, 90f, 0f };
 		if (end == null) return;

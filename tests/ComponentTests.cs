@@ -69,7 +69,7 @@ public class ComponentTests : IDisposable
 		Near(7f / 6, Go("PAUSE BUTTON").transform.localScale.x);
 		Near(0.6f, Go("ROTATION ARROWS").transform.localScale.x);
 		Near(0.98f, Go("TIMER").transform.localScale.x);
-		Assert.InRange(Camera.main.fieldOfView, 44.5f, 45);
+		Assert.InRange(Camera.main.fieldOfView, 44.5f, 45); // rotationHighlighter, started first, eases back to 40
 		Assert.False(Shown("overrideFOV"));
 		float z = Camera.main.transform.localPosition.z;
 		Start("LVL_S_01", "0.1");
@@ -102,7 +102,7 @@ public class ComponentTests : IDisposable
 		Start("MAIN", "1");
 		float t = Time.time;
 		Near(10 * t, Go("planet").transform.localEulerAngles.z);
-		Near(new Vector3(Mathf.Sin(t) * 5, Mathf.Cos(t) * 5, 0), Go("floatingChar").transform.localPosition);
+		Near(new Vector3(Mathf.Sin(t) * 5, Mathf.Cos(t) * 5, 0), Go("menuChar").transform.localPosition);
 		for (int c = 0; c < 3; c++)
 			Near(Mathf.Sin(t * 2 + c / 10f) * 10, Go("title").transform.GetChild(c).localPosition.y);
 		Near(Quaternion.Euler(Mathf.Sin(t / 2), Mathf.Cos(t / 2), 0).eulerAngles, Go("Camera").transform.localEulerAngles);
