@@ -74,7 +74,7 @@ namespace UnityEngine
 			{
 				Vector3 f = this * Vector3.forward, u = this * Vector3.up, r = this * Vector3.right;
 				float sx = Mathf.Clamp(-f.y, -1f, 1f);
-				float ex = (float)Math.Asin(sx) * Mathf.Rad2Deg, ey, ez;
+				float ex = (float)(Math.Atan2(sx, Math.Sqrt(f.x * f.x + f.z * f.z)) * 180 / Math.PI), ey, ez;
 				if (Math.Abs(sx) < 0.9999f)
 				{
 					ey = (float)Math.Atan2(f.x, f.z) * Mathf.Rad2Deg;

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TutorialTests
+{
+	static nwMAIN M => GameObject.Find("_MAIN SCRIPT").GetComponent<nwMAIN>();
+	static GameObject Go(string name) => Engine.objects.First(g => !g.destroyed && g.name == name);
+	static bool Shown(string name) => GameObject.Find(name) != null;
+	static string Speech => GameObject.Find("SPEECH TEXT")?.GetComponent<UILabel>().text;
+
+	/// <summary>Runs the player's waits for the given seconds, listing each new line the shown speech bubble says.</summary>
+	static List<string> Said(float seconds)
+	{
+		var said = new List<string>();
+		for (float t = 0; t < seconds; t += 0.25f)
+		{
+			Game.Do("wait", "0.25");
+			if (Speech != null && (said.Count == 0 || said[^1] != Speech)) said.Add(Speech);
+		}
+		return said;
+	}
+
+	/// <summary>Presses each key in turn, letting the character walk its step.</summary>
+	static void Walk(string keys)
+	{
+		foreach (char k in keys) { Game.Do("key", k.ToString()); Game.Do("wait", "1"); }
+	}
+
+	[Fact]
+	public void Tutorial1_TalksThroughTheStarsGivesAFallenStarBackRerunsOnRestartAndLeavesAtTheEnd()
+	{
+		const string hello = "Hello There! - My name is [ff7700]QUB[ffffff]";
+		Game.Start("lvl1_start");
+		Game.Do("wait", "17");
+		// The intro hands over to the game at 13.4 s; past that swap no script may fail.
+		int swapErrors = Engine.errors.Count;
+		Assert.True(!M.canRotate && M.cantRotateX && M.cantRotateY && M.cantRotateZ && !M.USER_INTERFACE.rotationHighlighter.gameObject.activeSelf);
+		GameObject[] stars = Go("TUTORIAL").GetComponent<tutorial>().stars;
+		// A fall before the stars restarts the level completely: the speech starts over instead of going on.
+		Walk("AS");
+		Assert.Equal(new[] { hello }, Said(8.5f));
+		Assert.Equal(new[] { hello, "Please help me get off this planet!" }, Said(2));
+		Assert.DoesNotContain(stars, s => s.activeSelf);
+		Assert.Equal("Let's pick up these [ffcc00]STARS![ffffff] Tap on screen or press the arrows to move.", Said(3).Last());
+		Assert.True(stars.All(s => s.activeSelf) && M.USER_INTERFACE.arrowSprites.All(a => !a.gameObject.activeSelf));
+		Game.Do("wait", "4");
+		Assert.True(M.USER_INTERFACE.arrowSprites.All(a => a.gameObject.activeSelf && a.alpha > 0.9f));
+
+		// A star taken, then a fall: the warning, and the star comes back (she lands on it again).
+		Walk("WSAS");
+		Assert.Equal(new[] { "Careful! You  lose a [ffcc00]STAR[ffffff] by falling", "Try to pick up all the [ffcc00]STARS[ffffff]" }, Said(5).Skip(1));
+		Assert.Equal(1, M.starsCollected);
+		Walk("AWASS");
+		Assert.Equal("Well done!\nLet's enter the [0055ff]PORTAL!", Speech);
+		Walk("WWDD");
+		Game.Do("wait", "1");
+		Assert.True(M.LEVEL_FINISHED && !Shown("TUTORIAL"));
+		Assert.Equal(swapErrors, Engine.errors.Count);
+	}
+}
