@@ -17,7 +17,7 @@ public class TutorialTests
 		for (float t = 0; t < seconds; t += 0.25f)
 		{
 			Game.Do("wait", "0.25");
-			if (Speech != null && (said.Count == 0 || said[^1] != Speech)) said.Add(Speech);
+			if (!string.IsNullOrEmpty(Speech) && (said.Count == 0 || said[^1] != Speech)) said.Add(Speech);
 		}
 		return said;
 	}
@@ -58,5 +58,37 @@ public class TutorialTests
 		Game.Do("wait", "1");
 		Assert.True(M.LEVEL_FINISHED && !Shown("TUTORIAL"));
 		Assert.Equal(swapErrors, Engine.errors.Count);
+	}
+
+	[Fact]
+	public void Tutorial2_OpensThePortalAsksForATurnTo270ThenStarsPraisesTheTurnBackAndThePortal()
+	{
+		Game.Start("LVL_S_01");
+		Assert.Equal(new[] { "Each  level has [ffcc00]3 STARS[ffffff] and a [0055ff]PORTAL[ffffff]" }, Said(4.5f));
+		Assert.False(M.levelEndObject.initiated);
+		Assert.Equal("Let's [00ff00]SWIPE[ffffff] sideways to twist the planet and see all the [ffcc00]STARS!", Said(4).Last());
+		Assert.True(M.levelEndObject.initiated && Shown("HAND") && Shown("ARROW"));
+
+		Transform dummy = M._rotateDummy.transform;
+		Game.Do("drag", "1100", "200", "1100", "600");
+		Assert.Equal(Vector3.zero, dummy.localEulerAngles);
+		Game.Do("drag", "900", "300", "300", "300");
+		Game.Do("wait", "1");
+		Assert.Equal(90f, dummy.localEulerAngles.y);
+		Assert.False(Shown("SPEECH") || Shown("HAND"));
+		Game.Do("drag", "300", "300", "900", "300");
+		Game.Do("drag", "300", "300", "900", "300");
+		Assert.Equal("Well done!\nWe can pick up the [ffcc00]STARS[ffffff] now", Said(1).Last());
+
+		Walk("DWDW");
+		Assert.Equal("Remember, you can always TWIST the planet to navigate easier", Speech);
+		Game.Do("drag", "900", "300", "300", "300");
+		Assert.Equal("You got it!", Said(1).Last());
+		Walk("SS");
+		Assert.Equal("Good job! \nLet's enter the [0055ff]PORTAL[ffffff]", Said(1).Last());
+		Walk("WWDD");
+		Game.Do("wait", "1");
+		Assert.True(M.LEVEL_FINISHED && !Shown("TUTORIAL"));
+		Assert.Empty(Engine.errors);
 	}
 }
