@@ -91,4 +91,42 @@ public class TutorialTests
 		Assert.True(M.LEVEL_FINISHED && !Shown("TUTORIAL"));
 		Assert.Empty(Engine.errors);
 	}
+
+	[Fact]
+	public void Tutorial3_AfterAStarPlaysTheTwistGuideAwaitsTheTwistTo270ThenTheLastStars()
+	{
+		Game.Start("LVL_S_02");
+		var t = Go("TUTORIAL").GetComponent<tutorial_level3>();
+		nwSpriteGuide guide = t.rotationSpriteGuide;
+		Game.Do("wait", "1");
+		Assert.Equal("Let's try pick up these [ffcc00]STARS", Speech);
+		Assert.False(Shown("ROTATION GUIDE") || Shown("TWIST ARROW"));
+		Assert.Equal("001100", string.Concat(t.rotationHL.arrows.Select(a => a.gameObject.activeSelf ? 1 : 0)));
+
+		Walk("D");
+		Assert.Equal("We need to twist the planet [00ff00]VERTICALLY[ffffff] to get to the next [ffcc00]STAR", Speech);
+		Assert.True(Shown("ROTATION GUIDE") && Shown("TWIST ARROW"));
+		var frames = new HashSet<Vector2>();
+		bool arrowPlayed = false;
+		for (int i = 0; i < 12; i++)
+		{
+			Game.Do("wait", "0.25");
+			frames.Add(guide.rotate1.renderer.material.mainTextureOffset);
+			arrowPlayed |= guide.arrowAnimation.Playing.Contains("ronArrowGuide");
+		}
+		Assert.True(frames.Count > 2 && arrowPlayed);
+		Color c1 = guide.rotate1.renderer.material.color, c2 = guide.rotate2.renderer.material.color;
+		Assert.Equal(1f, c1.a + c2.a, 2);
+		Assert.Equal(0.3f, t.rotationHL.zeroBias, 2);
+
+		// Twisted about z to 270 she falls onto the second star; flipped on to 180 she falls up through the
+		// trigger that shows the last star, and takes it.
+		Game.Do("drag", "1100", "200", "1100", "600");
+		Assert.Equal(new[] { "Well done!", "Twist the planet again and get the final [ffcc00]STAR[ffffff]" }, Said(2).Skip(1));
+		Assert.False(Shown("ROTATION GUIDE") || t.stars[2].activeSelf);
+		Game.Do("drag", "1100", "200", "1100", "600");
+		Assert.Equal(new[] { "Excellent!", "Let's get to the [0055ff]PORTAL" }, Said(4).Skip(1));
+		Assert.True(t.stars[2].activeSelf && M.starsCollectedMax == 3 && !Shown("TUT TRIGGER"));
+		Assert.Empty(Engine.errors);
+	}
 }
