@@ -129,4 +129,40 @@ public class TutorialTests
 		Assert.True(t.stars[2].activeSelf && M.starsCollectedMax == 3 && !Shown("TUT TRIGGER"));
 		Assert.Empty(Engine.errors);
 	}
+
+	/// <summary>The guide arrows of tutorial 4 now shown.</summary>
+	static string Arrows => string.Join(" ", new[] { "LT", "HL", "RT", "RB", "HR", "LB" }.Where(a => Shown("ARROW " + a)));
+
+	[Fact]
+	public void Tutorial4_StepsThroughTheFourSwipesShowingEachArrowAtItsStep()
+	{
+		Game.Start("LVL_S_03");
+		Assert.Equal(new[] { "You have done great so far!", "Now we will need to  learn how to twist this planet in [00ff00]3[ffffff] different ways", "Let's start by picking up the closest [ffcc00]STAR![ffffff]" }, Said(11));
+		Assert.Equal("", Arrows);
+		Walk("S");
+		Game.Do("wait", "1");
+		Assert.Equal(("To get to the next [ffcc00]STAR[ffffff], SWIPE vertically [ff0000]LEFT[ffffff] side from [ff5500]ME[ffffff]", "LT"), (Speech, Arrows));
+		Game.Do("drag", "200", "200", "200", "600");
+		Game.Do("wait", "2");
+		Assert.Equal(("Let's SWIPE [00ff00]horizontally[ffffff] so we can see where we are going...", "HL"), (Speech, Arrows));
+		Game.Do("drag", "900", "300", "300", "300");
+		Game.Do("wait", "2");
+		Assert.Equal(("Well done! \n You can pick up the [ffcc00]STAR[ffffff]", ""), (Speech, Arrows));
+		Assert.Equal(new Vector3(270, 90, 0), M._rotateDummy.transform.localEulerAngles);
+		// The level stands on its side: she walks up the wall to the second star.
+		Walk("DD");
+		Game.Do("wait", "2");
+		Assert.Equal(("To get the  last star we need to SWIPE vertically from [00eeff]RIGHT[ffffff] side of [ff5500]ME[ffffff]", "RT"), (Speech, Arrows));
+		Game.Do("drag", "1100", "200", "1100", "600");
+		Game.Do("wait", "1");
+		Assert.Equal("RB", Arrows);
+		Walk("S");
+		Assert.Equal(("...and horizontally once more", "HR"), (Speech, Arrows));
+		Game.Do("drag", "300", "300", "900", "300");
+		Assert.Equal(new[] { "Excellent!", "Let's pick up the  last [ffcc00]STAR[ffffff] and head to the [0055ff]PORTAL!" }, Said(3));
+		Assert.Equal("", Arrows);
+		Assert.True(!M.cantRotateX && !M.cantRotateY && !M.cantRotateZ && M.charCanMoveByPress);
+		Assert.Equal(1, PlayerPrefs.GetInt("spacecadet", 0));
+		Assert.Empty(Engine.errors);
+	}
 }
