@@ -165,4 +165,31 @@ public class TutorialTests
 		Assert.Equal(1, PlayerPrefs.GetInt("spacecadet", 0));
 		Assert.Empty(Engine.errors);
 	}
+
+	[Fact]
+	public void Hint_SlowsTimeHidesTheGameShowsItsSlideAndGuideThenShowGameHandsTheLevelBack()
+	{
+		Game.Start("LVL_S_00");
+		Transform ch = M.mainCharacter.transform;
+		Game.Do("wait", "1");
+		Assert.True(Time.timeScale == 0.5f && M.USER_INTERFACE.gameUI.alpha == 0f && M.cantRotateX && M.cantRotateY && M.cantRotateZ);
+		Walk("W");
+		Assert.Equal(0f, ch.position.z, 1);
+		Assert.False(Shown("HINT SLIDE"));
+		Game.Do("wait", "5");
+		Assert.True(Shown("HINT SLIDE"));
+
+		Game.Do("press", "GUIDE_BUTTON");
+		Assert.Equal(ch.position - Vector3.up / 2.5f, Go("MOVE GUIDE").transform.position);
+		Assert.True(Shown("MOVE GUIDE") && M.charScript.skipMove);
+		Assert.True(M.levelTime > 0f);
+		Game.Do("send", "HINT", "ShowGame");
+		Assert.True(Time.timeScale == 1f && M.USER_INTERFACE.gameUI.alpha == 1f && !Shown("HINT"));
+		Assert.True(M.levelTime < 0.1f && !M.cantRotateX && !M.cantRotateY && !M.cantRotateZ);
+		Walk("W");
+		Assert.Equal(0f, ch.position.z, 1);
+		Walk("W");
+		Assert.True(ch.position.z > 0.8f);
+		Assert.Empty(Engine.errors);
+	}
 }
