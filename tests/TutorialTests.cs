@@ -192,4 +192,40 @@ public class TutorialTests
 		Assert.True(ch.position.z > 0.8f);
 		Assert.Empty(Engine.errors);
 	}
+
+	[Fact]
+	public void Intro_HangsTheCharacterAtThePortalDropsHerInThenSwapsToTheGameWithoutItsTime()
+	{
+		Game.Start("lvl1_start");
+		nwCharacter ch = M.charScript;
+		Transform root = ch.transform.GetChild(0);
+		var end = Go("INTRO").GetComponent<introEnd>();
+		Game.Do("wait", "1.5");
+		Assert.True(ch.isAttached && ch.transform.position == new Vector3(0, 6, 0) && root.localScale == Vector3.zero);
+		Assert.True(Camera.main == end.introCam && !end.GameCamera.enabled && M.USER_INTERFACE.gameUI.alpha == 0f);
+		Assert.False(Shown("music") || Shown("TUTORIAL"));
+		UIPanel skipUI = Go("INTRO UI").GetComponent<UIPanel>();
+		Assert.True(skipUI.alpha < 0f && end.introCam.transform.position.z < -20f);
+		Game.Do("wait", "1");
+		Assert.Equal("portal", ch.charAnimations.Playing.Single());
+		Assert.Equal("portal", Go("INTRO PORTAL").audio.clip.name);
+		Game.Do("wait", "1.5");
+		Assert.True(!ch.isAttached && ch.charAnimations.Playing.Single() == "fall2" && root.localScale == Vector3.one);
+		Game.Do("wait", "1.5");
+		Assert.True(ch.transform.position.y < 1f && Shown("POOF"));
+
+		// Landed: eight seconds on, the game scene replaces the intro and the tutorial starts.
+		Game.Do("wait", "7.5");
+		Assert.True(Shown("INTRO SCENE") && !Shown("TUTORIAL") && Engine.errors.Count == 0);
+		Assert.True(skipUI.alpha > 1f && Vector3.Distance(end.introCam.transform.position, new Vector3(0, 6, -12)) < 0.1f);
+		Assert.True(!Shown("FRAGMENTS DELETE") && Go("FRAGMENTS").GetComponentsInChildren(typeof(Renderer)).Any(r => !((Renderer)r).enabled));
+		Game.Do("wait", "1.5");
+		Assert.True(!Shown("INTRO SCENE") && Shown("GAME SCENE") && Shown("TUTORIAL") && Shown("POST INTRO LIGHT") && !Shown("SKIP"));
+		Assert.True(Camera.main == end.GameCamera && end.introCam.tag == "");
+		Assert.Equal(13.4f, M.USER_INTERFACE.timeSubtract, 1);
+		int swapErrors = Engine.errors.Count;
+		Game.Do("wait", "1");
+		Assert.True(Shown("music") && M.USER_INTERFACE.gameUI.alpha > 0f && end.blackFadePanel.alpha == 0f);
+		Assert.Equal(swapErrors, Engine.errors.Count);
+	}
 }
