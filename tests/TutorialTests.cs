@@ -228,4 +228,53 @@ public class TutorialTests
 		Assert.True(Shown("music") && M.USER_INTERFACE.gameUI.alpha > 0f && end.blackFadePanel.alpha == 0f);
 		Assert.Equal(swapErrors, Engine.errors.Count);
 	}
+
+	[Fact]
+	public void TutTrigger_ShowsItsObjectOnlyWhenTheLevelIsFlippedToZ180AndThenGoes()
+	{
+		Game.Start("LVL_S_02");
+		GameObject star = Go("TUTORIAL").GetComponent<tutorial_level3>().stars[2];
+		foreach (float z in new[] { 0f, 90f, 270f, 180f })
+		{
+			M._rotateDummy.transform.localEulerAngles = new Vector3(0, 0, z);
+			Assert.False(star.activeSelf);
+			Game.Do("send", "TUT TRIGGER", "OnTriggerEnter");
+		}
+		Assert.True(star.activeSelf && !Engine.objects.Any(g => g.name == "TUT TRIGGER"));
+	}
+
+	[Fact]
+	public void Tutorial4_AFallResumesAfterTheLastCompletedStep()
+	{
+		// The intro speech done (stage 1), she falls off a wrong twist while the first star is asked for:
+		// the tutorial goes on at the next step, the swipe left of her, the star pickup counted as done.
+		Game.Start("LVL_S_03");
+		Game.Do("wait", "11");
+		Assert.Equal("", Arrows);
+		Game.Do("drag", "1100", "600", "1100", "200");
+		Game.Do("wait", "4");
+		Assert.Equal((1, 0), (M.falls, M.starsCollectedMax));
+		Assert.Equal(("Let's start by picking up the closest [ffcc00]STAR![ffffff]", "LT"), (Speech, Arrows));
+		Game.Do("drag", "200", "200", "200", "600");
+		Game.Do("wait", "2");
+		Assert.Equal("HL", Arrows);
+	}
+
+	[Fact]
+	public void SkipIntro_FadesToBlackAndSwapsAtOnceOnlyTheFirstTimeAndStillLetsHerFall()
+	{
+		Game.Start("lvl1_start");
+		var end = Go("INTRO").GetComponent<introEnd>();
+		Game.Do("send", "INTRO", "skipIntro");
+		Game.Do("wait", "0.8");
+		Assert.True(end.blackFadePanel.alpha == 1f && !Shown("TUTORIAL"));
+		Game.Do("wait", "0.5");
+		Assert.True(Shown("TUTORIAL") && !Shown("INTRO SCENE"));
+		float sub = M.USER_INTERFACE.timeSubtract;
+		Game.Do("send", "INTRO", "skipIntro");
+		Game.Do("wait", "2");
+		Assert.True(M.USER_INTERFACE.timeSubtract == sub && end.blackFadePanel.alpha == 0f && M.charScript.isAttached);
+		Game.Do("wait", "1.5");
+		Assert.False(M.charScript.isAttached);
+	}
 }
