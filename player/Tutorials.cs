@@ -8,11 +8,14 @@ using Theme = galaxyThemeManager.galaxyTheme;
 
 static partial class Scenes
 {
+	/// <summary>Levels 1 and 2: a few cells around the start, a hole to fall through, three stars and the portal.</summary>
+	static readonly string[] FirstLayout = { "*#E#.", "##*#.", "*#S#2", "#.###", "#####" };
+
 	static partial void RegisterTutorials()
 	{
 		Engine.RegisterScene("lvl1_start", Intro);
-		Engine.RegisterScene("LVL_S_00", () => Hint(Tutorial1(BuildLevel("S_00", Theme.HELLOWORLD))));
-		Engine.RegisterScene("LVL_S_01", () => Tutorial2(BuildLevel("S_01", Theme.HELLOWORLD)));
+		Engine.RegisterScene("LVL_S_00", () => Hint(Tutorial1(BuildLevel("S_00", Theme.HELLOWORLD, FirstLayout))));
+		Engine.RegisterScene("LVL_S_01", () => Tutorial2(BuildLevel("S_01", Theme.HELLOWORLD, FirstLayout)));
 		Engine.RegisterScene("LVL_S_02", () => Tutorial3(BuildLevel("S_02", Theme.HELLOWORLD, new[] { "*...E.", "2.*.S*" })));
 		Engine.RegisterScene("LVL_S_03", () => Tutorial4(BuildLevel("S_03", Theme.HELLOWORLD, new[] { ".*E*.", ".##..", ".#S..", ".2*..", "..2.." })));
 	}
@@ -107,7 +110,7 @@ static partial class Scenes
 	/// and skip button) beside the game part (level 1 and its tutorial), swapped by introEnd.</summary>
 	static void Intro()
 	{
-		Level l = BuildLevel("S_00", Theme.HELLOWORLD);
+		Level l = BuildLevel("S_00", Theme.HELLOWORLD, FirstLayout);
 		tutorial t = Tutorial1(l);
 		l.gui.music.gameObject.name = "music";
 		Transform ch = l.character.transform, orient = ch.GetChild(0);

@@ -68,6 +68,7 @@ public class TutorialTests
 		Assert.False(M.levelEndObject.initiated);
 		Assert.Equal("Let's [00ff00]SWIPE[ffffff] sideways to twist the planet and see all the [ffcc00]STARS!", Said(4).Last());
 		Assert.True(M.levelEndObject.initiated && Shown("HAND") && Shown("ARROW"));
+		Assert.Equal("000011", string.Concat(M.USER_INTERFACE.rotationHighlighter.arrows.Select(a => a.gameObject.activeInHierarchy ? 1 : 0)));
 
 		Transform dummy = M._rotateDummy.transform;
 		Game.Do("drag", "1100", "200", "1100", "600");
