@@ -216,8 +216,9 @@ static partial class Scenes
 		GameObject trigger = Obj("TUT TRIGGER", l.levelMain.transform, typeof(BoxCollider), typeof(tutTrigger));
 		trigger.transform.localPosition = new Vector3(2, 1.5f, 0);
 		trigger.collider.isTrigger = true;
-		trigger.GetComponent<tutTrigger>()._rotDum = l.dummy;
-		trigger.GetComponent<tutTrigger>().objToActivate = s[0];
+		var tt = trigger.GetComponent<tutTrigger>();
+		tt._rotDum = l.dummy;
+		tt.objToActivate = s[0];
 		t.anch = sp.anchor;
 		t.rotationHL = l.gui.rotationHighlighter;
 		t.LEVE_CENTER = GameObject.Find("_LEVELCENTER");
@@ -255,13 +256,12 @@ static partial class Scenes
 		t.speechText = sp.text;
 		t.speechBG = sp.bg;
 		t.rotateDummy = l.dummy;
-		// The second star sits a block up the wall, reached once the level stands on its side (x 270).
+		// The second star sits up the wall she rests on once the level stands on its side (x 270).
 		GameObject[] s = Stars(l, true);
 		t.stars = new[] { s[2], s[1], s[0] };
 		t.star2 = s[1];
 		s[1].transform.localPosition = new Vector3(0, 2, -1);
 		Block(l, new Vector3(0, 1.5f, -2));
-		Block(l, new Vector3(1, 1.5f, -2));
 		t.anch = sp.anchor;
 		t.rotationHL = l.gui.rotationHighlighter;
 		Transform c = l.character.transform;
