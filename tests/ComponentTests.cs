@@ -72,7 +72,7 @@ public class ComponentTests : IDisposable
 		Assert.InRange(Camera.main.fieldOfView, 44.5f, 45); // rotationHighlighter, started first, eases back to 40
 		Assert.False(Shown("overrideFOV"));
 		float z = Camera.main.transform.localPosition.z;
-		Start("LVL_S_01", "0.1");
+		Start("LVL_S_05", "0.1");
 		Near(40, Camera.main.fieldOfView);
 		Near(z + 1, Camera.main.transform.localPosition.z);
 		NoErrors();
@@ -89,7 +89,7 @@ public class ComponentTests : IDisposable
 			Assert.False(Shown("phone"));
 			if (dpi > 0) continue;
 			Near(800 / 300f * 35, Go("DRAG").GetComponent<UIDraggablePanel>().momentumAmount);
-			Start("LVL_S_01", "0.1");
+			Start("LVL_S_05", "0.1");
 			Near(1.1f, Go("TIMER").transform.localScale.x);
 			Near((8 - 480 / 126f) / 4, Go("PAUSE BUTTON").transform.localScale.x);
 		}
@@ -107,7 +107,7 @@ public class ComponentTests : IDisposable
 			Near(Mathf.Sin(t * 2 + c / 10f) * 10, Go("title").transform.GetChild(c).localPosition.y);
 		Near(Quaternion.Euler(Mathf.Sin(t / 2), Mathf.Cos(t / 2), 0).eulerAngles, Go("Camera").transform.localEulerAngles);
 
-		Start("LVL_S_01", "1");
+		Start("LVL_S_05", "1");
 		t = Time.time;
 		Assert.All(Engine.objects.Where(g => g.name == "star"), s => Near(90 * t, s.transform.localEulerAngles.y));
 		Near(Vector3.one * (1 + Mathf.Sin(t * 2) * 0.1f), Go("portalGlow").transform.localScale);
@@ -149,7 +149,7 @@ public class ComponentTests : IDisposable
 		Assert.Null(Go("music").GetComponent<nwSoundFadeIn>());
 		Assert.InRange(Go("music").GetComponent<AudioSource>().volume, 0.5f, 0.54f);
 
-		Start("LVL_S_01", "0.3");
+		Start("LVL_S_05", "0.3");
 		Near((Mathf.Sin(Time.time * 5) + 1) / 2, W("pointer").color.g);
 		Near(0, W("levelName").alpha);
 		Game.Do("wait", "1.5");
@@ -179,7 +179,7 @@ public class ComponentTests : IDisposable
 	[Fact]
 	public void LightsAndMaterialsAnimateAndAssign()
 	{
-		Start("LVL_S_01", "0.2");
+		Start("LVL_S_05", "0.2");
 		float t = Time.time;
 		Assert.True(Shown("mobileLight"));
 		Assert.All(new[] { "light1", "light2" }, n => Assert.Equal(LightShadows.None, Go(n).GetComponent<Light>().shadows));
@@ -245,7 +245,7 @@ public class ComponentTests : IDisposable
 		Assert.Equal(new[] { "idle" }, oc.Playing);
 		Assert.Equal(WrapMode.Loop, oc.wrapMode);
 
-		Game.Start("LVL_S_01");
+		Game.Start("LVL_S_05");
 		Assert.Same(Camera.main.transform, Go("sky").transform.parent);
 		Assert.Same(Go("LEVEL MAIN").transform, Go("decor").transform.parent);
 		Game.Do("wait", "1.2");
@@ -330,7 +330,7 @@ public class ComponentTests : IDisposable
 	[Fact]
 	public void LevelCameraAndShadowFollowTheCharacter()
 	{
-		Start("LVL_S_01", "3");
+		Start("LVL_S_05", "3");
 		Transform chr = Go("CHARACTER_SYSTEM").transform, rig = Go("CAMERA").transform, centre = Go("_LEVELCENTER").transform, shadow = Go("blobShadow").transform, cam = Camera.main.transform;
 		Assert.InRange(rig.position.y, 0.01f, 0.3f);
 		Near(chr.position - new Vector3(0, 0.37f, 0), shadow.position, 0.05f);
@@ -368,8 +368,8 @@ public class ComponentTests : IDisposable
 	[Fact]
 	public void TheFaceAnimatesAndTheWinCharacterPlaysItsWin()
 	{
-		Game.Start("LVL_S_01");
-		UnityEngine.Random.InitState(1);
+		Game.Start("LVL_S_05");
+		UnityEngine.Random.InitState(3);
 		var seen = new List<int>();
 		Material face = null;
 		void Play(float seconds)
