@@ -531,8 +531,9 @@ public class nwGUI : MonoBehaviour
 			
 			if(ingameTimerVisible)
 			{
-				// Clamped to 0–1000 s, so the display never goes above 16:40.
-				float s = Mathf.Clamp(mainScript.levelTime, 0, 1000);
+				// Clamped to 0–1000 s, so the display never goes above 16:40. The intro's time
+				// (timeSubtract) is left out.
+				float s = Mathf.Clamp(mainScript.levelTime - timeSubtract, 0, 1000);
 			
 				float minutes = Mathf.Floor(((int)s / 60));
 				float seconds = Mathf.Floor(((int)s) % 60);

@@ -58,6 +58,8 @@ public class TutorialTests
 		Game.Do("wait", "1");
 		Assert.True(M.LEVEL_FINISHED && !Shown("TUTORIAL"));
 		Assert.Equal(swapErrors, Engine.errors.Count);
+		Game.Do("wait", "5");
+		Assert.True(M.levelTime > 15f && M.USER_INTERFACE.ingameTimer.text == "00:04", M.USER_INTERFACE.ingameTimer.text);
 	}
 
 	[Fact]
@@ -228,6 +230,8 @@ public class TutorialTests
 		Game.Do("wait", "1");
 		Assert.True(Shown("music") && M.USER_INTERFACE.gameUI.alpha > 0f && end.blackFadePanel.alpha == 0f);
 		Assert.Equal(swapErrors, Engine.errors.Count);
+		Game.Do("wait", "5");
+		Assert.True(M.levelTime > 15f && M.USER_INTERFACE.ingameTimer.text == "00:04", M.USER_INTERFACE.ingameTimer.text);
 	}
 
 	[Fact]
