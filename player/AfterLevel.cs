@@ -1,7 +1,7 @@
 // After a level: the award and galaxy-end screens and the dance floor, as the prefabs the scripts load
 // (AWARD_UI, GALAXY_END_SCREEN, DISCO), the achievement icons (ach/<name>); in every level scene the
-// level's own mesh (the object named after the scene, which the disco copies) and, in the first level,
-// the tutorial's achievement. Missing art is a blank placeholder.
+// level's own mesh (the object named after the scene, which the disco copies). Missing art is a blank
+// placeholder.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -21,7 +21,6 @@ static partial class Scenes
 			{
 				built();
 				Level.Rend(Obj(scene, GameObject.Find("LEVEL MAIN").transform, typeof(MeshCollider)), Level.Mat("levelMesh")).collider.enabled = false;
-				if (scene == "LVL_S_00") Obj("TUTORIAL ACHIEVEMENT", null, typeof(tutorialAchievement));
 			});
 		}
 	}
@@ -57,7 +56,7 @@ static partial class Scenes
 	}
 
 	/// <summary>GALAXY_END_SCREEN (nwGalaxyEndScreen): score, stars and time, the character, the cup,
-	/// the galaxy's title; the score's shadow and the medal slot.</summary>
+	/// the galaxy's title.</summary>
 	static GameObject GalaxyEndScreen()
 	{
 		var e = Add<nwGalaxyEndScreen>("GALAXY_END_SCREEN");
@@ -72,7 +71,6 @@ static partial class Scenes
 		e.cupAward_add = Add<UITexture>("CUP GLOW", t);
 		e.galaxyCompleteLabel = Add<UILabel>("GALAXY COMPLETE", t);
 		e.anchors = Anchors(t);
-		AddWinLayout(t, e.score);
 		return e.gameObject;
 	}
 

@@ -321,8 +321,7 @@ static partial class Scenes
 			Off(gui.customText.gameObject);
 			gui.debugLabel = Add<UILabel>("DEBUG LABEL", u);
 			gui.walkIndicator = Off(Rend(Obj("WALK INDICATOR", u), Mat("walkIndicator")));
-			var blink = Add<nwRecBlink>("REC", u);
-			gui.rec = blink.wd = Off(blink.gameObject).AddComponent<UISprite>();
+			gui.rec = Off(Add<UISprite>("REC", u).gameObject).GetComponent<UISprite>();
 			gui.blackFade = Add<UIPanel>("BLACK FADE", u);
 			gui.whiteFade = Add<UIPanel>("WHITE FADE", u);
 

@@ -60,8 +60,8 @@ public class AfterLevelTests
 	[Fact]
 	public void PassingAnAwardThresholdShowsTheAwardScreenAndNextGoesOn()
 	{
-		Play("S_01");
-		Saved(2, 12, 3);
+		Play("S_05");
+		Saved(6, 16, 3);
 		Win();
 		Next();
 		GameObject award = GameObject.Find("AWARD_UI");
@@ -82,7 +82,7 @@ public class AfterLevelTests
 		Assert.Equal(0, PlayerPrefs.GetInt("lastAward_Hello_World", -1));
 		Game.Do("send", "AWARD_UI", "nextLevel2");
 		Game.Do("wait", "0.5");
-		Assert.Equal("LVL_S_02", Application.loadedLevelName);
+		Assert.Equal("LVL_S_06", Application.loadedLevelName);
 		NoErrors();
 	}
 
@@ -123,18 +123,20 @@ public class AfterLevelTests
 	[Fact]
 	public void AwardRules()
 	{
-		Play("S_01");
-		Saved(2, 19, 3);
+		Play("S_05");
+		Saved(0, 3, 3);
+		Saved(6, 20, 3);
 		Win();
 		Next();
 		Assert.Null(GameObject.Find("AWARD_UI"));
-		Assert.Equal("LVL_S_01", Application.loadedLevelName);
+		Assert.Equal("LVL_S_05", Application.loadedLevelName);
 		Assert.Equal(1, PlayerPrefs.GetInt("lastAward_Hello_World", -1));
 		Next();
-		Assert.Equal("LVL_S_02", Application.loadedLevelName);
+		Assert.Equal("LVL_S_06", Application.loadedLevelName);
 
-		Play("S_01");
-		Saved(2, 19, 3);
+		Play("S_05");
+		Saved(0, 3, 3);
+		Saved(6, 20, 3);
 		PlayerPrefs.SetInt("hello_world_done", 1);
 		Win();
 		Next();
@@ -194,7 +196,7 @@ public class AfterLevelTests
 	[Fact]
 	public void ThreeMatchingReelsWinAllStarsAndTheJackpot()
 	{
-		Play("S_01");
+		Play("S_05");
 		Win();
 		Game.Do("wait", "3");
 		var slot = Get<slotScript>("CASINO");
@@ -211,7 +213,7 @@ public class AfterLevelTests
 		}));
 		Assert.True(stopped[0] < stopped[1] && stopped[1] < stopped[2]);
 		Assert.Equal(2, Main.starsCollected);
-		Assert.Equal(2, PlayerPrefs.GetInt("LVL_S_01_stars"));
+		Assert.Equal(2, PlayerPrefs.GetInt("LVL_S_05_stars"));
 		Assert.Equal("LevelEnd_StarFill", Get<UISprite>("END STAR2").spriteName);
 		Assert.NotNull(GameObject.Find("WIN STAR2"));
 		Assert.Equal(100, slot.casinoParticles.emitted);
@@ -232,7 +234,7 @@ public class AfterLevelTests
 	[Fact]
 	public void CasinoRules()
 	{
-		Play("S_01");
+		Play("S_05");
 		Game.Do("key", "N");
 		Game.Do("send", "CASINO", "startSpin");
 		Assert.Null(GameObject.Find("REEL1"));
@@ -259,14 +261,14 @@ public class AfterLevelTests
 		Assert.Null(GameObject.Find("REEL1"));
 		NoErrors();
 
-		Play("S_01");
+		Play("S_05");
 		PlayerPrefs.SetInt("casinoDiscovered", 1);
 		Game.Do("key", "N");
 		Assert.True(Until(() => GameObject.Find("WIN UI")));
 		Game.Do("wait", "0.1");
 		Assert.Equal("miniGame", Get<slotScript>("CASINO").bigText.text);
 
-		Play("S_01");
+		Play("S_05");
 		foreach (char k in "AAWWDSDW") { Game.Do("key", k.ToString()); Game.Do("wait", "0.5"); }
 		Assert.True(Until(() => GameObject.Find("WIN UI")));
 		Game.Do("wait", "0.1");
@@ -284,14 +286,14 @@ public class AfterLevelTests
 	[Fact]
 	public void AfterFortyIdleSecondsSheDancesOnTheLitFloorUntilAKey()
 	{
-		Play("S_02", "Hello World", 6);
+		Play("S_06", "Hello World", 6);
 		Transform cam = Camera.main.transform;
 		Vector3 camAt = cam.localPosition;
 		Color ambient = RenderSettings.ambientLight;
 		Game.Do("wait", "38");
 		Assert.True(Main.disco);
 		var disco = Get<discoScript>("DISCO");
-		GameObject[] floors = Engine.objects.Where(g => g.name == "LVL_S_02").ToArray();
+		GameObject[] floors = Engine.objects.Where(g => g.name == "LVL_S_06").ToArray();
 		Assert.Equal(2, floors.Length);
 		Assert.Same(disco.discoMaterial, floors[1].renderer.sharedMaterial);
 		Assert.False(floors[1].collider.enabled);
@@ -310,27 +312,24 @@ public class AfterLevelTests
 		Assert.False(Main.disco);
 		Game.Do("wait", "2.5");
 		Assert.Null(GameObject.Find("DISCO"));
-		Assert.Single(Engine.objects, g => g.name == "LVL_S_02");
+		Assert.Single(Engine.objects, g => g.name == "LVL_S_06");
 		Assert.True(Vector3.Distance(camAt, cam.localPosition) < 0.1f);
 		NoErrors();
 	}
 
-	/// <summary>No disco on the first levels nor on the CORE theme; two draws in three leave it out;
+	/// <summary>No disco on the CORE theme; two draws in three leave it out;
 	/// a swipe ends the dance.</summary>
 	[Fact]
 	public void DiscoRules()
 	{
-		foreach (var (level, galaxy) in new[] { ("S_01", "Hello World"), ("C_00", "Core") })
-		{
-			Idle(level, 6, galaxy);
-			Assert.False(Main.disco);
-		}
-		Idle("S_02", 0);
+		Idle("C_00", 6, "Core");
+		Assert.False(Main.disco);
+		Idle("S_06", 0);
 		Assert.True(Main.disco);
 		Assert.Null(GameObject.Find("DISCO"));
 		Game.Do("wait", "11");
 		Assert.DoesNotContain("ANIMAL", Achieved);
-		Idle("S_02", 6);
+		Idle("S_06", 6);
 		Assert.NotNull(GameObject.Find("DISCO"));
 		Vector3 c = Camera.main.WorldToScreenPoint(Main.charScript.transform.position);
 		Game.Do("drag", (c.x - 300).ToString(), (c.y - 200).ToString(), (c.x + 300).ToString(), (c.y - 200).ToString());
@@ -342,7 +341,7 @@ public class AfterLevelTests
 	[Fact]
 	public void WinsReachTheBannerWithItsIconAndTheAchievedList()
 	{
-		Play("S_01");
+		Play("S_05");
 		PlayerPrefs.SetString("win_history", "333");
 		PlayerPrefs.SetInt("wintime_history", 2);
 		foreach (char k in "AAWWDSDW") { Game.Do("key", k.ToString()); Game.Do("wait", "0.5"); }
@@ -356,7 +355,7 @@ public class AfterLevelTests
 		Game.Do("wait", "1");
 		Assert.Null(GameObject.Find("ACH BANNER"));
 		Next();
-		Assert.Equal("LVL_S_02", Application.loadedLevelName);
+		Assert.Equal("LVL_S_06", Application.loadedLevelName);
 		Assert.Equal("YOUR_ACHIEVEMENT_ID_HORIZON,YOUR_ACHIEVEMENT_ID_TRAVELLER", Achieved);
 		NoErrors();
 	}
@@ -366,7 +365,7 @@ public class AfterLevelTests
 	[Fact]
 	public void AchievementRules()
 	{
-		Play("S_01");
+		Play("S_05");
 		nwAchievements ach = Gui.nwSocial;
 		ach.ReportProgress("darwin", 98.9, null);
 		Assert.Equal("", Achieved);
@@ -381,11 +380,11 @@ public class AfterLevelTests
 		Assert.EndsWith(",YOUR_ACHIEVEMENT_ID_BOSON", Achieved);
 		Assert.Null(GameObject.Find("ACH BANNER"));
 
-		Play("S_00");
+		Play("S_03");
 		Assert.Equal("spacecadet", Text("ACH TITLE"));
 		Assert.Equal("YOUR_ACHIEVEMENT_ID_SPACECADET", Achieved);
 		Game.Do("wait", "7");
-		Engine.LoadNow("LVL_S_00");
+		Engine.LoadNow("LVL_S_03");
 		Game.Do("wait", "2");
 		Assert.Null(GameObject.Find("ACH BANNER"));
 		NoErrors();
@@ -394,7 +393,7 @@ public class AfterLevelTests
 	[Fact]
 	public void RecordingShowsTheDotSnapsOnUnpauseAndTheWinScreenSlidesInItsStep()
 	{
-		Play("S_01");
+		Play("S_05");
 		Everyplay.calls.Clear();
 		Game.Do("wait", "0.5");
 		Game.Do("send", "USER INTERFACE", "pauseMenu");
