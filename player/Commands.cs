@@ -37,11 +37,11 @@ static class Commands
 		return o.ToString();
 	}
 
-	/// <summary>The active object of that name; "NAME#N" is the N-th of several (e.g. the cards of a list).</summary>
+	/// <summary>The active object of that name (a space typed as '_'); "NAME#N" is the N-th of several (e.g. the cards of a list).</summary>
 	static GameObject Find(string name)
 	{
 		string[] p = name.Split('#');
-		return Engine.objects.Where(g => !g.destroyed && g.activeInHierarchy && g.name == p[0]).Skip(p.Length > 1 ? int.Parse(p[1]) - 1 : 0).FirstOrDefault();
+		return Engine.objects.Where(g => !g.destroyed && g.activeInHierarchy && (g.name == p[0] || g.name.Replace(' ', '_') == p[0])).Skip(p.Length > 1 ? int.Parse(p[1]) - 1 : 0).FirstOrDefault();
 	}
 
 	internal static void Tap(Vector3 p)
