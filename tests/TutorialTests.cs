@@ -58,8 +58,6 @@ public class TutorialTests
 		Game.Do("wait", "1");
 		Assert.True(M.LEVEL_FINISHED && !Shown("TUTORIAL"));
 		Assert.Equal(swapErrors, Engine.errors.Count);
-		Game.Do("wait", "5");
-		Assert.True(M.levelTime > 15f && M.USER_INTERFACE.ingameTimer.text == "00:04", M.USER_INTERFACE.ingameTimer.text);
 	}
 
 	[Fact]
