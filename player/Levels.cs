@@ -395,7 +395,7 @@ static partial class Scenes
 			gui.characterWin3D = Obj("CHAR WIN 3D", u);
 			gui.charHolder = Obj("char_holder", gui.characterWin3D.transform).transform;
 			Obj("timeMedal", gui.characterWin3D.transform, typeof(AudioSource));
-			Add<charWinScreen_Init>("WIN CHARACTER", gui.characterWin3D.transform).charHolderTF = gui.charHolder;
+			Add<charWinScreen_Init>("WIN CHARACTER", gui.characterWin3D.transform);
 
 			var ach = Add<nwAchievements>("ACHIEVEMENTS", u);
 			gui.nwSocial = ach;

@@ -112,7 +112,6 @@ static partial class Scenes
 	{
 		Level l = BuildLevel("S_00", Theme.HELLOWORLD, FirstLayout);
 		tutorial t = Tutorial1(l);
-		l.gui.music.gameObject.name = "music";
 		Transform ch = l.character.transform, orient = ch.GetChild(0);
 		var end = Obj("INTRO", null, typeof(introEnd)).GetComponent<introEnd>();
 		end.tutorialScript = t.gameObject;
