@@ -25,7 +25,7 @@ static class Program
 			if (a[0] == "quit") break;
 			try { Console.Write(Commands.Run(a)); }
 			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) { Console.WriteLine("? " + line); }
-			foreach (string e in Engine.errors.Skip(errors)) Console.Error.WriteLine("error: " + e);
+			foreach (string e in Engine.errors.Skip(errors)) Console.Error.WriteLine("error: " + string.Join(" ", e.Split('\n').Take(2)).Trim());
 			errors = Engine.errors.Count;
 			PlayerPrefs.Save(PrefsFile);
 		}

@@ -29,7 +29,7 @@ namespace UnityEngine
 	{
 		internal bool playing;
 		internal WrapMode wrap;
-		public string name { get; internal set; }
+		internal string name { get; set; }
 		public AnimationClip clip { get; internal set; }
 		public float length => clip.length;
 		public float speed { get; set; } = 1f;

@@ -71,7 +71,7 @@ namespace UnityEngine
 
 		public GameObject gameObject => this;
 		public bool activeSelf => _active;
-		public bool activeInHierarchy => _active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+		internal bool activeInHierarchy => _active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		internal void SetActiveQuiet(bool value) => _active = value;
 		public void SetActive(bool value)
 		{
@@ -140,14 +140,14 @@ namespace UnityEngine
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public Component GetComponent(Type t) => gameObject.GetComponent(t);
 		public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
-		public Component[] GetComponentsInChildren(Type t) => gameObject.GetComponentsInChildren(t);
+		internal Component[] GetComponentsInChildren(Type t) => gameObject.GetComponentsInChildren(t);
 		public Renderer renderer => GetComponent<Renderer>();
 		public AudioSource audio => GetComponent<AudioSource>();
 		public Animation animation => GetComponent<Animation>();
 		public Collider collider => GetComponent<Collider>();
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 		public Light light => GetComponent<Light>();
-		public Camera camera => GetComponent<Camera>();
+		internal Camera camera => GetComponent<Camera>();
 
 		/// <summary>Engine-side work of built-in components, once a frame while enabled.</summary>
 		internal virtual void EngineUpdate() { }
@@ -217,11 +217,11 @@ namespace UnityEngine
 		}
 
 		internal void AttachTo(Transform p) { _parent = p; p.children.Add(this); }
-		public Transform root => _parent == null ? this : _parent.root;
+		internal Transform root => _parent == null ? this : _parent.root;
 		public int childCount => children.Count;
 		public Transform GetChild(int i) => children[i];
 
-		public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
+		internal Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
 		public Vector3 position
 		{
 			get => _parent == null ? localPosition : _parent.TransformPoint(localPosition);
@@ -235,7 +235,7 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 up => rotation * Vector3.up;
-		public Vector3 forward => rotation * Vector3.forward;
+		internal Vector3 forward => rotation * Vector3.forward;
 
 		public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;

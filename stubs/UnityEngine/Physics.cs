@@ -19,7 +19,7 @@ namespace UnityEngine
 	public class BoxCollider : Collider
 	{
 		public Vector3 size { get; set; } = Vector3.one;
-		public Vector3 center { get; set; }
+		internal Vector3 center { get; set; }
 		internal override bool Shape(out Vector3 a, out Vector3 b, out Quaternion rot, out float r)
 		{
 			a = transform.TransformPoint(center);
@@ -265,16 +265,16 @@ namespace UnityEngine
 					if (Under(other.transform, body.transform) || !Overlap(mover, other)) continue;
 					if (!now.Add((body, other)) || touching.Contains((body, other))) continue;
 					bool trigger = mover.isTrigger || other.isTrigger;
-					Send(body, other, mover, trigger);
+					Send(body, other, trigger);
 					GameObject otherBody = Body(other) ?? other.gameObject;
-					if (!touching.Contains((otherBody, mover)) && now.Add((otherBody, mover))) Send(otherBody, mover, other, trigger);
+					if (!touching.Contains((otherBody, mover)) && now.Add((otherBody, mover))) Send(otherBody, mover, trigger);
 				}
 			}
 			touching.Clear();
 			touching.UnionWith(now);
 		}
 
-		static void Send(GameObject to, Collider other, Collider own, bool trigger)
+		static void Send(GameObject to, Collider other, bool trigger)
 		{
 			if (trigger) Engine.Broadcast(to, "OnTriggerEnter", other);
 			else Engine.Broadcast(to, "OnCollisionEnter", new Collision { collider = other });
