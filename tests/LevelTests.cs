@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 // Playing a level (issue 4): each job through the player's commands on the player's level scenes, then
 // the rules and error paths they rest on; and GAMEMANAGER after a win (issue 3).
 using System.Globalization;
@@ -330,6 +331,7 @@ public class LevelTests
 	[Fact]
 	public void EnteringTheOpenPortalWithStarsWinsSavesAndGoesOn()
 	{
+		using var proxy = new Listener(_ => (200, "ok"));
 		Play("S_05");
 		PlayGamesPlatform games = PlayGamesPlatform.Activate();
 		Social.localUser.Authenticate(null);
@@ -359,6 +361,10 @@ public class LevelTests
 		Game.Do("wait", "0.5");
 		Assert.Equal("LVL_S_06", Application.loadedLevelName);
 		NoErrors();
+		var hits = new List<string[]>();
+		while (hits.Count < 3) if (proxy.Next("POST").body.Split('&') is var h && h.Contains("ea=HELLO_5[LVL_S_05]")) hits.Add(h);
+		Assert.Equal(new[] { "ec=LEVEL_FALLS", "ec=LEVEL_STARS", "ec=LEVEL_TIME" }, hits.Select(h => h.First(f => f.StartsWith("ec="))).OrderBy(e => e));
+		Assert.Contains("ev=3", hits.First(h => h.Contains("ec=LEVEL_STARS")));
 	}
 
 	[Fact]
