@@ -68,12 +68,12 @@ sealed class Listener : IDisposable
 		});
 	}
 
-	/// <summary>Runs frames until a request whose line holds the given text arrives (at most 10 s).</summary>
+	/// <summary>Runs frames until a request whose line or body holds the given text arrives (at most 10 s).</summary>
 	internal (string line, string body) Next(string text = "")
 	{
 		for (int i = 0; i < 200; i++)
 		{
-			if (requests.TryTake(out var r, 50) && r.line.Contains(text)) return r;
+			if (requests.TryTake(out var r, 50) && (r.line.Contains(text) || r.body.Contains(text))) return r;
 			Engine.Step(1f / 30f);
 		}
 		throw new TimeoutException("no request");

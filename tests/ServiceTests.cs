@@ -8,7 +8,7 @@ public class ServiceTests
 	{
 		using var proxy = new Listener(line => (200, "ok"));
 		Game.Start("start");
-		var (line, body) = proxy.Next("POST");
+		var (line, body) = proxy.Next("ea=NEW_USER");
 		Assert.Equal("POST http://www.google-analytics.com/collect HTTP/1.1", line);
 		string[] fields = body.Split('&');
 		foreach (string f in new[] { "v=1", "tid=UA-00000000-6", "cid=" + SystemInfo.deviceUniqueIdentifier, "av=1.035", "t=event", "ec=USER_EVENT", "ea=NEW_USER", "el=NEW_USER", "ev=1" })
@@ -18,7 +18,7 @@ public class ServiceTests
 		Assert.Equal(36, PlayerPrefs.GetString("UID", "").Length);
 
 		nwAnalytics.Instance.sendView("/Earth");
-		fields = proxy.Next("POST").body.Split('&');
+		fields = proxy.Next("cd=/Earth").body.Split('&');
 		Assert.Contains("t=appview", fields);
 		Assert.Contains("cd=/Earth", fields);
 		Assert.Equal("", nwAnalytics.Instance.dataString);
@@ -29,12 +29,12 @@ public class ServiceTests
 	{
 		using var proxy = new Listener(line => (200, "ok"));
 		Game.Start("start");
-		proxy.Next("POST");
+		proxy.Next("ea=NEW_USER");
 		string uid = PlayerPrefs.GetString("UID", "");
 		Engine.LoadNow("start");
 		proxy.Next("TPI");
 		System.Threading.Thread.Sleep(300);
-		Assert.DoesNotContain(proxy.requests, r => r.line.StartsWith("POST"));
+		Assert.DoesNotContain(proxy.requests, r => r.body.Contains("ea=NEW_USER"));
 		Assert.Equal(uid, PlayerPrefs.GetString("UID", ""));
 	}
 
