@@ -13,19 +13,19 @@ static partial class Scenes
 		Resources.assets["AWARD_UI"] = Engine.Prefab(AwardScreen);
 		Resources.assets["GALAXY_END_SCREEN"] = Engine.Prefab(GalaxyEndScreen);
 		Resources.assets["DISCO"] = Engine.Prefab(Disco);
-		foreach (string a in Level.Achievements) Resources.assets["ach/" + a] = new Texture2D(1, 1) { name = a };
+		foreach (string a in Level.Achievements) Resources.assets["ach/" + a] = Tex(a);
 		foreach (string scene in Galaxies.SelectMany(g => g.levels).Select(l => "LVL_" + l))
 		{
 			Action built = Engine.scenes[scene];
 			Engine.RegisterScene(scene, () =>
 			{
 				built();
-				Level.Rend(Obj(scene, GameObject.Find("LEVEL MAIN").transform, typeof(MeshCollider)), Level.Mat("levelMesh")).collider.enabled = false;
+				Rend(Obj(scene, GameObject.Find("LEVEL MAIN").transform, typeof(MeshCollider)), Mat("levelMesh")).collider.enabled = false;
 			});
 		}
 	}
 
-	static Texture[] Textures(string name, int n) => Enumerable.Range(0, n).Select(i => (Texture)new Texture2D(1, 1) { name = name + i }).ToArray();
+	static Texture[] Textures(string name, int n) => Enumerable.Range(0, n).Select(i => (Texture)Tex(name + i)).ToArray();
 
 	/// <summary>Anchors bound to the 2D camera on awake: a corner anchor and the stretched background.</summary>
 	static UIAnchor[] Anchors(Transform t) => new[] { Add<UIAnchor>("ANCHOR", t), Obj("BACKGROUND", t, typeof(UIAnchor), typeof(UIStretch), typeof(UITexture)).GetComponent<UIAnchor>() };
@@ -80,11 +80,9 @@ static partial class Scenes
 	{
 		var d = Add<discoScript>("DISCO");
 		d.acrv = new AnimationCurve(new Keyframe(0, 0), new Keyframe(2, 1));
-		d.discoMaterial = Level.Mat("disco", "nw/disco");
-		d.tweener = Obj("DISCO LIGHTS", d.transform, typeof(Light), typeof(TweenPosition)).GetComponent<TweenPosition>();
+		d.discoMaterial = Mat("disco", "nw/disco");
+		d.tweener = Tw<TweenPosition>(Off(Obj("DISCO LIGHTS", d.transform, typeof(Light))));
 		d.tweener.from = new Vector3(0, 10, 0);
-		d.tweener.enabled = false;
-		d.tweener.gameObject.SetActive(false);
 		return d.gameObject;
 	}
 }

@@ -49,16 +49,6 @@ static partial class Scenes
 		AddWinCharacter(gui);
 	}
 
-	/// <summary>A new object at its parent's origin.</summary>
-	static GameObject Place(string name, Transform parent, params System.Type[] types)
-	{
-		GameObject go = Obj(name, parent, types);
-		go.transform.localPosition = Vector3.zero;
-		return go;
-	}
-
-	static T Put<T>(string name, Transform parent = null) where T : Component => Place(name, parent, typeof(T)).GetComponent<T>();
-
 	/// <summary>Menu screen fit on the UI root: tablet or phone layout, the background sized to the
 	/// screen, sun, logo, the options button aligned to the right anchor; drag momentum on the galaxy
 	/// panel; the wheel scale on the galaxy card that nwGalaxyManager clones.</summary>
@@ -158,9 +148,7 @@ static partial class Scenes
 		var ach = Put<TweenPosition>("achievements", ui);
 		ach.to = new Vector3(0, 100, 0); ach.duration = 5;
 		ach.gameObject.AddComponent<achPress>().tweeny = ach;
-		var fx = Mesh("Transition", m.posTweener.transform, "transition");
-		fx.gameObject.SetActive(false);
-		m.transition = fx.gameObject.AddComponent<transitionFX>();
+		m.transition = Off(Mesh("Transition", m.posTweener.transform, "transition")).AddComponent<transitionFX>();
 	}
 
 	/// <summary>Level fades: the level's name fades in on the HUD, the recording dot blinks while shown,
@@ -186,30 +174,21 @@ static partial class Scenes
 		}
 	}
 
-	static Renderer Mesh(string name, Transform parent, string material)
-	{
-		var r = Place(name, parent, typeof(MeshRenderer)).GetComponent<Renderer>();
-		r.sharedMaterial = new Material(material);
-		return r;
-	}
-
-	static Light Lamp(string name, Transform parent) => Put<Light>(name, parent);
-
 	/// <summary>Level lights: iphoneLight on the "_LIGHTS" rig (the mobile light switched on, the rig's
 	/// lights without shadows), the galaxy's ambient colour, the portal's orb light, a flickering lamp
 	/// and a scrolling surface.</summary>
 	static void AddLevelLights(Transform level, GameObject end, Theme theme)
 	{
 		var rig = GameObject.Find("_LIGHTS").AddComponent<iphoneLight>();
-		rig.xlight = Lamp("mobileLight", level);
+		rig.xlight = Put<Light>("mobileLight", level);
 		rig.xlight.gameObject.SetActive(false);
 		Color ambient = GameObject.Find("GALAXY_THEME_MANAGER").GetComponent<galaxyThemeManager>().themes[(int)theme].ambientLight;
 		if (theme == Theme.HIGHGROUNDS) Put<galaxyLight_HG>("ambient", level).ambientLight = ambient;
 		else Put<galaxyLight_HW>("ambient", level).ambientLight = ambient;
-		if (end != null) Lamp("orbLight", end.transform).gameObject.AddComponent<nwOrbLightAnimator>();
-		var fl = Lamp("flickerLight", level).gameObject.AddComponent<nwSimpleLightFlicker>();
+		if (end != null) Put<Light>("orbLight", end.transform).gameObject.AddComponent<nwOrbLightAnimator>();
+		var fl = Put<Light>("flickerLight", level).gameObject.AddComponent<nwSimpleLightFlicker>();
 		fl.intensity = 0.5f; fl.frequency = 3;
-		Mesh("flow", level, "flow").gameObject.AddComponent<textureScroller>();
+		Mesh("flow", level).AddComponent<textureScroller>();
 	}
 
 	/// <summary>Tron levels: the blocks take the blue, cyan and purple glow in turn, and the glow
@@ -229,21 +208,16 @@ static partial class Scenes
 	/// galaxy, the menu character's body and face.</summary>
 	static void AddMenuMaterials(Transform ui, GameObject galaxyCard, Renderer menuChar)
 	{
-		Mesh("spaceBG", ui, "bg").gameObject.AddComponent<setTexture>().newTexture = new Texture2D(1, 1) { name = "space" };
-		Mesh("glow", galaxyCard.transform, "glow").gameObject.AddComponent<renderQueueOrder>().queueOrder = 1;
+		Mesh("spaceBG", ui, "bg").AddComponent<setTexture>().newTexture = Tex("space");
+		Mesh("glow", galaxyCard.transform).AddComponent<renderQueueOrder>().queueOrder = 1;
 		var am = menuChar.gameObject.AddComponent<nwAssignCharacterMaterials>();
 		am.meshRender = menuChar; am.materials = new[] { new Material("body"), new Material("face") };
 	}
 
 	/// <summary>The end picture on a screen: its texture loaded from the "qubEnd" asset.</summary>
-	static void AddQubEnd(Transform screen) => Mesh("qubEnd", screen, "qubEnd").gameObject.AddComponent<qubEndTextureLoad>();
+	static void AddQubEnd(Transform screen) => Mesh("qubEnd", screen).AddComponent<qubEndTextureLoad>();
 
-	static Animation Anim(string name, Transform parent, string clip, float length)
-	{
-		var a = Put<Animation>(name, parent);
-		a.AddClip(new AnimationClip(clip, length));
-		return a;
-	}
+	static Animation Anim(string name, Transform parent, string clip, float length) => Anim(Place(name, parent), (clip, length, WrapMode.Default));
 
 	/// <summary>Menu lifetime and layout: the title's animation starts late, the menu character idles on
 	/// and its shadow keeps its time, the options character idles whenever the options show, the sign-in
@@ -309,7 +283,7 @@ static partial class Scenes
 	{
 		if (end != null) Put<nwLookAtCamera>("halo", end.transform);
 		Put<nwMoonDecal>("moonDecal").transform.position = new Vector3(0, 6, 0);
-		Lamp("spot", level).gameObject.AddComponent<nwLookAtTarget>().mTrans = character;
+		Put<Light>("spot", level).gameObject.AddComponent<nwLookAtTarget>().mTrans = character;
 	}
 
 	/// <summary>The face animator on the level's "_MAIN SCRIPT" (nwMAIN hands it to the character, which

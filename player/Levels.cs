@@ -33,9 +33,8 @@ static partial class Scenes
 				Theme theme = g.theme;
 				Engine.RegisterScene("LVL_" + level, () => BuildLevel(level, theme));
 			}
-		Resources.assets["blobShadow"] = Engine.Prefab(() => Level.Rend(Obj("blobShadow", null, typeof(nwShadowScript)), Level.Mat("shadow")));
+		Resources.assets["blobShadow"] = Engine.Prefab(() => Rend(Obj("blobShadow", null, typeof(nwShadowScript)), Mat("shadow")));
 		Resources.assets["DUST_PREFAB"] = Engine.Prefab(() => new GameObject("DUST_PREFAB"));
-		Resources.assets["DISCO"] = Engine.Prefab(() => new GameObject("DISCO"));
 	}
 
 	/// <summary>Builds a level scene from its layout (by default the level's own).</summary>
@@ -48,59 +47,30 @@ static partial class Scenes
 		internal readonly nwCharacter character;
 		internal readonly nwGUI gui;
 		internal readonly GameObject container, dummy, levelMain, camera;
+		readonly Material levelMat = Mat("level", "nw/CubeShader");
 		/// <summary>The objects made for each layout cell kind, in layout order.</summary>
 		internal readonly Dictionary<char, List<GameObject>> cells = new Dictionary<char, List<GameObject>>();
 
 		static readonly string[] CharClips = "idle idle1 idle2 idle3 idle4 step1 step2 run jump_spring jump_start jump_fall portal fall fall2 level_end intro dance1 dance2 dance3 fallWin fallWin2 fallWin3".Split(' ');
 		internal static readonly string[] Achievements = "darwin animal bang heisenberg boson bridge lightyear horizon singularity velocity traveller walker nucleo one infinity spacecadet redshift qgrav mverse voyager operator super hyper jackpot".Split(' ');
 
-		// A new object sits at its parent's origin (Scenes.Obj keeps the world position, as Unity does).
-		static GameObject Obj(string name, Transform p, params Type[] t)
-		{
-			GameObject go = Scenes.Obj(name, p, t);
-			go.transform.localPosition = Vector3.zero;
-			return go;
-		}
-		static T Add<T>(string name, Transform p = null) where T : Component => Obj(name, p, typeof(T)).GetComponent<T>();
-
-		internal static Material Mat(string name, string shader = "Diffuse") => new Material(name) { shader = Shader.Find(shader) };
-		internal static GameObject Rend(GameObject go, Material m)
-		{
-			(go.renderer ?? go.AddComponent<MeshRenderer>()).sharedMaterial = m;
-			return go;
-		}
-		static Texture Tex() => new Texture2D(1, 1);
-		static GameObject At(GameObject go, Vector3 p) { go.transform.localPosition = p; return go; }
-		static GameObject Off(GameObject go) { go.SetActive(false); return go; }
 		static AudioSource Sound(GameObject go, string clip)
 		{
 			AudioSource a = go.audio ?? go.AddComponent<AudioSource>();
 			a.clip = new AudioClip(clip, 0.5f);
 			return a;
 		}
-		static Animation Anim(GameObject go, params string[] clips)
-		{
-			Animation a = go.animation ?? go.AddComponent<Animation>();
-			foreach (string c in clips) a.AddClip(new AnimationClip(c, c.StartsWith("step") ? 0.3f : 1f));
-			return a;
-		}
+		static Animation Anim(GameObject go, params string[] clips) => Scenes.Anim(go, clips.Select(c => (c, c.StartsWith("step") ? 0.3f : 1f, WrapMode.Default)).ToArray());
 		static T Trigger<T>(GameObject go) where T : Collider
 		{
 			T c = go.GetComponent<T>() ?? go.AddComponent<T>();
 			c.isTrigger = true;
 			return c;
 		}
-		static T Tween<T>(string name, Transform p, params Type[] more) where T : UITweener
-		{
-			T t = (T)Obj(name, p, more.Append(typeof(T)).ToArray()).GetComponent(typeof(T));
-			t.enabled = false;
-			return t;
-		}
 
 		internal Level(Theme theme, string[] layout)
 		{
 			int ti = (int)theme;
-			Material levelMat = Mat("level", "nw/CubeShader");
 			galaxyThemeIngame[] themes = Enumerable.Range(0, 5).Select(i => new galaxyThemeIngame
 			{
 				theme = (Theme)i, characterBody = Mat("body" + i), characterFace = Mat("face" + i),
@@ -121,26 +91,26 @@ static partial class Scenes
 			character.fallAudio = new AudioClip("fall", 1f);
 			character.fxMATS = new[] { Mat("charFX"), Mat("charFaceFX") };
 			character.antennaAnim = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.3f, 1), new Keyframe(1, 0));
-			GameObject fbx = Obj("CHARACTER", Obj("character_orient", cs.transform).transform);
+			GameObject fbx = Place("CHARACTER", Place("character_orient", cs.transform).transform);
 			Anim(fbx, CharClips);
-			GameObject qub = Obj("qub_character", fbx.transform, typeof(SkinnedMeshRenderer));
+			GameObject qub = Place("qub_character", fbx.transform, typeof(SkinnedMeshRenderer));
 			qub.renderer.sharedMaterials = new[] { Mat("qub_body"), Mat("qub_face") };
-			At(Obj("Antenna_E", At(Obj("Antenna1", qub.transform), new Vector3(0, 0.85f, 0)).transform), new Vector3(0, 0.2f, 0));
+			At(Place("Antenna_E", At(Place("Antenna1", qub.transform), new Vector3(0, 0.85f, 0)).transform), new Vector3(0, 0.2f, 0));
 			foreach (Component t in cs.GetComponentsInChildren(typeof(Transform))) t.gameObject.layer = 8;
 
 			gui = BuildInterface();
 			main.USER_INTERFACE = gui;
-			Add<galaxyThemeManager>("GALAXY_THEME_MANAGER").themes = themes;
+			Put<galaxyThemeManager>("GALAXY_THEME_MANAGER").themes = themes;
 
 			GameObject level = Obj("LEVEL", null);
-			container = Obj("LEVEL CONTAINER", level.transform);
-			dummy = Obj("_rotateDummy", level.transform);
-			levelMain = Obj("LEVEL MAIN", container.transform);
+			container = Place("LEVEL CONTAINER", level.transform);
+			dummy = Place("_rotateDummy", level.transform);
+			levelMain = Place("LEVEL MAIN", container.transform);
 			main.levelContainer = container;
 			main._rotateDummy = dummy;
 			int cx = layout.Max(r => r.Length) / 2, cz = layout.Length / 2;
 			for (int r = 0; r < layout.Length; r++)
-				for (int c = 0; c < layout[r].Length; c++) Cell(layout[r][c], new Vector3(cx - c, 0, cz - r), levelMat, cs);
+				for (int c = 0; c < layout[r].Length; c++) Cell(layout[r][c], new Vector3(cx - c, 0, cz - r), cs);
 			foreach (GameObject s in Of('w'))
 				s.GetComponent<nwSwitch>().Objects2Switch = Of('g').Select(gt => new nwSwitch.switchObject { OBJ = gt, goalPositionRelative = Vector3.up }).ToArray();
 			foreach (GameObject p in Of('p').Concat(Of('q')))
@@ -148,45 +118,40 @@ static partial class Scenes
 
 			Obj("_LEVELCENTER", null);
 			Transform lights = Obj("_LIGHTS", null).transform;
-			Add<Light>("light1", lights);
-			Add<Light>("light2", lights).intensity = 0.5f;
+			Put<Light>("light1", lights);
+			Put<Light>("light2", lights).intensity = 0.5f;
 			camera = Obj("CAMERA", null);
 			main.cameraAnimations = Anim(camera, "cameraRES", "cameraOUT");
-			Camera cam = Add<Camera>("Main Camera", camera.transform);
+			Camera cam = Put<Camera>("Main Camera", camera.transform);
 			cam.tag = "MainCamera";
 			cam.fieldOfView = 40f;
 			cam.transform.localPosition = new Vector3(0, 0, -14);
 			camera.transform.rotation = Quaternion.Euler(35, 135, 0);
-			Add<Camera>("2D Camera").clearFlags = CameraClearFlags.Depth;
+			Put<Camera>("2D Camera").clearFlags = CameraClearFlags.Depth;
 			AddLevelComponents(this);
 		}
 
 		List<GameObject> Of(char k) => cells.TryGetValue(k, out List<GameObject> l) ? l : new List<GameObject>();
 
-		void Put(char k, GameObject go)
-		{
-			if (!cells.ContainsKey(k)) cells[k] = new List<GameObject>();
-			cells[k].Add(go);
-		}
+		/// <summary>A block of the level's material at p in "LEVEL MAIN".</summary>
+		internal GameObject Block(Vector3 p) => Rend(At(Place("block", levelMain.transform, typeof(BoxCollider)), p), levelMat);
 
-		GameObject Block(Vector3 p, Material m) => Rend(At(Obj("block", levelMain.transform, typeof(BoxCollider)), p), m);
+		GameObject Thing(string name, Vector3 p, params Type[] types) => At(Place(name, levelMain.transform, types), p);
 
-		GameObject Thing(string name, Vector3 p, params Type[] types) => At(Obj(name, levelMain.transform, types), p);
-
-		void Cell(char k, Vector3 p, Material levelMat, GameObject cs)
+		void Cell(char k, Vector3 p, GameObject cs)
 		{
 			Vector3 up = Vector3.up;
 			if ("#2uS*EwpqbhcL".IndexOf(k) >= 0)
 			{
-				GameObject floor = Block(p - up * 0.5f, levelMat);
+				GameObject floor = Block(p - up * 0.5f);
 				if (k == 'c') floor.tag = "Crumbling";
 			}
 			GameObject go = null;
 			switch (k)
 			{
-				case '2': go = Block(p + up * 0.5f, levelMat); break;
-				case 'u': go = Block(p + up * 1.5f, levelMat); break;
-				case 'g': go = Block(p - up * 1.5f, levelMat); break;
+				case '2': go = Block(p + up * 0.5f); break;
+				case 'u': go = Block(p + up * 1.5f); break;
+				case 'g': go = Block(p - up * 1.5f); break;
 				case 'S': cs.transform.position = p + up * 0.5f; break;
 				case 'L':
 					go = Rend(Thing("lava", p + up * 0.5f, typeof(MeshFilter), typeof(MeshCollider)), levelMat);
@@ -200,9 +165,9 @@ static partial class Scenes
 					Trigger<SphereCollider>(go).radius = 0.4f;
 					Sound(go, "star");
 					var star = go.GetComponent<nwCollectable>();
-					star.collectMesh = Rend(Obj("starMesh", go.transform), Mat("star"));
-					star.particlesCollect = Off(Obj("collectFX", go.transform, typeof(ParticleSystem))).GetComponent<ParticleSystem>();
-					star.particlesAfter = Off(Obj("afterFX", go.transform, typeof(ParticleSystem))).GetComponent<ParticleSystem>();
+					star.collectMesh = Rend(Place("starMesh", go.transform), Mat("star"));
+					star.particlesCollect = Off(Place("collectFX", go.transform, typeof(ParticleSystem))).GetComponent<ParticleSystem>();
+					star.particlesAfter = Off(Place("afterFX", go.transform, typeof(ParticleSystem))).GetComponent<ParticleSystem>();
 					break;
 				case 'E':
 					go = Thing("LEVEL_END", p, typeof(AudioSource), typeof(nwLevelEnd));
@@ -215,10 +180,10 @@ static partial class Scenes
 					end.inActiveSound = new AudioClip("inactive", 0.5f);
 					end.activeColor = new Color(0, 0.6f, 1);
 					end.inactiveColor = new Color(1, 0.2f, 0);
-					end.cubeRend = Rend(Obj("portalCube", go.transform), Mat("portalCube")).renderer;
-					end.levelFloor = Rend(Obj("portalFloor", go.transform), Mat("portalFloor")).renderer;
-					end.particleSys = Rend(Obj("portalFX", go.transform, typeof(ParticleSystem)), Mat("portalFX")).GetComponent<ParticleSystem>();
-					Obj("lvlEndLight", go.transform, typeof(Light));
+					end.cubeRend = Rend(Place("portalCube", go.transform), Mat("portalCube")).renderer;
+					end.levelFloor = Rend(Place("portalFloor", go.transform), Mat("portalFloor")).renderer;
+					end.particleSys = Rend(Place("portalFX", go.transform, typeof(ParticleSystem)), Mat("portalFX")).GetComponent<ParticleSystem>();
+					Place("lvlEndLight", go.transform, typeof(Light));
 					end.redTexture = Tex(); end.blueTexture = Tex(); end.redParticleTexture = Tex(); end.blueParticleTexture = Tex();
 					end.floorActive = Tex(); end.floorInactive = Tex();
 					break;
@@ -226,7 +191,7 @@ static partial class Scenes
 					go = Thing("switch", p, typeof(nwSwitch));
 					Trigger<BoxCollider>(go).size = new Vector3(0.8f, 0.4f, 0.8f);
 					var sw = go.GetComponent<nwSwitch>();
-					sw.switchBtn = Rend(Obj("switchBtn", go.transform), Mat("switchBtn"));
+					sw.switchBtn = Rend(Place("switchBtn", go.transform), Mat("switchBtn"));
 					Sound(sw.switchBtn, "switch");
 					sw.Objects2Switch = new nwSwitch.switchObject[0];
 					break;
@@ -235,7 +200,7 @@ static partial class Scenes
 					go = Thing(k == 'p' ? "portal" : "portal_exit", p - up * 0.2f, typeof(nwPortal));
 					go.tag = "Portal";
 					Trigger<BoxCollider>(go);
-					Sound(Obj("portalSound", go.transform), "teleport");
+					Sound(Place("portalSound", go.transform), "teleport");
 					var portal = go.GetComponent<nwPortal>();
 					portal.portalDirection = nwPortal.direction.up;
 					if (k == 'q') portal.rotationOffset = new Vector3(0, 90, 0);
@@ -246,29 +211,31 @@ static partial class Scenes
 					Trigger<BoxCollider>(go).size = new Vector3(0.8f, 0.6f, 0.8f);
 					Sound(go, "spring");
 					Anim(go, "springBoard");
-					Obj("springBase", go.transform);
-					Rend(Obj("springTop", go.transform), Mat("springTop"));
-					go.GetComponent<nwSpringBoard>().springTextures = new[] { Tex(), Tex(), Tex() };
+					Place("springBase", go.transform);
+					Rend(Place("springTop", go.transform), Mat("springTop"));
+					go.GetComponent<nwSpringBoard>().springTextures = new Texture[] { Tex(), Tex(), Tex() };
 					break;
 				case 'm':
 					go = Thing("platform", p - up * 0.5f, typeof(nwMovingPlatform));
 					var mp = go.GetComponent<nwMovingPlatform>();
 					mp.direction = -Vector3.forward;
 					mp.travelDistance = 2;
-					Rend(Obj("MovingPlatform", go.transform, typeof(BoxCollider)), levelMat);
+					Rend(Place("MovingPlatform", go.transform, typeof(BoxCollider)), levelMat);
 					break;
 				case 'h':
 					go = Thing("hidden", p + up * 0.5f, typeof(nwSpecialObject));
 					Trigger<SphereCollider>(go).radius = 0.4f;
 					Sound(go, "hidden");
-					go.GetComponent<nwSpecialObject>().SREND = Rend(Obj("hiddenMesh", go.transform), Mat("hidden")).renderer;
+					go.GetComponent<nwSpecialObject>().SREND = Rend(Place("hiddenMesh", go.transform), Mat("hidden")).renderer;
 					break;
 				case 'd':
 					go = Thing("darwin", p - up * 3f, typeof(darwin));
 					Trigger<BoxCollider>(go);
 					break;
 			}
-			if (go != null) Put(k, go);
+			if (go == null) return;
+			if (!cells.ContainsKey(k)) cells[k] = new List<GameObject>();
+			cells[k].Add(go);
 		}
 
 		/// <summary>"USER INTERFACE": nwGUI with its HUD, pause menu, win screen, fades and achievements.</summary>
@@ -278,134 +245,124 @@ static partial class Scenes
 			Transform u = ui.transform;
 			nwGUI gui = ui.GetComponent<nwGUI>();
 			gui.awardTextSound = new[] { new AudioClip("award1", 1f), new AudioClip("award2", 1f), new AudioClip("award3", 1f) };
-			gui.music = Sound(Obj("music", u), "music");
+			gui.music = Put<AudioSource>("music", u);
 			gui.music.clip = new AudioClip("music", 120f);
 
-			gui.gameUI = Add<UIPanel>("GAME UI", u);
+			gui.gameUI = Put<UIPanel>("GAME UI", u);
 			Transform g = gui.gameUI.transform;
-			gui.ingameTimer = Add<UILabel>("TIMER", g);
+			gui.ingameTimer = Put<UILabel>("TIMER", g);
 			gui.stars = Enumerable.Range(1, 3).Select(i =>
 			{
-				GameObject s = Obj("STAR" + i, g, typeof(UISprite), typeof(nwStarUI_Activator));
-				var tween = Tween<TweenScale>("STAR GLOW" + i, s.transform, typeof(UISprite));
-				tween.gameObject.SetActive(false);
+				GameObject s = Place("STAR" + i, g, typeof(UISprite), typeof(nwStarUI_Activator));
+				var tween = Tw<TweenScale>(Off(Place("STAR GLOW" + i, s.transform, typeof(UISprite))));
 				var act = s.GetComponent<nwStarUI_Activator>();
 				act.objToActivate = new[] { tween.gameObject };
 				act.scriptsToActivate = new UITweener[] { tween };
 				return s.GetComponent<UISprite>();
 			}).ToArray();
-			gui.starsBG = Add<UISprite>("STARS BG", g);
-			Transform lives = Obj("LIVES", g).transform;
-			gui.lives = Enumerable.Range(1, 3).Select(i => Add<UITexture>("LIFE" + i, lives)).ToArray();
-			gui.pauseUI_Handle = Add<UISprite>("PAUSE BUTTON", g);
-			gui.PHONEUI = Obj("PHONE UI", g);
-			gui.TABLETUI = Obj("TABLET UI", g);
-			gui.DPADUI = Obj("DPAD UI", g);
-			gui.arrowSprites = new[] { "TL", "TR", "BL", "BR" }.Select(n => Obj("ARROW_" + n, gui.DPADUI.transform, typeof(UISprite), typeof(UIButtonColor), typeof(BoxCollider)).GetComponent<UISprite>()).ToArray();
+			gui.starsBG = Put<UISprite>("STARS BG", g);
+			Transform lives = Place("LIVES", g).transform;
+			gui.lives = Enumerable.Range(1, 3).Select(i => Put<UITexture>("LIFE" + i, lives)).ToArray();
+			gui.pauseUI_Handle = Put<UISprite>("PAUSE BUTTON", g);
+			gui.PHONEUI = Place("PHONE UI", g);
+			gui.TABLETUI = Place("TABLET UI", g);
+			gui.DPADUI = Place("DPAD UI", g);
+			gui.arrowSprites = new[] { "TL", "TR", "BL", "BR" }.Select(n => Place("ARROW_" + n, gui.DPADUI.transform, typeof(UISprite), typeof(UIButtonColor), typeof(BoxCollider)).GetComponent<UISprite>()).ToArray();
 			gui.arrowColliders = gui.arrowSprites.Select(s => s.collider).ToArray();
-			var highlighter = Add<rotationHighlighter>("ROTATION ARROWS", g);
-			highlighter.arrows = Enumerable.Range(0, 6).Select(i => (UIWidget)Add<UISprite>("ROT ARROW" + i, highlighter.transform)).ToArray();
+			var highlighter = Put<rotationHighlighter>("ROTATION ARROWS", g);
+			highlighter.arrows = Enumerable.Range(0, 6).Select(i => (UIWidget)Put<UISprite>("ROT ARROW" + i, highlighter.transform)).ToArray();
 			gui.rotationHighlighter = highlighter;
-			var rot = Add<rotationToggle>("ROT TOGGLE", g);
-			rot.icon = Add<UITexture>("ROT ICON", rot.transform);
-			rot.tiptext = Add<UILabel>("ROT TIP", g);
+			var rot = Put<rotationToggle>("ROT TOGGLE", g);
+			rot.icon = Put<UITexture>("ROT ICON", rot.transform);
+			rot.tiptext = Put<UILabel>("ROT TIP", g);
 			rot.icon_ss = Tex();
 			rot.icon_sw = Tex();
 
-			gui.portalTip = Tween<TweenAlpha>("PORTAL TIP", u, typeof(UILabel));
-			gui.portalTip.from = 1f;
-			gui.portalTip.to = 0f;
-			gui.portalTip.duration = 3f;
-			Off(gui.portalTip.gameObject);
-			gui.customText = Add<UILabel>("CUSTOM TEXT", u);
+			gui.portalTip = Fade(Off(Place("PORTAL TIP", u, typeof(UILabel))), 1f, 0f, 3f);
+			gui.customText = Put<UILabel>("CUSTOM TEXT", u);
 			Off(gui.customText.gameObject);
-			gui.debugLabel = Add<UILabel>("DEBUG LABEL", u);
-			gui.walkIndicator = Off(Rend(Obj("WALK INDICATOR", u), Mat("walkIndicator")));
-			gui.rec = Off(Add<UISprite>("REC", u).gameObject).GetComponent<UISprite>();
-			gui.blackFade = Add<UIPanel>("BLACK FADE", u);
-			gui.whiteFade = Add<UIPanel>("WHITE FADE", u);
+			gui.debugLabel = Put<UILabel>("DEBUG LABEL", u);
+			gui.walkIndicator = Off(Rend(Place("WALK INDICATOR", u), Mat("walkIndicator")));
+			gui.rec = Off(Put<UISprite>("REC", u).gameObject).GetComponent<UISprite>();
+			gui.blackFade = Put<UIPanel>("BLACK FADE", u);
+			gui.whiteFade = Put<UIPanel>("WHITE FADE", u);
 
-			gui.pausePanel = Add<UIPanel>("PAUSE MENU", u);
+			gui.pausePanel = Put<UIPanel>("PAUSE MENU", u);
 			Transform pm = gui.pausePanel.transform;
-			gui.pauseText = Add<UILabel>("PAUSE TEXT", pm);
-			gui.pauseText.text = "PAUSE";
-			gui.tipText = Add<UILabel>("TIP TEXT", pm);
-			var sceneName = Add<nwSceneName>("LEVEL NAME", pm);
+			gui.pauseText = Label("PAUSE TEXT", pm, "PAUSE");
+			gui.tipText = Put<UILabel>("TIP TEXT", pm);
+			var sceneName = Put<nwSceneName>("LEVEL NAME", pm);
 			sceneName.myLabel = sceneName.gameObject.AddComponent<UILabel>();
-			gui.ctrlCFG_Pause = Add<UILabel>("CONTROLS", pm);
-			gui.musicSprite = Add<UISprite>("MUSIC BUTTON", pm);
-			gui.pauseSubMenu = Obj("PAUSE SUBMENU", pm);
-			gui.pauseTweener = Tween<TweenPosition>("PAUSE SLIDE", pm);
-			Add<goToMAIN_MENU>("MENU BUTTON", pm).menuActionType = goToMAIN_MENU.actionType.GALAXY_SELECTION;
-			Add<goToMAIN_MENU>("LEVELS BUTTON", pm).menuActionType = goToMAIN_MENU.actionType.LEVEL_SELECTION;
-			Add<everyPlayPauseMenu>("EVERYPLAY", pm).objList = new[] { Obj("REC BUTTON", pm, typeof(UISprite)) };
+			gui.ctrlCFG_Pause = Put<UILabel>("CONTROLS", pm);
+			gui.musicSprite = Put<UISprite>("MUSIC BUTTON", pm);
+			gui.pauseSubMenu = Place("PAUSE SUBMENU", pm);
+			gui.pauseTweener = Tw<TweenPosition>(Place("PAUSE SLIDE", pm));
+			Put<goToMAIN_MENU>("MENU BUTTON", pm).menuActionType = goToMAIN_MENU.actionType.GALAXY_SELECTION;
+			Put<goToMAIN_MENU>("LEVELS BUTTON", pm).menuActionType = goToMAIN_MENU.actionType.LEVEL_SELECTION;
+			Put<everyPlayPauseMenu>("EVERYPLAY", pm).objList = new[] { Place("REC BUTTON", pm, typeof(UISprite)) };
 
-			gui.winUI = Obj("WIN UI", u);
+			gui.winUI = Place("WIN UI", u);
 			Transform w = gui.winUI.transform;
-			gui.levelEndButtons = Obj("WIN BUTTONS", w);
-			gui.levelEndWinStars = Enumerable.Range(1, 3).Select(i => Obj("WIN STAR" + i, w, typeof(UISprite))).ToArray();
-			gui.LvlEndStars = Enumerable.Range(1, 3).Select(i => Add<UISprite>("END STAR" + i, w)).ToArray();
-			gui.perfectRun = Obj("PERFECT RUN", w);
-			gui.perfectRun2 = Obj("PERFECT RUN 2", w);
-			gui.levelEndTimeInfo = Obj("TIME INFO", w);
-			gui.win_STEP2 = Obj("WIN STEP2", w);
-			gui.praiseLabel = Obj("PRAISE", w, typeof(UILabel), typeof(AudioSource)).GetComponent<UILabel>();
+			gui.levelEndButtons = Place("WIN BUTTONS", w);
+			gui.levelEndWinStars = Enumerable.Range(1, 3).Select(i => Place("WIN STAR" + i, w, typeof(UISprite))).ToArray();
+			gui.LvlEndStars = Enumerable.Range(1, 3).Select(i => Put<UISprite>("END STAR" + i, w)).ToArray();
+			gui.perfectRun = Place("PERFECT RUN", w);
+			gui.perfectRun2 = Place("PERFECT RUN 2", w);
+			gui.levelEndTimeInfo = Place("TIME INFO", w);
+			gui.win_STEP2 = Place("WIN STEP2", w);
+			gui.praiseLabel = Place("PRAISE", w, typeof(UILabel), typeof(AudioSource)).GetComponent<UILabel>();
 			gui.praiseTexts = new[] { "Good", "Great", "Excellent" };
 			gui.juriPerfectRun = true;
-			gui.timeWin = Add<UILabel>("TIME WIN LABEL", Off(Obj("TIME WIN", w)).transform);
-			gui.timeFail = Add<UILabel>("TIME FAIL LABEL", Off(Obj("TIME FAIL", w)).transform);
-			gui.timeTweenAnim = Tween<TweenPosition>("TIME TWEEN", w);
-			gui.winBG_Texture = Add<UITexture>("WIN BG", w);
+			gui.timeWin = Put<UILabel>("TIME WIN LABEL", Off(Place("TIME WIN", w)).transform);
+			gui.timeFail = Put<UILabel>("TIME FAIL LABEL", Off(Place("TIME FAIL", w)).transform);
+			gui.timeTweenAnim = Tw<TweenPosition>(Place("TIME TWEEN", w));
+			gui.winBG_Texture = Put<UITexture>("WIN BG", w);
 			gui.galaxyObjectsToColor = new[] { gui.winBG_Texture };
 			gui.galaxyColors = new[] { new Color(0.2f, 0.6f, 1f, 1f), new Color(0.4f, 1f, 0.4f, 1f), new Color(0.3f, 0.5f, 1f, 0.8f) };
-			gui.starglowSprite = Add<UISprite>("WIN STAR GLOW", w);
-			gui.EP_TEX = Add<UITexture>("EP TEX", w);
-			gui.EP2_Buttons = Obj("EP BUTTONS", w);
-			gui.EveryPlayStep = Off(Obj("EP STEP", w));
-			Obj("EP STEP ANIM", gui.EveryPlayStep.transform);
+			gui.starglowSprite = Put<UISprite>("WIN STAR GLOW", w);
+			gui.EP_TEX = Put<UITexture>("EP TEX", w);
+			gui.EP2_Buttons = Place("EP BUTTONS", w);
+			gui.EveryPlayStep = Off(Place("EP STEP", w));
+			Place("EP STEP ANIM", gui.EveryPlayStep.transform);
 
-			var slot = Add<slotScript>("CASINO", w);
+			var slot = Put<slotScript>("CASINO", w);
 			Transform c = slot.transform;
 			slot.nwUI = gui;
-			slot.reels = Enumerable.Range(1, 3).Select(i => Rend(Obj("REEL" + i, c), Mat("reel"))).ToArray();
-			slot.casinoParticles = Add<ParticleSystem>("CASINO FX", c);
+			slot.reels = Enumerable.Range(1, 3).Select(i => Rend(Place("REEL" + i, c), Mat("reel"))).ToArray();
+			slot.casinoParticles = Put<ParticleSystem>("CASINO FX", c);
 			slot.reelLoopSound = new AudioClip("reelLoop", 1f);
 			slot.reelStopSound = new AudioClip("reelStop", 0.2f);
 			slot.winSound = new AudioClip("jackpot", 2f);
-			slot.a = Add<AudioSource>("CASINO SOUND", c);
-			slot.b = Add<AudioSource>("REEL SOUND", c);
-			slot.casinoTexts = Obj("CASINO TEXTS", c);
-			slot.bigText = Add<UILabel>("CASINO TITLE", slot.casinoTexts.transform);
-			slot.bigText.text = "???";
+			slot.a = Put<AudioSource>("CASINO SOUND", c);
+			slot.b = Put<AudioSource>("REEL SOUND", c);
+			slot.casinoTexts = Place("CASINO TEXTS", c);
+			slot.bigText = Label("CASINO TITLE", slot.casinoTexts.transform, "???");
 			slot.anim = Anim(slot.bigText.gameObject, "casinoWin");
-			slot.smallText = Add<UILabel>("CASINO HINT", slot.casinoTexts.transform).gameObject;
-			slot.smallText.GetComponent<UILabel>().text = "Three alike win all stars";
-			slot.noSpinsLeft = Tween<TweenAlpha>("NO SPINS LEFT", c, typeof(UILabel));
-			slot.noSpinsLeft.GetComponent<UILabel>().text = "No spins left";
-			((TweenAlpha)slot.noSpinsLeft).to = 0f;
-			slot.fadeout = Add<nwSimpleFadeIn>("CASINO COVER", c);
+			slot.smallText = Label("CASINO HINT", slot.casinoTexts.transform, "Three alike win all stars").gameObject;
+			slot.noSpinsLeft = Fade(Label("NO SPINS LEFT", c, "No spins left").gameObject, 1f, 0f);
+			slot.fadeout = Put<nwSimpleFadeIn>("CASINO COVER", c);
 			slot.fadeout.widgetsToFade = new UIWidget[] { slot.fadeout.gameObject.AddComponent<UISprite>() };
 			slot.fadeout.widgetsToFade[0].alpha = 0f;
 			slot.fadeout.enabled = false;
 			slot.pefectRun = gui.perfectRun;
 
-			GameObject win3D = Obj("WIN UI 3D", u);
+			GameObject win3D = Place("WIN UI 3D", u);
 			gui.winUI3D = win3D;
-			gui.galaxyWinStuff = Enumerable.Range(0, 5).Select(i => Off(Obj("GALAXY WIN " + (Theme)i, win3D.transform))).ToArray();
-			gui.characterWin3D = Obj("CHAR WIN 3D", u);
-			gui.charHolder = Obj("char_holder", gui.characterWin3D.transform).transform;
-			Obj("timeMedal", gui.characterWin3D.transform, typeof(AudioSource));
-			Add<charWinScreen_Init>("WIN CHARACTER", gui.characterWin3D.transform);
+			gui.galaxyWinStuff = Enumerable.Range(0, 5).Select(i => Off(Place("GALAXY WIN " + (Theme)i, win3D.transform))).ToArray();
+			gui.characterWin3D = Place("CHAR WIN 3D", u);
+			gui.charHolder = Place("char_holder", gui.characterWin3D.transform).transform;
+			Place("timeMedal", gui.characterWin3D.transform, typeof(AudioSource));
+			Put<charWinScreen_Init>("WIN CHARACTER", gui.characterWin3D.transform);
 
-			var ach = Add<nwAchievements>("ACHIEVEMENTS", u);
+			var ach = Put<nwAchievements>("ACHIEVEMENTS", u);
 			gui.nwSocial = ach;
-			ach.posTweener = Tween<TweenPosition>("ACH BANNER", ach.transform);
+			ach.posTweener = Tw<TweenPosition>(Place("ACH BANNER", ach.transform));
 			Transform banner = ach.posTweener.transform;
-			ach.title = Add<UILabel>("ACH TITLE", banner);
-			ach.desc = Add<UILabel>("ACH DESC", banner);
-			ach.image = Add<UITexture>("ACH IMAGE", banner);
+			ach.title = Put<UILabel>("ACH TITLE", banner);
+			ach.desc = Put<UILabel>("ACH DESC", banner);
+			ach.image = Put<UITexture>("ACH IMAGE", banner);
 			ach.widgets = new UIWidget[] { ach.title, ach.desc, ach.image };
-			ach.PS = Obj("ACH FX", ach.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+			ach.PS = Place("ACH FX", ach.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 			ach.achievements = Achievements.Select(n => new achievement { name = n, full_name = n, description = n }).ToArray();
 			return gui;
 		}

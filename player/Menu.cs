@@ -25,42 +25,13 @@ static partial class Scenes
 	}
 
 	static string Short(string[] levels) => levels[0].Split('_')[0];
-	static Texture2D Tex(string name) => new Texture2D(1, 1) { name = name };
-	static GameObject Off(GameObject go) { go.SetActive(false); return go; }
-	static UILabel Label(string name, Transform p, string text = "") { var l = Add<UILabel>(name, p); l.text = text; return l; }
 	static UISprite Sprite(string name, Transform p) { var s = Add<UISprite>(name, p); s.spriteName = name; return s; }
-	static GameObject Mesh(string name, Transform p) { GameObject go = Obj(name, p, typeof(MeshRenderer)); go.renderer.sharedMaterial = new Material(name); return go; }
 
-	/// <summary>A tween that waits to be started, optionally sending a message to the receiver when it ends.</summary>
-	static T Tw<T>(GameObject go, float duration = 1f, GameObject receiver = null, string finished = null) where T : UITweener
-	{
-		var t = go.AddComponent<T>();
-		t.enabled = false;
-		t.duration = duration;
-		t.eventReceiver = receiver;
-		t.callWhenFinished = finished;
-		return t;
-	}
-
-	static TweenPosition Move(GameObject go, Vector3 from, Vector3 to, float duration = 1f)
+	static TweenPosition Move(GameObject go, Vector3 from, Vector3 to, float duration)
 	{
 		var t = Tw<TweenPosition>(go, duration);
 		t.from = from; t.to = to;
 		return t;
-	}
-
-	static TweenAlpha Fade(GameObject go, float from, float to, float duration = 1f, GameObject receiver = null, string finished = null)
-	{
-		var t = Tw<TweenAlpha>(go, duration, receiver, finished);
-		t.from = from; t.to = to;
-		return t;
-	}
-
-	static Animation Anim(GameObject go, params (string name, float length, WrapMode wrap)[] clips)
-	{
-		Animation a = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
-		foreach (var c in clips) a.AddClip(new AnimationClip(c.name, c.length, c.wrap));
-		return a;
 	}
 
 	static void Menu()

@@ -51,6 +51,48 @@ static partial class Scenes
 
 	internal static T Add<T>(string name, Transform parent = null) where T : Component => Obj(name, parent, typeof(T)).GetComponent<T>();
 
+	/// <summary>A new object at its parent's origin (Obj keeps the world position, as Unity does).</summary>
+	static GameObject Place(string name, Transform parent, params Type[] components) => At(Obj(name, parent, components), Vector3.zero);
+	static T Put<T>(string name, Transform parent = null) where T : Component => Place(name, parent, typeof(T)).GetComponent<T>();
+	static GameObject At(GameObject go, Vector3 p) { go.transform.localPosition = p; return go; }
+	static GameObject Off(GameObject go) { go.SetActive(false); return go; }
+	static Texture2D Tex(string name = "") => new Texture2D(1, 1) { name = name };
+	static Material Mat(string name, string shader = "Diffuse") => new Material(name) { shader = Shader.Find(shader) };
+	static GameObject Rend(GameObject go, Material m)
+	{
+		(go.renderer ?? go.AddComponent<MeshRenderer>()).sharedMaterial = m;
+		return go;
+	}
+	/// <summary>A mesh placeholder with a plain material (named after the object unless given).</summary>
+	static GameObject Mesh(string name, Transform parent, string material = null) => Rend(Place(name, parent), new Material(material ?? name));
+	static UILabel Label(string name, Transform p, string text = "") { var l = Put<UILabel>(name, p); l.text = text; return l; }
+
+	/// <summary>The object's Animation (added if missing), given these clips.</summary>
+	static Animation Anim(GameObject go, params (string name, float length, WrapMode wrap)[] clips)
+	{
+		Animation a = go.animation ?? go.AddComponent<Animation>();
+		foreach (var c in clips) a.AddClip(new AnimationClip(c.name, c.length, c.wrap));
+		return a;
+	}
+
+	/// <summary>A tween that waits to be started, optionally sending a message to the receiver when it ends.</summary>
+	static T Tw<T>(GameObject go, float duration = 1f, GameObject receiver = null, string finished = null) where T : UITweener
+	{
+		var t = go.AddComponent<T>();
+		t.enabled = false;
+		t.duration = duration;
+		t.eventReceiver = receiver;
+		t.callWhenFinished = finished;
+		return t;
+	}
+
+	static TweenAlpha Fade(GameObject go, float from, float to, float duration = 1f, GameObject receiver = null, string finished = null)
+	{
+		var t = Tw<TweenAlpha>(go, duration, receiver, finished);
+		t.from = from; t.to = to;
+		return t;
+	}
+
 	/// <summary>The boot scene: build settings, the intro movie and the services that persist.</summary>
 	static void Boot()
 	{

@@ -20,15 +20,6 @@ static partial class Scenes
 		Engine.RegisterScene("LVL_S_03", () => Tutorial4(BuildLevel("S_03", Theme.HELLOWORLD, new[] { ".*E*.", ".##..", ".#S..", ".2*..", "..2.." })));
 	}
 
-	/// <summary>A level block placed off the layout grid's floor plane, in the level's own material.</summary>
-	static GameObject Block(Level l, Vector3 p)
-	{
-		Material m = l.levelMain.GetComponentsInChildren(typeof(BoxCollider)).First(c => c.name == "block").renderer.sharedMaterial;
-		GameObject b = Level.Rend(Obj("block", l.levelMain.transform, typeof(BoxCollider)), m);
-		b.transform.localPosition = p;
-		return b;
-	}
-
 	/// <summary>The tutorial object under the interface: an anchor holding the speech bubble, its label and background.</summary>
 	sealed class Speech
 	{
@@ -54,12 +45,7 @@ static partial class Scenes
 		return s;
 	}
 
-	static GameObject Arrow3D(string name, Transform parent, Vector3 p)
-	{
-		GameObject a = Level.Rend(Obj(name, parent), Level.Mat(name));
-		a.transform.localPosition = p;
-		return a;
-	}
+	static GameObject Arrow3D(string name, Transform parent, Vector3 p) => Rend(At(Obj(name, parent), p), Mat(name));
 
 	/// <summary>Level 1: rotation locked, the speech, the stars and move arrows fading in, the portal.</summary>
 	static tutorial Tutorial1(Level l)
@@ -80,8 +66,7 @@ static partial class Scenes
 		t.anch = sp.anchor;
 		t.hand = Obj("HAND", sp.anchor.transform, typeof(UITexture));
 		t.arrow = Obj("ARROW", sp.anchor.transform, typeof(UITexture));
-		t.fadeTip = Add<UILabel>("FADE TIP", sp.anchor.transform).gameObject;
-		t.fadeTip.SetActive(false);
+		t.fadeTip = Off(Add<UILabel>("FADE TIP", sp.anchor.transform).gameObject);
 		return t;
 	}
 
@@ -97,8 +82,8 @@ static partial class Scenes
 		hint.slideObj = Obj("HINT SLIDE", h.transform);
 		hint.delay0 = 0.1f;
 		hint.timeSlowDown = 0.5f;
-		Add<UILabel>("HINT TEXT", hint.slideObj.transform).text = "Tap anywhere to move that way";
-		GameObject guide = Level.Rend(Obj("MOVE GUIDE", null, typeof(moveGuide)), Level.Mat("moveGuide"));
+		Label("HINT TEXT", hint.slideObj.transform, "Tap anywhere to move that way");
+		GameObject guide = Rend(Obj("MOVE GUIDE", null, typeof(moveGuide)), Mat("moveGuide"));
 		guide.GetComponent<moveGuide>().uiNW = t.guiScript;
 		guide.SetActive(false);
 		var button = Obj("GUIDE_BUTTON", hint.slideObj.transform, typeof(UISprite), typeof(BoxCollider), typeof(guideEnable)).GetComponent<guideEnable>();
@@ -133,8 +118,7 @@ static partial class Scenes
 		end.introCam.transform.rotation = Quaternion.Euler(15, 0, 0);
 		var zoom = end.introCam.gameObject.AddComponent<cameraZoomIn>();
 		zoom.gameUI = Add<UIPanel>("INTRO UI", l.gui.transform);
-		end.buttonNext = Add<UILabel>("SKIP", zoom.gameUI.transform).gameObject;
-		end.buttonNext.GetComponent<UILabel>().text = "skip";
+		end.buttonNext = Label("SKIP", zoom.gameUI.transform, "skip").gameObject;
 
 		// The portal the character hangs from stays when the intro part goes, so a skipped intro still lets her fall.
 		GameObject go = Obj("INTRO PORTAL", null, typeof(introScript), typeof(AudioSource));
@@ -149,12 +133,12 @@ static partial class Scenes
 		intro.fall = new AudioClip("introFall", 1f);
 		intro.scaleCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
 		var face = Obj("INTRO FACE", scene, typeof(Animation), typeof(nwCharacterFaceAnimatorIntro)).GetComponent<nwCharacterFaceAnimatorIntro>();
-		face.targetMaterial = Level.Mat("introFace");
-		(face.introAnim = face.animation).AddClip(new AnimationClip("introAnim", 3f));
+		face.targetMaterial = Mat("introFace");
+		face.introAnim = Anim(face.gameObject, ("introAnim", 3f, WrapMode.Default));
 
 		// The landing: a poof where the character comes down, taking the portal's fragments away.
 		Transform frags = Obj("FRAGMENTS", scene).transform;
-		for (int i = 0; i < 12; i++) Level.Rend(Obj("fragment", frags), Level.Mat("fragment"));
+		for (int i = 0; i < 12; i++) Rend(Obj("fragment", frags), Mat("fragment"));
 		var poof = Obj("POOF ACTIVATOR", scene, typeof(poofActivate)).GetComponent<poofActivate>();
 		poof.collisionObj = ch;
 		poof.objToActivate = Obj("POOF", scene, typeof(ParticleSystem));
@@ -211,9 +195,8 @@ static partial class Scenes
 		t.stars = new[] { s[2], s[1], s[0] };
 		s[0].transform.localPosition = new Vector3(2, 2.5f, 0);
 		s[0].SetActive(false);
-		Block(l, new Vector3(2, 3.5f, 0));
-		GameObject trigger = Obj("TUT TRIGGER", l.levelMain.transform, typeof(BoxCollider), typeof(tutTrigger));
-		trigger.transform.localPosition = new Vector3(2, 1.5f, 0);
+		l.Block(new Vector3(2, 3.5f, 0));
+		GameObject trigger = At(Obj("TUT TRIGGER", l.levelMain.transform, typeof(BoxCollider), typeof(tutTrigger)), new Vector3(2, 1.5f, 0));
 		trigger.collider.isTrigger = true;
 		var tt = trigger.GetComponent<tutTrigger>();
 		tt._rotDum = l.dummy;
@@ -226,17 +209,16 @@ static partial class Scenes
 		var guide = g.GetComponent<nwSpriteGuide>();
 		guide.rotate1 = SpritePlayer("GUIDE SPRITE1", g.transform);
 		guide.rotate2 = SpritePlayer("GUIDE SPRITE2", g.transform);
-		guide.bgPlate = Level.Rend(Obj("GUIDE PLATE", g.transform), Level.Mat("guidePlate"));
-		guide.arrowGuide = Level.Rend(Obj("GUIDE ARROW", g.transform, typeof(Animation)), Level.Mat("guideArrow"));
-		guide.arrowAnimation = guide.arrowGuide.animation;
-		guide.arrowAnimation.AddClip(new AnimationClip("ronArrowGuide", 1f));
+		guide.bgPlate = Rend(Obj("GUIDE PLATE", g.transform), Mat("guidePlate"));
+		guide.arrowGuide = Rend(Obj("GUIDE ARROW", g.transform, typeof(Animation)), Mat("guideArrow"));
+		guide.arrowAnimation = Anim(guide.arrowGuide, ("ronArrowGuide", 1f, WrapMode.Default));
 		t.rotationSpriteGuide = guide;
 		return t;
 	}
 
 	static nwSpritePlayDefault SpritePlayer(string name, Transform parent)
 	{
-		var p = Level.Rend(Obj(name, parent, typeof(nwSpritePlayDefault)), Level.Mat(name)).GetComponent<nwSpritePlayDefault>();
+		var p = Rend(Obj(name, parent, typeof(nwSpritePlayDefault)), Mat(name)).GetComponent<nwSpritePlayDefault>();
 		p.targetMesh = p.gameObject;
 		p.columns = p.rows = 4;
 		p.playOnce = true;
@@ -260,7 +242,7 @@ static partial class Scenes
 		t.stars = new[] { s[2], s[1], s[0] };
 		t.star2 = s[1];
 		s[1].transform.localPosition = new Vector3(0, 2, -1);
-		Block(l, new Vector3(0, 1.5f, -2));
+		l.Block(new Vector3(0, 1.5f, -2));
 		t.anch = sp.anchor;
 		t.rotationHL = l.gui.rotationHighlighter;
 		Transform c = l.character.transform;
