@@ -126,7 +126,7 @@ public class LevelTests
 			Swipe(200, 150, 200, -250);
 			Game.Do("wait", "1");
 			Assert.Equal(90f, Quaternion.Angle(turned, dummy.rotation), 1);
-			Assert.Equal(0f, (dummy.rotation * Quaternion.Inverse(turned) * Vector3.forward - Vector3.forward).magnitude, 2);
+			Assert.Equal(0f, ((dummy.rotation * Quaternion.Inverse(turned)).Rotate(Vector3.forward) - Vector3.forward).magnitude, 2);
 			Assert.True(Quaternion.Angle(level.rotation, dummy.rotation) < 1f);
 			NoErrors();
 		}

@@ -9,10 +9,8 @@ namespace ChartboostSDK
 
 	public class CBLocation
 	{
-		readonly string name;
-		CBLocation(string name) { this.name = name; }
-		public static readonly CBLocation Default = new CBLocation("Default");
-		public override string ToString() => name;
+		CBLocation() { }
+		public static readonly CBLocation Default = new CBLocation();
 	}
 
 	public class Chartboost : MonoBehaviour

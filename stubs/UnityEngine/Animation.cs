@@ -7,7 +7,7 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+	public enum QueueMode { CompleteOthers }
 
 	public class AnimationEvent
 	{
@@ -82,7 +82,7 @@ namespace UnityEngine
 		{
 			AnimationState s = this[name];
 			if (s == null) return null;
-			if (mode == QueueMode.PlayNow || !states.Values.Any(o => o.playing)) Play(name);
+			if (!states.Values.Any(o => o.playing)) Play(name);
 			else queue.Add(s);
 			return s;
 		}

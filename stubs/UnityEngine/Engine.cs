@@ -350,7 +350,7 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal string scene;
-		public bool isDone { get; internal set; }
+		internal bool isDone;
 		public float progress { get; internal set; }
 		public bool allowSceneActivation { get; set; } = true;
 	}

@@ -68,11 +68,11 @@ namespace UnityEngine
 			AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
 
-		public Vector3 eulerAngles
+		internal Vector3 eulerAngles
 		{
 			get
 			{
-				Vector3 f = this * Vector3.forward, u = this * Vector3.up, r = this * Vector3.right;
+				Vector3 f = Rotate(Vector3.forward), u = Rotate(Vector3.up), r = Rotate(Vector3.right);
 				float sx = Mathf.Clamp(-f.y, -1f, 1f);
 				float ex = (float)(Math.Atan2(sx, Math.Sqrt(f.x * f.x + f.z * f.z)) * 180 / Math.PI), ey, ez;
 				if (Math.Abs(sx) < 0.9999f)
@@ -87,7 +87,6 @@ namespace UnityEngine
 				}
 				return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
 			}
-			set { this = Euler(value); }
 		}
 		static float Wrap(float a) { a = (float)Math.Round(a, 3) % 360f; return a < 0 ? a + 360f : a; }
 
@@ -143,11 +142,12 @@ namespace UnityEngine
 			a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
 			a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
 			a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-		public static Vector3 operator *(Quaternion q, Vector3 v)
+		/// <summary>The vector turned by this rotation.</summary>
+		internal Vector3 Rotate(Vector3 v)
 		{
-			Vector3 u = new Vector3(q.x, q.y, q.z);
+			Vector3 u = new Vector3(x, y, z);
 			Vector3 t = Vector3.Cross(u, v) * 2f;
-			return v + t * q.w + Vector3.Cross(u, t);
+			return v + t * w + Vector3.Cross(u, t);
 		}
 		public override string ToString() => eulerAngles.ToString();
 	}
@@ -173,19 +173,18 @@ namespace UnityEngine
 
 	public struct Rect
 	{
-		public float x, y, width, height;
-		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+		public float width, height;
+		public Rect(float x, float y, float width, float height) { this.width = width; this.height = height; }
 	}
 
 	public struct Bounds
 	{
-		public Vector3 center, size;
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+		public Bounds(Vector3 center, Vector3 size) { }
 	}
 
 	public struct Ray
 	{
-		public Vector3 origin, direction;
+		internal Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 		internal Vector3 GetPoint(float d) => origin + direction * d;
 	}
@@ -203,7 +202,6 @@ namespace UnityEngine
 		internal const float Deg2Rad = PI / 180f;
 		internal const float Rad2Deg = 180f / PI;
 		public static float Abs(float f) => Math.Abs(f);
-		public static int Abs(int f) => Math.Abs(f);
 		public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1e-44f * 8);
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;

@@ -49,7 +49,7 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool keepOnLoad, isAsset;
 		bool _active = true;
-		public string tag = "Untagged";
+		internal string tag = "Untagged";
 		public int layer;
 		public Transform transform { get; }
 
@@ -97,7 +97,7 @@ namespace UnityEngine
 			foreach (Component c in components) if (t.IsInstanceOfType(c) && !c.destroyed) return c;
 			return null;
 		}
-		public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
+		internal T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
 		public Component[] GetComponentsInChildren(Type t)
 		{
 			var list = new List<Component>();
@@ -234,34 +234,30 @@ namespace UnityEngine
 		}
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-		public Vector3 up => rotation * Vector3.up;
-		internal Vector3 forward => rotation * Vector3.forward;
+		public Vector3 up => rotation.Rotate(Vector3.up);
+		internal Vector3 forward => rotation.Rotate(Vector3.forward);
 
-		public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
+		public Vector3 TransformPoint(Vector3 p) => position + rotation.Rotate(Vector3.Scale(lossyScale, p));
+		public Vector3 TransformDirection(Vector3 d) => rotation.Rotate(d);
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
-			Vector3 l = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
+			Vector3 l = Quaternion.Inverse(rotation).Rotate(p - position), s = lossyScale;
 			return new Vector3(Div(l.x, s.x), Div(l.y, s.y), Div(l.z, s.z));
 		}
 		static float Div(float a, float b) => b == 0f ? a : a / b;
 
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			if (relativeTo == Space.World) rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-			else localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-		}
+		public void Rotate(Vector3 axis, float angle, Space relativeTo) => rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 		public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
-		public void Translate(Vector3 v) => position += rotation * v;
+		public void Translate(Vector3 v) => position += rotation.Rotate(v);
 		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
 		public void LookAt(Vector3 target) { if ((target - position).sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(target - position, Vector3.up); }
 		public void LookAt(Transform target) => LookAt(target.position);
 	}
 
-	public enum Space { World, Self }
+	public enum Space { World }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public class RequireComponent : Attribute { public Type type; public RequireComponent(Type t) { type = t; } }
+	public class RequireComponent : Attribute { internal Type type; public RequireComponent(Type t) { type = t; } }
 	[AttributeUsage(AttributeTargets.Class)]
 	public class ExecuteInEditMode : Attribute { }
 }

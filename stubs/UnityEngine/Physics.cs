@@ -19,10 +19,9 @@ namespace UnityEngine
 	public class BoxCollider : Collider
 	{
 		public Vector3 size { get; set; } = Vector3.one;
-		internal Vector3 center { get; set; }
 		internal override bool Shape(out Vector3 a, out Vector3 b, out Quaternion rot, out float r)
 		{
-			a = transform.TransformPoint(center);
+			a = transform.position;
 			b = Vector3.Scale(size, transform.lossyScale) * 0.5f;
 			b = new Vector3(Math.Abs(b.x), Math.Abs(b.y), Math.Abs(b.z));
 			rot = transform.rotation; r = 0;
@@ -190,7 +189,7 @@ namespace UnityEngine
 		static float RayBox(Ray ray, Vector3 center, Vector3 half, Quaternion rot)
 		{
 			Quaternion inv = Quaternion.Inverse(rot);
-			Vector3 o = inv * (ray.origin - center), d = inv * ray.direction;
+			Vector3 o = inv.Rotate(ray.origin - center), d = inv.Rotate(ray.direction);
 			float tmin = 0f, tmax = float.PositiveInfinity;
 			for (int i = 0; i < 3; i++)
 			{
@@ -224,10 +223,10 @@ namespace UnityEngine
 				Quaternion inv = Quaternion.Inverse(yr);
 				foreach (Vector3 p in Corners(xa, xb, xr).Append(xa))
 				{
-					Vector3 l = inv * (p - ya);
+					Vector3 l = inv.Rotate(p - ya);
 					if (Math.Abs(l.x) < yb.x && Math.Abs(l.y) < yb.y && Math.Abs(l.z) < yb.z) return true;
 				}
-				return Corners(ya, yb, yr).Append(ya).Any(p => { Vector3 l = Quaternion.Inverse(xr) * (p - xa); return Math.Abs(l.x) < xb.x && Math.Abs(l.y) < xb.y && Math.Abs(l.z) < xb.z; });
+				return Corners(ya, yb, yr).Append(ya).Any(p => { Vector3 l = Quaternion.Inverse(xr).Rotate(p - xa); return Math.Abs(l.x) < xb.x && Math.Abs(l.y) < xb.y && Math.Abs(l.z) < xb.z; });
 			}
 			if (bx) return Overlap(y, x);
 			for (int i = 0; i <= 4; i++)
@@ -235,7 +234,7 @@ namespace UnityEngine
 				Vector3 p = Vector3.Lerp(xa, xb, i / 4f);
 				if (by)
 				{
-					Vector3 l = Quaternion.Inverse(yr) * (p - ya);
+					Vector3 l = Quaternion.Inverse(yr).Rotate(p - ya);
 					Vector3 q = new Vector3(Mathf.Clamp(l.x, -yb.x, yb.x), Mathf.Clamp(l.y, -yb.y, yb.y), Mathf.Clamp(l.z, -yb.z, yb.z));
 					if ((l - q).sqrMagnitude < xrad * xrad) return true;
 				}
@@ -248,7 +247,7 @@ namespace UnityEngine
 		static IEnumerable<Vector3> Corners(Vector3 c, Vector3 h, Quaternion r)
 		{
 			for (int i = 0; i < 8; i++)
-				yield return c + r * new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z) * 0.999f;
+				yield return c + r.Rotate(new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z)) * 0.999f;
 		}
 
 		/// <summary>Sends OnTriggerEnter / OnCollisionEnter for pairs that began to overlap this frame.</summary>

@@ -39,13 +39,13 @@ namespace UnityEngine
 	public class LineRenderer : Renderer
 	{
 		internal readonly Dictionary<int, Vector3> positions = new Dictionary<int, Vector3>();
-		internal Color startColor, endColor;
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+		internal Color startColor;
+		public void SetColors(Color start, Color end) => startColor = start;
 		public void SetPosition(int index, Vector3 position) => positions[index] = position;
 	}
 
 	public class Mesh : Object { internal Vector2 uv; }
-	public class MeshFilter : Component { public Mesh mesh { get; set; } }
+	public class MeshFilter : Component { public Mesh mesh { get; internal set; } }
 
 	public class Shader : Object
 	{
@@ -73,13 +73,12 @@ namespace UnityEngine
 		public void SetTexture(string name, Texture value) => props[name] = value;
 		public void SetTextureOffset(string name, Vector2 value) => props[name + "_ST_offset"] = value;
 		public void SetTextureScale(string name, Vector2 value) => props[name + "_ST_scale"] = value;
-		internal Texture GetTexture(string name) => Get<Texture>(name);
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Texture mainTexture { get => Get<Texture>("_MainTex"); set => SetTexture("_MainTex", value); }
 		public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
 	}
 
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum FilterMode { Bilinear }
 	public enum TextureFormat { RGB24 = 3, RGBA4444 = 13 }
 
 	public class Texture : Object
@@ -107,7 +106,7 @@ namespace UnityEngine
 		internal TextAsset(string name, byte[] bytes) { this.name = name; this.bytes = bytes; }
 	}
 
-	public enum CameraClearFlags { Skybox = 1, Color = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox, Color, Depth }
 
 	public class Camera : Behaviour
 	{
@@ -124,15 +123,15 @@ namespace UnityEngine
 		float Focal => Screen.height * 0.5f / (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
-			Vector3 l = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			Vector3 l = Quaternion.Inverse(transform.rotation).Rotate(position - transform.position);
 			float z = Mathf.Abs(l.z) < 1e-6f ? 1e-6f : l.z;
 			return new Vector3(Screen.width * 0.5f + l.x / z * Focal, Screen.height * 0.5f + l.y / z * Focal, l.z);
 		}
 		public Ray ScreenPointToRay(Vector3 position) =>
-			new Ray(transform.position, transform.rotation * new Vector3((position.x - Screen.width * 0.5f) / Focal, (position.y - Screen.height * 0.5f) / Focal, 1f));
+			new Ray(transform.position, transform.rotation.Rotate(new Vector3((position.x - Screen.width * 0.5f) / Focal, (position.y - Screen.height * 0.5f) / Focal, 1f)));
 	}
 
-	public enum LightShadows { None, Hard, Soft }
+	public enum LightShadows { None }
 	public class Light : Behaviour
 	{
 		public Color color { get; set; } = Color.white;

@@ -89,7 +89,7 @@ namespace UnityEngine
 		}
 		internal static void Save(string file) =>
 			File.WriteAllLines(file, prefs.OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => p.Key + "\t" + Describe(p.Value)));
-		internal static string Describe(object v) => v switch
+		static string Describe(object v) => v switch
 		{
 			int i => "int\t" + i.ToString(CultureInfo.InvariantCulture),
 			float f => "float\t" + f.ToString(CultureInfo.InvariantCulture),
@@ -140,7 +140,7 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string deviceUniqueIdentifier { get; internal set; } = "0123456789abcdef";
+		public static string deviceUniqueIdentifier => "0123456789abcdef";
 	}
 
 	public static class Handheld
@@ -149,8 +149,8 @@ namespace UnityEngine
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) => true;
 	}
 
-	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
-	public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
-	public enum KeyCode { None, A, B, D, N, S, W, Escape }
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum FullScreenMovieControlMode { CancelOnInput, Hidden }
+	public enum FullScreenMovieScalingMode { AspectFill }
+	public enum KeyCode { A, B, D, N, S, W, Escape }
+	public enum SendMessageOptions { RequireReceiver }
 }

@@ -37,7 +37,7 @@ namespace UnityEngine
 			public void ShowLeaderboardUI() { }
 		}
 
-		public static ISocialPlatform Active { get; set; } = new Offline();
+		public static ISocialPlatform Active { get; internal set; } = new Offline();
 		public static ILocalUser localUser => Active.localUser;
 		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => Active.ReportProgress(achievementID, progress, callback);
 		public static void ReportScore(long score, string board, Action<bool> callback) => Active.ReportScore(score, board, callback);
