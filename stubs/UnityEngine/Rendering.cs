@@ -90,8 +90,8 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		internal int width, height;
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		internal int width;
+		public Texture2D(int width, int height) { this.width = width; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 		public void Apply() { }
 		/// <summary>No image decoding: the texture keeps its size.</summary>
