@@ -1,38 +1,17 @@
 // After a level and the game's services (issue 6): the award and galaxy-end screens, the casino, the
 // disco, achievements and recording, each through the player's commands on the player's level scenes,
 // then the rules and error paths they rest on. Analytics (job 6) are in ServiceTests.
-using Func = System.Func<bool>;
 using System.Linq;
 using GooglePlayGames;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class AfterLevelTests
 {
-	static nwMAIN Main => GameObject.Find("_MAIN SCRIPT").GetComponent<nwMAIN>();
-	static nwGUI Gui => GameObject.Find("USER INTERFACE").GetComponent<nwGUI>();
 	static T Get<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
 	static string Text(string name) => Get<UILabel>(name).text;
 	static string Achieved => PlayerPrefs.GetString("achieved", "");
-
-	static bool Until(Func done, float seconds = 8f)
-	{
-		for (float t = 0; t < seconds && !done(); t += 1f / 30f) Engine.Step(1f / 30f);
-		return done();
-	}
-
-	static void NoErrors() => Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
-
-	/// <summary>Loads a level as the menu leaves it (galaxy, its level list, award thresholds).</summary>
-	static void Play(string level, string galaxy = "Hello World", int seed = 0)
-	{
-		Game.Start("LVL_" + level);
-		Random.InitState(seed);
-		PlayerPrefs.SetString("currentGalaxy", galaxy);
-		PlayerPrefs.SetString("galaxy_history", string.Join("&", Scenes.Galaxies.First(g => g.name == galaxy).levels.Select(l => "LVL_" + l)));
-		for (int i = 0; i < 3; i++) PlayerPrefs.SetInt("award" + i, 30 + 15 * i);
-		Game.Do("wait", "3");
-	}
 
 	/// <summary>Key N finishes the level with one star; waits for the win sequence.</summary>
 	static void Win()
@@ -269,7 +248,7 @@ public class AfterLevelTests
 		Assert.Equal("miniGame", Get<slotScript>("CASINO").bigText.text);
 
 		Play("S_05");
-		foreach (char k in "AAWWDSDW") { Game.Do("key", k.ToString()); Game.Do("wait", "0.5"); }
+		Keys("AAWWDSDW");
 		Assert.True(Until(() => GameObject.Find("WIN UI")));
 		Game.Do("wait", "0.1");
 		Assert.Null(GameObject.Find("CASINO").GetComponent<slotScript>());
@@ -344,7 +323,7 @@ public class AfterLevelTests
 		Play("S_05");
 		PlayerPrefs.SetString("win_history", "333");
 		PlayerPrefs.SetInt("wintime_history", 2);
-		foreach (char k in "AAWWDSDW") { Game.Do("key", k.ToString()); Game.Do("wait", "0.5"); }
+		Keys("AAWWDSDW");
 		Assert.True(Until(() => Gui.levelSeqDone));
 		Assert.Equal("horizon", Text("ACH TITLE"));
 		Assert.Same(Resources.Load("ach/horizon"), Get<UITexture>("ACH IMAGE").mainTexture);

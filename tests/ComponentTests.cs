@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game;
 using Object = UnityEngine.Object;
 
 public class ComponentTests : IDisposable
@@ -29,23 +30,13 @@ public class ComponentTests : IDisposable
 	static void Win()
 	{
 		Game.Do("key", "N");
-		Until(() => GameObject.Find("WIN UI") != null);
+		Assert.True(Until(() => Shown("WIN UI")));
 		Engine.Step(1 / 30f);
 	}
 
-	static void Until(Func<bool> done)
-	{
-		for (int i = 0; i < 300 && !done(); i++) Engine.Step(1 / 30f);
-		Assert.True(done());
-	}
-
-	static GameObject Go(string name) => Engine.objects.First(g => !g.destroyed && g.name == name);
-	static bool Shown(string name) => GameObject.Find(name) != null;
-	static nwMAIN Main => Go("_MAIN SCRIPT").GetComponent<nwMAIN>();
 	static UIWidget W(string name) => Go(name).GetComponent<UIWidget>();
 	static void Near(float want, float got, float tol = 1e-3f) => Assert.InRange(got, want - tol, want + tol);
 	static void Near(Vector3 want, Vector3 got, float tol = 1e-3f) => Assert.True(Vector3.Distance(want, got) < tol, $"want {want.x:F4} {want.y:F4} {want.z:F4} got {got.x:F4} {got.y:F4} {got.z:F4}");
-	static void NoErrors() => Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
 
 	[Fact]
 	public void ScreenFitSizesMenuAndLevelToThePhone()
@@ -170,7 +161,7 @@ public class ComponentTests : IDisposable
 
 		Win();
 		UIWidget bling = Go("WIN STAR1").transform.GetChild(0).GetComponent<UIWidget>();
-		Until(() => bling.alpha > 0.5f);
+		Assert.True(Until(() => bling.alpha > 0.5f));
 		Game.Do("wait", "0.5");
 		Assert.True(bling == null);
 		NoErrors();
@@ -321,7 +312,6 @@ public class ComponentTests : IDisposable
 		NoErrors();
 	}
 
-	static string S(float f) => f.ToString(System.Globalization.CultureInfo.InvariantCulture);
 	static float Aim(Transform t, Vector3 at) => Quaternion.Angle(t.rotation, Quaternion.LookRotation(at - t.position));
 
 	/// <summary>Group 2 on a level: the camera rig, the level centre and the camera's aim follow the
@@ -394,14 +384,14 @@ public class ComponentTests : IDisposable
 		Play(4);
 		Assert.Equal(Enumerable.Range(70, 27).Concat(new[] { 1, 2 }), seen.SkipWhile(i => i != 70).Take(29));
 
-		foreach (char k in "AAWWDSDW") { Game.Do("key", k.ToString()); Game.Do("wait", "0.5"); }
+		Keys("AAWWDSDW");
 		Transform holder = Go("char_holder").transform;
 		GameObject clone = holder.GetChild(0).gameObject;
 		Assert.Equal("CHARACTER", clone.name);
 		Assert.Equal(11, clone.layer);
 		Renderer body = clone.transform.GetChild(0).renderer;
 		Animation anim = clone.animation;
-		Until(() => Shown("WIN UI 3D"));
+		Assert.True(Until(() => Shown("WIN UI 3D")));
 		Game.Do("wait", "0.2");
 		Assert.False(body.enabled);
 		Play(0.3f);

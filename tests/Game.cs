@@ -1,6 +1,8 @@
 // Test helper: a fresh start of the game with the player's scenes, and the player's commands.
 using System;
 using System.Collections.Concurrent;
+using System.Globalization;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
@@ -22,6 +24,38 @@ static class Game
 	}
 
 	internal static string Do(params string[] command) => Commands.Run(command);
+
+	/// <summary>Loads a level as the menu leaves it (galaxy, its level list, award thresholds), with a seed for
+	/// the scripts' draws, and lets the character land.</summary>
+	internal static void Play(string level, string galaxy = "Hello World", int seed = 0)
+	{
+		Start("LVL_" + level);
+		UnityEngine.Random.InitState(seed);
+		PlayerPrefs.SetString("currentGalaxy", galaxy);
+		PlayerPrefs.SetString("galaxy_history", string.Join("&", Scenes.Galaxies.First(g => g.name == galaxy).levels.Select(l => "LVL_" + l)));
+		for (int i = 0; i < 3; i++) PlayerPrefs.SetInt("award" + i, 30 + 15 * i);
+		Do("wait", "3");
+	}
+
+	/// <summary>Presses each key in turn, letting the character walk its step.</summary>
+	internal static void Keys(string keys)
+	{
+		foreach (char k in keys) { Do("key", k.ToString()); Do("wait", "0.5"); }
+	}
+
+	/// <summary>Runs frames until the condition holds, at most the given seconds.</summary>
+	internal static bool Until(Func<bool> done, float seconds = 10f)
+	{
+		for (float t = 0; t < seconds && !done(); t += 1f / 30f) Engine.Step(1f / 30f);
+		return done();
+	}
+
+	internal static GameObject Go(string name) => Engine.objects.First(g => !g.destroyed && g.name == name);
+	internal static bool Shown(string name) => GameObject.Find(name) != null;
+	internal static nwMAIN Main => GameObject.Find("_MAIN SCRIPT").GetComponent<nwMAIN>();
+	internal static nwGUI Gui => GameObject.Find("USER INTERFACE").GetComponent<nwGUI>();
+	internal static string S(float f) => f.ToString(CultureInfo.InvariantCulture);
+	internal static void NoErrors() => Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
 
 	/// <summary>Every request the game makes goes to this port on 127.0.0.1, through the standard http_proxy setting.</summary>
 	internal static int ProxyPort;

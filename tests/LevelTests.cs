@@ -1,35 +1,15 @@
-using System.Collections.Generic;
 // Playing a level (issue 4): each job through the player's commands on the player's level scenes, then
 // the rules and error paths they rest on; and GAMEMANAGER after a win (issue 3).
-using System.Globalization;
+using System.Collections.Generic;
 using System.Linq;
 using GooglePlayGames;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class LevelTests
 {
-	static nwMAIN Main => GameObject.Find("_MAIN SCRIPT").GetComponent<nwMAIN>();
-	static nwGUI Gui => GameObject.Find("USER INTERFACE").GetComponent<nwGUI>();
 	static Transform Char => GameObject.Find("CHARACTER_SYSTEM").transform;
-	static GameObject Find(string name) => Engine.objects.First(g => g.name == name && !g.destroyed);
-	static string S(float f) => f.ToString(CultureInfo.InvariantCulture);
-
-	/// <summary>Loads a level as the menu leaves it (galaxy, its level list, award thresholds) and lets the
-	/// character land.</summary>
-	static void Play(string level, string galaxy = "Hello World")
-	{
-		Game.Start("LVL_" + level);
-		PlayerPrefs.SetString("currentGalaxy", galaxy);
-		PlayerPrefs.SetString("galaxy_history", string.Join("&", Scenes.Galaxies.First(g => g.name == galaxy).levels.Select(l => "LVL_" + l)));
-		for (int i = 0; i < 3; i++) PlayerPrefs.SetInt("award" + i, 30 + 15 * i);
-		Game.Do("wait", "3");
-	}
-
-	static void Keys(string keys)
-	{
-		foreach (char k in keys) { Game.Do("key", k.ToString()); Game.Do("wait", "0.5"); }
-	}
 
 	static void Tap(Vector3 world)
 	{
@@ -43,15 +23,6 @@ public class LevelTests
 		expected.y = actual.y = 0;
 		Assert.True(Vector3.Distance(expected, actual) < tolerance, "expected " + expected + ", was " + actual);
 	}
-
-	/// <summary>Runs frames until the condition holds, at most the given seconds.</summary>
-	static bool Until(System.Func<bool> done, float seconds = 5f)
-	{
-		for (float t = 0; t < seconds && !done(); t += 1f / 30f) Engine.Step(1f / 30f);
-		return done();
-	}
-
-	static void NoErrors() => Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
 
 	[Fact]
 	public void EveryLevelLoadsAndRunsWithoutErrors()
@@ -136,7 +107,7 @@ public class LevelTests
 	public void WalkingOntoAStarCollectsItFillsTheHudAndOpensThePortal()
 	{
 		Play("S_05");
-		nwLevelEnd end = Find("LEVEL_END").GetComponent<nwLevelEnd>();
+		nwLevelEnd end = Go("LEVEL_END").GetComponent<nwLevelEnd>();
 		Assert.False(end.collider.enabled);
 		Keys("AA");
 		Assert.Equal(1, Main.starsCollected);
@@ -165,7 +136,7 @@ public class LevelTests
 	public void AStarIsNotTakenWhileTheLevelTurns()
 	{
 		Play("S_05");
-		GameObject star = Find("star");
+		GameObject star = Go("star");
 		Collider her = Char.GetComponent<CharacterController>();
 		foreach (bool turning in new[] { true, false })
 		{
@@ -187,7 +158,7 @@ public class LevelTests
 		Near(Main.lastStar.transform.position, Char.position);
 		Assert.True(Char.position.y > 0.3f && Char.position.y < 0.5f);
 		Assert.True(Main.starList[Main.lastStar]);
-		nwLevelEnd end = Find("LEVEL_END").GetComponent<nwLevelEnd>();
+		nwLevelEnd end = Go("LEVEL_END").GetComponent<nwLevelEnd>();
 		Assert.Same(end.redTexture, end.cubeRend.material.mainTexture);
 		NoErrors();
 	}
@@ -231,7 +202,7 @@ public class LevelTests
 		Assert.False(Main.starList.Single().Value);
 		Assert.True(Main.starList.Single().Key.collider.enabled);
 		Assert.True(Gui.blackFade.alpha > 0.5f && Gui.blackVisible);
-		Assert.Equal("cameraRES", Find("CAMERA").animation.Playing.Single());
+		Assert.Equal("cameraRES", Go("CAMERA").animation.Playing.Single());
 		NoErrors();
 	}
 
@@ -239,7 +210,7 @@ public class LevelTests
 	public void ASwitchTogglesWhenSteppedOnAndARespawnRestoresItsSavedState()
 	{
 		Play("S_04");
-		nwSwitch sw = Find("switch").GetComponent<nwSwitch>();
+		nwSwitch sw = Go("switch").GetComponent<nwSwitch>();
 		Transform gate = Engine.objects.First(g => g.name == "block" && g.transform.localPosition.y < -1f).transform;
 		float y = gate.localPosition.y;
 		Keys("D");
@@ -270,13 +241,13 @@ public class LevelTests
 		Assert.True(antenna.isUnder && Main.charScript.isUnder);
 		Assert.Equal(290f, GameObject.Find("Antenna1").transform.localEulerAngles.y, 0);
 		Keys("W");
-		Transform exit = Find("portal_exit").transform;
+		Transform exit = Go("portal_exit").transform;
 		Assert.True(Until(() => Vector3.Distance(exit.position, Char.position) < 3f));
 		Game.Do("wait", "3");
 		Near(exit.position, Char.position);
 		Assert.Equal(90f, Main._rotateDummy.transform.eulerAngles.y, 1);
 		Assert.False(antenna.isUnder);
-		Assert.Equal(1, Find("portal").transform.GetChild(0).audio.plays);
+		Assert.Equal(1, Go("portal").transform.GetChild(0).audio.plays);
 		NoErrors();
 	}
 
@@ -287,7 +258,7 @@ public class LevelTests
 		Keys("A");
 		Game.Do("key", "A");
 		Assert.True(Until(() => Char.position.y > 3f, 2f));
-		Assert.Equal(1, Find("springboard").audio.plays);
+		Assert.Equal(1, Go("springboard").audio.plays);
 		NoErrors();
 	}
 
@@ -295,7 +266,7 @@ public class LevelTests
 	public void AMovingPlatformGoesBackAndForthAndCarriesHer()
 	{
 		Play("S_04");
-		nwMovingPlatform platform = Find("platform").GetComponent<nwMovingPlatform>();
+		nwMovingPlatform platform = Go("platform").GetComponent<nwMovingPlatform>();
 		Vector3 home = platform.transform.position;
 		Assert.True(Until(() => platform.transform.position.z < home.z - 1.9f));
 		Keys("S");
@@ -477,8 +448,8 @@ public class LevelTests
 		Assert.Equal(new Color(0.2f, 0.3f, 0.5f).ToString(), RenderSettings.ambientLight.ToString());
 		Assert.Equal(new Color(1, 0, 0, 0).ToString(), (Gui.ingameTimer.color * new Color(1, 1, 1, 0)).ToString());
 		Assert.Equal("body0", Main.charScript.characterMesh.renderer.sharedMaterials[0].name);
-		Assert.Same(Main.LEVEL_MATERIAL, Find("block").renderer.sharedMaterial);
-		Assert.True(Find("GALAXY WIN HELLOWORLD").activeSelf);
+		Assert.Same(Main.LEVEL_MATERIAL, Go("block").renderer.sharedMaterial);
+		Assert.True(Go("GALAXY WIN HELLOWORLD").activeSelf);
 		Vector2 scroll = Main.LEVEL_MATERIAL.GetTextureOffset("_AnimTex");
 		Game.Do("wait", "2");
 		Assert.Equal("00:01", Gui.ingameTimer.text);

@@ -2,6 +2,7 @@ using System.Linq;
 using GooglePlayGames;
 using UnityEngine;
 using Xunit;
+using static Game;
 using State = Galaxy.GALAXY_STATE;
 
 public class MenuTests : System.IDisposable
@@ -27,7 +28,6 @@ public class MenuTests : System.IDisposable
 		return Go("MENU").GetComponent<MENU>();
 	}
 
-	static GameObject Go(string name) => Engine.objects.First(g => !g.destroyed && g.name == name);
 	static string Text(string name) => Go(name).GetComponent<UILabel>().text;
 	static string States(MENU m) => string.Concat(m.galaxyManager.galaxies.Select(g => g.galaxyState.ToString()[0]));
 	static void Centre(int card) { Game.Do("drag", (100 + 800 * card).ToString(), "300", "100", "300"); Game.Do("wait", "1"); }

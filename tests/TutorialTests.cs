@@ -2,12 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class TutorialTests
 {
-	static nwMAIN M => GameObject.Find("_MAIN SCRIPT").GetComponent<nwMAIN>();
-	static GameObject Go(string name) => Engine.objects.First(g => !g.destroyed && g.name == name);
-	static bool Shown(string name) => GameObject.Find(name) != null;
 	static string Speech => GameObject.Find("SPEECH TEXT")?.GetComponent<UILabel>().text;
 
 	/// <summary>Runs the player's waits for the given seconds, listing each new line the shown speech bubble says.</summary>
@@ -36,7 +34,7 @@ public class TutorialTests
 		Game.Do("wait", "17");
 		// The intro hands over to the game at 13.4 s; past that swap no script may fail.
 		int swapErrors = Engine.errors.Count;
-		Assert.True(!M.canRotate && M.cantRotateX && M.cantRotateY && M.cantRotateZ && !M.USER_INTERFACE.rotationHighlighter.gameObject.activeSelf);
+		Assert.True(!Main.canRotate && Main.cantRotateX && Main.cantRotateY && Main.cantRotateZ && !Main.USER_INTERFACE.rotationHighlighter.gameObject.activeSelf);
 		GameObject[] stars = Go("TUTORIAL").GetComponent<tutorial>().stars;
 		// A fall before the stars restarts the level completely: the speech starts over instead of going on.
 		Walk("AS");
@@ -44,19 +42,19 @@ public class TutorialTests
 		Assert.Equal(new[] { hello, "Please help me get off this planet!" }, Said(2));
 		Assert.DoesNotContain(stars, s => s.activeSelf);
 		Assert.Equal("Let's pick up these [ffcc00]STARS![ffffff] Tap on screen or press the arrows to move.", Said(3).Last());
-		Assert.True(stars.All(s => s.activeSelf) && M.USER_INTERFACE.arrowSprites.All(a => !a.gameObject.activeSelf));
+		Assert.True(stars.All(s => s.activeSelf) && Main.USER_INTERFACE.arrowSprites.All(a => !a.gameObject.activeSelf));
 		Game.Do("wait", "4");
-		Assert.True(M.USER_INTERFACE.arrowSprites.All(a => a.gameObject.activeSelf && a.alpha > 0.9f));
+		Assert.True(Main.USER_INTERFACE.arrowSprites.All(a => a.gameObject.activeSelf && a.alpha > 0.9f));
 
 		// A star taken, then a fall: the warning, and the star comes back (she lands on it again).
 		Walk("WSAS");
 		Assert.Equal(new[] { "Careful! You  lose a [ffcc00]STAR[ffffff] by falling", "Try to pick up all the [ffcc00]STARS[ffffff]" }, Said(5).Skip(1));
-		Assert.Equal(1, M.starsCollected);
+		Assert.Equal(1, Main.starsCollected);
 		Walk("AWASS");
 		Assert.Equal("Well done!\nLet's enter the [0055ff]PORTAL!", Speech);
 		Walk("WWDD");
 		Game.Do("wait", "1");
-		Assert.True(M.LEVEL_FINISHED && !Shown("TUTORIAL"));
+		Assert.True(Main.LEVEL_FINISHED && !Shown("TUTORIAL"));
 		Assert.Equal(swapErrors, Engine.errors.Count);
 	}
 
@@ -65,12 +63,12 @@ public class TutorialTests
 	{
 		Game.Start("LVL_S_01");
 		Assert.Equal(new[] { "Each  level has [ffcc00]3 STARS[ffffff] and a [0055ff]PORTAL[ffffff]" }, Said(4.5f));
-		Assert.False(M.levelEndObject.initiated);
+		Assert.False(Main.levelEndObject.initiated);
 		Assert.Equal("Let's [00ff00]SWIPE[ffffff] sideways to twist the planet and see all the [ffcc00]STARS!", Said(4).Last());
-		Assert.True(M.levelEndObject.initiated && Shown("HAND") && Shown("ARROW"));
-		Assert.Equal("000011", string.Concat(M.USER_INTERFACE.rotationHighlighter.arrows.Select(a => a.gameObject.activeInHierarchy ? 1 : 0)));
+		Assert.True(Main.levelEndObject.initiated && Shown("HAND") && Shown("ARROW"));
+		Assert.Equal("000011", string.Concat(Main.USER_INTERFACE.rotationHighlighter.arrows.Select(a => a.gameObject.activeInHierarchy ? 1 : 0)));
 
-		Transform dummy = M._rotateDummy.transform;
+		Transform dummy = Main._rotateDummy.transform;
 		Game.Do("drag", "1100", "200", "1100", "600");
 		Assert.Equal(Vector3.zero, dummy.localEulerAngles);
 		Game.Do("drag", "900", "300", "300", "300");
@@ -89,7 +87,7 @@ public class TutorialTests
 		Assert.Equal("Good job! \nLet's enter the [0055ff]PORTAL[ffffff]", Said(1).Last());
 		Walk("WWDD");
 		Game.Do("wait", "1");
-		Assert.True(M.LEVEL_FINISHED && !Shown("TUTORIAL"));
+		Assert.True(Main.LEVEL_FINISHED && !Shown("TUTORIAL"));
 		Assert.Empty(Engine.errors);
 	}
 
@@ -127,7 +125,7 @@ public class TutorialTests
 		Assert.False(Shown("ROTATION GUIDE") || t.stars[2].activeSelf);
 		Game.Do("drag", "1100", "200", "1100", "600");
 		Assert.Equal(new[] { "Excellent!", "Let's get to the [0055ff]PORTAL" }, Said(4).Skip(1));
-		Assert.True(t.stars[2].activeSelf && M.starsCollectedMax == 3 && !Shown("TUT TRIGGER"));
+		Assert.True(t.stars[2].activeSelf && Main.starsCollectedMax == 3 && !Shown("TUT TRIGGER"));
 		Assert.Empty(Engine.errors);
 	}
 
@@ -149,7 +147,7 @@ public class TutorialTests
 		Game.Do("drag", "900", "300", "300", "300");
 		Game.Do("wait", "2");
 		Assert.Equal(("Well done! \n You can pick up the [ffcc00]STAR[ffffff]", ""), (Speech, Arrows));
-		Assert.Equal(new Vector3(270, 90, 0), M._rotateDummy.transform.localEulerAngles);
+		Assert.Equal(new Vector3(270, 90, 0), Main._rotateDummy.transform.localEulerAngles);
 		// The level stands on its side: she walks up the wall to the second star.
 		Walk("DD");
 		Game.Do("wait", "2");
@@ -162,7 +160,7 @@ public class TutorialTests
 		Game.Do("drag", "300", "300", "900", "300");
 		Assert.Equal(new[] { "Excellent!", "Let's pick up the  last [ffcc00]STAR[ffffff] and head to the [0055ff]PORTAL!" }, Said(3));
 		Assert.Equal("", Arrows);
-		Assert.True(!M.cantRotateX && !M.cantRotateY && !M.cantRotateZ && M.charCanMoveByPress);
+		Assert.True(!Main.cantRotateX && !Main.cantRotateY && !Main.cantRotateZ && Main.charCanMoveByPress);
 		Assert.Equal(1, PlayerPrefs.GetInt("spacecadet", 0));
 		Assert.Empty(Engine.errors);
 	}
@@ -171,9 +169,9 @@ public class TutorialTests
 	public void Hint_SlowsTimeHidesTheGameShowsItsSlideAndGuideThenShowGameHandsTheLevelBack()
 	{
 		Game.Start("LVL_S_00");
-		Transform ch = M.mainCharacter.transform;
+		Transform ch = Main.mainCharacter.transform;
 		Game.Do("wait", "1");
-		Assert.True(Time.timeScale == 0.5f && M.USER_INTERFACE.gameUI.alpha == 0f && M.cantRotateX && M.cantRotateY && M.cantRotateZ);
+		Assert.True(Time.timeScale == 0.5f && Main.USER_INTERFACE.gameUI.alpha == 0f && Main.cantRotateX && Main.cantRotateY && Main.cantRotateZ);
 		Walk("W");
 		Assert.Equal(0f, ch.position.z, 1);
 		Assert.False(Shown("HINT SLIDE"));
@@ -182,11 +180,11 @@ public class TutorialTests
 
 		Game.Do("press", "GUIDE_BUTTON");
 		Assert.Equal(ch.position - Vector3.up / 2.5f, Go("MOVE GUIDE").transform.position);
-		Assert.True(Shown("MOVE GUIDE") && M.charScript.skipMove);
-		Assert.True(M.levelTime > 0f);
+		Assert.True(Shown("MOVE GUIDE") && Main.charScript.skipMove);
+		Assert.True(Main.levelTime > 0f);
 		Game.Do("send", "HINT", "ShowGame");
-		Assert.True(Time.timeScale == 1f && M.USER_INTERFACE.gameUI.alpha == 1f && !Shown("HINT"));
-		Assert.True(M.levelTime < 0.1f && !M.cantRotateX && !M.cantRotateY && !M.cantRotateZ);
+		Assert.True(Time.timeScale == 1f && Main.USER_INTERFACE.gameUI.alpha == 1f && !Shown("HINT"));
+		Assert.True(Main.levelTime < 0.1f && !Main.cantRotateX && !Main.cantRotateY && !Main.cantRotateZ);
 		Walk("W");
 		Assert.Equal(0f, ch.position.z, 1);
 		Walk("W");
@@ -198,12 +196,12 @@ public class TutorialTests
 	public void Intro_HangsTheCharacterAtThePortalDropsHerInThenSwapsToTheGameWithoutItsTime()
 	{
 		Game.Start("lvl1_start");
-		nwCharacter ch = M.charScript;
+		nwCharacter ch = Main.charScript;
 		Transform root = ch.transform.GetChild(0);
 		var end = Go("INTRO").GetComponent<introEnd>();
 		Game.Do("wait", "1.5");
 		Assert.True(ch.isAttached && ch.transform.position == new Vector3(0, 6, 0) && root.localScale == Vector3.zero);
-		Assert.True(Camera.main == end.introCam && !end.GameCamera.enabled && M.USER_INTERFACE.gameUI.alpha == 0f);
+		Assert.True(Camera.main == end.introCam && !end.GameCamera.enabled && Main.USER_INTERFACE.gameUI.alpha == 0f);
 		Assert.False(Shown("music") || Shown("TUTORIAL"));
 		UIPanel skipUI = Go("INTRO UI").GetComponent<UIPanel>();
 		Assert.True(skipUI.alpha < 0f && end.introCam.transform.position.z < -20f);
@@ -223,13 +221,13 @@ public class TutorialTests
 		Game.Do("wait", "1.5");
 		Assert.True(!Shown("INTRO SCENE") && Shown("GAME SCENE") && Shown("TUTORIAL") && Shown("POST INTRO LIGHT") && !Shown("SKIP"));
 		Assert.True(Camera.main == end.GameCamera && end.introCam.tag == "");
-		Assert.Equal(13.4f, M.USER_INTERFACE.timeSubtract, 1);
+		Assert.Equal(13.4f, Main.USER_INTERFACE.timeSubtract, 1);
 		int swapErrors = Engine.errors.Count;
 		Game.Do("wait", "1");
-		Assert.True(Shown("music") && M.USER_INTERFACE.gameUI.alpha > 0f && end.blackFadePanel.alpha == 0f);
+		Assert.True(Shown("music") && Main.USER_INTERFACE.gameUI.alpha > 0f && end.blackFadePanel.alpha == 0f);
 		Assert.Equal(swapErrors, Engine.errors.Count);
 		Game.Do("wait", "5");
-		Assert.True(M.levelTime > 15f && M.USER_INTERFACE.ingameTimer.text == "00:04", M.USER_INTERFACE.ingameTimer.text);
+		Assert.True(Main.levelTime > 15f && Main.USER_INTERFACE.ingameTimer.text == "00:04", Main.USER_INTERFACE.ingameTimer.text);
 	}
 
 	[Fact]
@@ -239,7 +237,7 @@ public class TutorialTests
 		GameObject star = Go("TUTORIAL").GetComponent<tutorial_level3>().stars[2];
 		foreach (float z in new[] { 0f, 90f, 270f, 180f })
 		{
-			M._rotateDummy.transform.localEulerAngles = new Vector3(0, 0, z);
+			Main._rotateDummy.transform.localEulerAngles = new Vector3(0, 0, z);
 			Assert.False(star.activeSelf);
 			Game.Do("send", "TUT TRIGGER", "OnTriggerEnter");
 		}
@@ -256,7 +254,7 @@ public class TutorialTests
 		Assert.Equal("", Arrows);
 		Game.Do("drag", "1100", "600", "1100", "200");
 		Game.Do("wait", "4");
-		Assert.Equal((1, 0), (M.falls, M.starsCollectedMax));
+		Assert.Equal((1, 0), (Main.falls, Main.starsCollectedMax));
 		Assert.Equal(("Let's start by picking up the closest [ffcc00]STAR![ffffff]", "LT"), (Speech, Arrows));
 		Game.Do("drag", "200", "200", "200", "600");
 		Game.Do("wait", "2");
@@ -273,11 +271,11 @@ public class TutorialTests
 		Assert.True(end.blackFadePanel.alpha == 1f && !Shown("TUTORIAL"));
 		Game.Do("wait", "0.5");
 		Assert.True(Shown("TUTORIAL") && !Shown("INTRO SCENE"));
-		float sub = M.USER_INTERFACE.timeSubtract;
+		float sub = Main.USER_INTERFACE.timeSubtract;
 		Game.Do("send", "INTRO", "skipIntro");
 		Game.Do("wait", "2");
-		Assert.True(M.USER_INTERFACE.timeSubtract == sub && end.blackFadePanel.alpha == 0f && M.charScript.isAttached);
+		Assert.True(Main.USER_INTERFACE.timeSubtract == sub && end.blackFadePanel.alpha == 0f && Main.charScript.isAttached);
 		Game.Do("wait", "1.5");
-		Assert.False(M.charScript.isAttached);
+		Assert.False(Main.charScript.isAttached);
 	}
 }
