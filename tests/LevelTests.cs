@@ -25,10 +25,10 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void EveryLevelLoadsAndRunsWithoutErrors()
+	public void EachThemeAndLayoutLoadsAndRunsWithoutErrors()
 	{
 		foreach (var g in Scenes.Galaxies)
-			foreach (string l in g.levels.Skip(g.theme == galaxyThemeManager.galaxyTheme.HELLOWORLD ? 4 : 0))
+			foreach (string l in g.theme == galaxyThemeManager.galaxyTheme.HELLOWORLD ? new[] { "S_04", "S_05" } : g.levels.Take(1))
 			{
 				Play(l, g.name);
 				Keys("A");

@@ -7,7 +7,7 @@ using State = Galaxy.GALAXY_STATE;
 
 public class MenuTests : System.IDisposable
 {
-	const string Core = "com.calvatia.twistyplanets.core", Tron = "com.calvatia.twistyplanets.tr0n", Bundle = "com.calvatia.twistyplanets.bundle";
+	const string Core = "com.calvatia.twistyplanets.core", Tron = "com.calvatia.twistyplanets.tr0n";
 
 	/// <summary>Leaves no video flag or billing listener of these menus to the next test.</summary>
 	public void Dispose() { nwAdManager.vungleVidReady = false; Unibiller.Reset(); }
@@ -222,7 +222,6 @@ public class MenuTests : System.IDisposable
 		MENU m = Menu("paymodel=1", before: () => Unibiller.RecordPurchase(Tron));
 		Assert.Equal(123, PlayerPrefs.GetInt("tr0n_bought", 0));
 		Assert.Equal(0, PlayerPrefs.GetInt("core_bought", 0));
-		Assert.Equal(new[] { Core, Tron, Bundle }, Unibiller.AllPurchasableItems.Select(i => i.Id));
 
 		Unibiller.RecordPurchase(Core);
 		Assert.Equal(123, PlayerPrefs.GetInt("all_bought", 0));

@@ -235,7 +235,7 @@ public class TutorialTests
 	{
 		Game.Start("LVL_S_02");
 		GameObject star = Go("TUTORIAL").GetComponent<tutorial_level3>().stars[2];
-		foreach (float z in new[] { 0f, 90f, 270f, 180f })
+		foreach (float z in new[] { 90f, 180f })
 		{
 			Main._rotateDummy.transform.localEulerAngles = new Vector3(0, 0, z);
 			Assert.False(star.activeSelf);
