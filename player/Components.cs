@@ -33,12 +33,12 @@ static partial class Scenes
 		nwGUI gui = l.gui;
 		Transform level = l.container.transform.parent;
 		Theme theme = l.main.currentTheme;
-		GameObject end = l.cells.TryGetValue('E', out var e) ? e[0] : null;
+		GameObject end = l.Of('E').FirstOrDefault();
 		AddFaceAnimator(l.main.gameObject);
 		AddLevelFit(gui, theme == Theme.TRON ? 45 : 0);
 		AddLevelCamera(l, end);
 		AddFacers(level, end, l.character.transform);
-		AddLevelMotion(l.cells.TryGetValue('*', out var stars) ? stars : new List<GameObject>(), end);
+		AddLevelMotion(l.Of('*'), end);
 		AddLevelFades(gui, level);
 		AddStarBlings(gui.levelEndWinStars.Select(s => s.transform).ToArray());
 		AddWinLayout(gui);

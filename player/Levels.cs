@@ -131,7 +131,8 @@ static partial class Scenes
 			AddLevelComponents(this);
 		}
 
-		List<GameObject> Of(char k) => cells.TryGetValue(k, out List<GameObject> l) ? l : new List<GameObject>();
+		/// <summary>The objects made for a cell kind (none if the layout has none).</summary>
+		internal List<GameObject> Of(char k) => cells.TryGetValue(k, out List<GameObject> l) ? l : new List<GameObject>();
 
 		/// <summary>A block of the level's material at p in "LEVEL MAIN".</summary>
 		internal GameObject Block(Vector3 p) => Rend(At(Place("block", levelMain.transform, typeof(BoxCollider)), p), levelMat);
