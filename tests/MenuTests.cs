@@ -7,7 +7,9 @@ using State = Galaxy.GALAXY_STATE;
 
 public class MenuTests : System.IDisposable
 {
-	const string Core = "com.calvatia.twistyplanets.core", Tron = "com.calvatia.twistyplanets.tr0n";
+	/// <summary>The game's item list, in the order MENU indexes it: core, tr0n, bundle.</summary>
+	static readonly string[] Items = System.IO.File.ReadAllLines(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources", "unibillInventory.txt"));
+	static readonly string Core = Items[0], Tron = Items[1];
 
 	/// <summary>Leaves no video flag or billing listener of these menus to the next test.</summary>
 	public void Dispose() { nwAdManager.vungleVidReady = false; Unibiller.Reset(); }
