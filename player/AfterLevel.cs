@@ -1,6 +1,5 @@
 // After a level: the award and galaxy-end screens and the dance floor, as the prefabs the scripts load
-// (AWARD_UI, GALAXY_END_SCREEN, DISCO), the achievement icons (ach/<name>); in every level scene the
-// level's own mesh (the object named after the scene, which the disco copies). Missing art is a blank
+// (AWARD_UI, GALAXY_END_SCREEN, DISCO) and the achievement icons (ach/<name>). Missing art is a blank
 // placeholder.
 using System;
 using System.Linq;
@@ -14,15 +13,6 @@ static partial class Scenes
 		Resources.assets["GALAXY_END_SCREEN"] = Engine.Prefab(GalaxyEndScreen);
 		Resources.assets["DISCO"] = Engine.Prefab(Disco);
 		foreach (string a in Level.Achievements) Resources.assets["ach/" + a] = Tex(a);
-		foreach (string scene in Galaxies.SelectMany(g => g.levels).Select(l => "LVL_" + l))
-		{
-			Action built = Engine.scenes[scene];
-			Engine.RegisterScene(scene, () =>
-			{
-				built();
-				Rend(Obj(scene, GameObject.Find("LEVEL MAIN").transform, typeof(MeshCollider)), Mat("levelMesh")).collider.enabled = false;
-			});
-		}
 	}
 
 	static Texture[] Textures(string name, int n) => Enumerable.Range(0, n).Select(i => (Texture)Tex(name + i)).ToArray();

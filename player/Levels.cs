@@ -37,8 +37,14 @@ static partial class Scenes
 		Resources.assets["DUST_PREFAB"] = Engine.Prefab(() => new GameObject("DUST_PREFAB"));
 	}
 
-	/// <summary>Builds a level scene from its layout (by default the level's own).</summary>
-	internal static Level BuildLevel(string levelName, Theme theme, string[] layout = null) => new Level(theme, layout ?? LevelLayouts[LevelLayoutOf(levelName)]);
+	/// <summary>Builds a level scene from its layout (by default the level's own), with the level's own mesh
+	/// (the object named after the scene, which the disco copies; its collider is off).</summary>
+	internal static Level BuildLevel(string levelName, Theme theme, string[] layout = null)
+	{
+		var l = new Level(theme, layout ?? LevelLayouts[LevelLayoutOf(levelName)]);
+		Rend(Obj("LVL_" + levelName, l.levelMain.transform, typeof(MeshCollider)), Mat("levelMesh")).collider.enabled = false;
+		return l;
+	}
 
 	/// <summary>A built level and its key objects, for the parts that build on it.</summary>
 	internal sealed class Level
