@@ -1,7 +1,6 @@
 // After a level: the award and galaxy-end screens and the dance floor, as the prefabs the scripts load
 // (AWARD_UI, GALAXY_END_SCREEN, DISCO) and the achievement icons (ach/<name>). Missing art is a blank
 // placeholder.
-using System;
 using System.Linq;
 using UnityEngine;
 
