@@ -10,12 +10,15 @@ static partial class Scenes
 	/// <summary>The galaxies in the menu's order, with their theme and level names (scene "LVL_" + name).</summary>
 	internal static readonly (string name, Theme theme, string[] levels)[] Galaxies =
 	{
-		("Hello World", Theme.HELLOWORLD, Enumerable.Range(0, 20).Select(i => "S_" + i.ToString("00")).ToArray()),
-		("High Grounds", Theme.HIGHGROUNDS, new[] { "H_00", "H_01" }),
-		("Earth", Theme.EARTH, new[] { "E_00", "E_01" }),
-		("Core", Theme.CORE, new[] { "C_00", "C_01" }),
-		("Tr0n", Theme.TRON, new[] { "T_00", "T_01" }),
+		("Hello World", Theme.HELLOWORLD, Twenty("S")),
+		("High Grounds", Theme.HIGHGROUNDS, Twenty("H")),
+		("Earth", Theme.EARTH, Twenty("E")),
+		("Core", Theme.CORE, Twenty("C")),
+		("Tr0n", Theme.TRON, Twenty("T")),
 	};
+
+	/// <summary>A galaxy's 20 level names, as the menu's level selection (20 slots) counts them.</summary>
+	static string[] Twenty(string prefix) => Enumerable.Range(0, 20).Select(i => prefix + "_" + i.ToString("00")).ToArray();
 
 	/// <summary>Registers every scene in build order, then lets each part of the player build its own.</summary>
 	internal static void Register()

@@ -5,6 +5,16 @@ using UnityEngine;
 /// </summary>
 public class GAMEMANAGER : MonoBehaviour {
 
+	/// <summary>
+	/// The level the loaded scene stands for: the intro scene "lvl1_start" is the first level,
+	/// LVL_S_00, which MENU.LOAD_LEVEL loads as that scene; its results and its place in
+	/// galaxy_history are LVL_S_00's.
+	/// </summary>
+	public static string levelName
+	{
+		get { return Application.loadedLevelName == "lvl1_start" ? "LVL_S_00" : Application.loadedLevelName; }
+	}
+
 	public void reloadLevel()
 	{
 		Application.LoadLevel(Application.loadedLevelName);
@@ -18,8 +28,8 @@ public class GAMEMANAGER : MonoBehaviour {
 	public void nextLevel()
 	{
 		string[] history_levels = PlayerPrefs.GetString("galaxy_history", string.Empty).Split('&');
-		int level_index = System.Array.FindIndex(history_levels, str => str.Trim().ToLower() == Application.loadedLevelName.ToLower());
-		PlayerPrefs.SetString("previousLevel", Application.loadedLevelName);
+		int level_index = System.Array.FindIndex(history_levels, str => str.Trim().ToLower() == GAMEMANAGER.levelName.ToLower());
+		PlayerPrefs.SetString("previousLevel", GAMEMANAGER.levelName);
 		if (level_index >= 0 && level_index + 1 < history_levels.Length)
 		{
 			Application.LoadLevel(history_levels[level_index + 1].Trim());

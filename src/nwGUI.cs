@@ -743,7 +743,7 @@ public class nwGUI : MonoBehaviour
 		// lvlFound is true.
 		foreach(string str in history_levels)
 		{
-			if (str.ToLower() == Application.loadedLevelName.ToLower()) 
+			if (str.ToLower() == GAMEMANAGER.levelName.ToLower()) 
 			{
 				lvlFound = true;
 				break;
@@ -756,10 +756,10 @@ public class nwGUI : MonoBehaviour
 		
 		// The greater-or-equal test also overwrites the stored time on an equal star count, and
 		// adds to totalStarsCollected again on every replay of the same count.
-		if(PlayerPrefs.GetInt(Application.loadedLevelName + "_stars", 0) <= mainScript.starsCollected)
+		if(PlayerPrefs.GetInt(GAMEMANAGER.levelName + "_stars", 0) <= mainScript.starsCollected)
 		{
-			PlayerPrefs.SetInt(Application.loadedLevelName + "_stars", mainScript.starsCollected);
-			PlayerPrefs.SetInt(Application.loadedLevelName + "_time", (int)(Mathf.RoundToInt(mainScript.levelTime)));
+			PlayerPrefs.SetInt(GAMEMANAGER.levelName + "_stars", mainScript.starsCollected);
+			PlayerPrefs.SetInt(GAMEMANAGER.levelName + "_time", (int)(Mathf.RoundToInt(mainScript.levelTime)));
 			PlayerPrefs.SetInt("totalStarsCollected", mainScript.starsCollected + PlayerPrefs.GetInt("totalStarsCollected"));
 			
 			string wh = PlayerPrefs.GetString("win_history", string.Empty);
@@ -769,7 +769,7 @@ public class nwGUI : MonoBehaviour
 		
 		submitLeaderboard();
 		
-		string lvlName = Application.loadedLevelName;
+		string lvlName = GAMEMANAGER.levelName;
 		if (lvlFound && nwAnalytics.Instance != null)
 		{
 			nwAnalytics.Instance.sendEventWith("LEVEL_TIME", currentGalaxy + "_" + level_index + "[" + lvlName + "]" , lvlName, (Mathf.RoundToInt(Time.time - mainScript.restartTime)));
@@ -892,7 +892,7 @@ public class nwGUI : MonoBehaviour
 		float timenow = Mathf.Round(mainScript.levelTime);
 		if (isPerfect)
 		{
-			PlayerPrefs.SetInt(Application.loadedLevelName + "_medal", (int)timenow);
+			PlayerPrefs.SetInt(GAMEMANAGER.levelName + "_medal", (int)timenow);
 		}
 		
 		if(mainScript.starsCollected == 2 && !skipSeq)
@@ -1028,7 +1028,7 @@ public class nwGUI : MonoBehaviour
 	{
 		charScript.faceAnimator.setAnimation("end2");
 		mainScript.starsCollected = Mathf.Clamp(mainScript.starsCollected + 1, 1, 3);
-		PlayerPrefs.SetInt(Application.loadedLevelName + "_stars", mainScript.starsCollected);
+		PlayerPrefs.SetInt(GAMEMANAGER.levelName + "_stars", mainScript.starsCollected);
 		int starCount = mainScript.starsCollected - 1;
 		LvlEndStars[starCount].spriteName = "LevelEnd_StarFill";
 		levelEndWinStars[starCount].gameObject.SetActive(true);
@@ -1066,7 +1066,7 @@ public class nwGUI : MonoBehaviour
 		
 		for(int i = 0; i < history_levels.Length; i++)
 		{
-			if(history_levels[i] == Application.loadedLevelName) 
+			if(history_levels[i] == GAMEMANAGER.levelName) 
 			{
 				if(history_levels.Length <= i + 1)
 				{

@@ -477,12 +477,12 @@ public class nwMAIN : MonoBehaviour
         string[] GH = gh.Split('&');
         foreach (string s in GH)
         {
-            if (s == Application.loadedLevelName)
+            if (s == GAMEMANAGER.levelName)
                 break;
             tt++;
         }
 
-        string a = Application.loadedLevelName;
+        string a = GAMEMANAGER.levelName;
 
         if (nwAnalytics.Instance != null)
             nwAnalytics.Instance.sendEventWith("LOAD_LEVEL", tt + "_" + a, a, 1L);

@@ -33,7 +33,7 @@ public class nwSceneName : MonoBehaviour {
 			// num is the scene's index in the '&' history list, or the entry count when the scene
 			// is absent.
 			foreach (string d in datarow) {
-				if(d.ToLower() == Application.loadedLevelName.ToLower())
+				if(d.ToLower() == GAMEMANAGER.levelName.ToLower())
 					break;
 				num++;
 			}

@@ -68,16 +68,16 @@ public class AfterLevelTests
 	[Fact]
 	public void AfterTheGalaxysLastLevelTheEndScreenSumsItUpAndGoesToTheGalaxies()
 	{
-		Play("H_01", "High Grounds");
+		Play("H_19", "High Grounds");
 		PlayerPrefs.SetInt("LVL_H_00_stars", 3);
-		PlayerPrefs.SetInt("LVL_H_00_time", 50);
+		for (int i = 0; i < 19; i++) PlayerPrefs.SetInt("LVL_H_" + i.ToString("00") + "_time", 50);
 		Win();
 		Next();
 		var end = Get<nwGalaxyEndScreen>("GALAXY_END_SCREEN");
 		Assert.Null(GameObject.Find("WIN UI"));
 		Assert.Equal("HIGH GROUNDS finished!", Text("GALAXY COMPLETE"));
 		Assert.Equal("4/60", Text("STARS"));
-		float time = 50 + PlayerPrefs.GetInt("LVL_H_01_time");
+		float time = 19 * 50 + PlayerPrefs.GetInt("LVL_H_19_time");
 		Assert.Equal(Mathf.Round(time / 60) + "'" + time % 60 + "''", Text("TIME"));
 		Assert.Equal(Mathf.Round(5f / 60f * (10000f - time / 20f) * 12).ToString(), Text("SCORE"));
 		Assert.Same(end.characterTextures[1], end.character.mainTexture);
@@ -152,7 +152,7 @@ public class AfterLevelTests
 		Game.Do("send", "GALAXY_END_SCREEN", "submitLeaderboard");
 		NoErrors();
 
-		Play("H_01", "High Grounds");
+		Play("H_19", "High Grounds");
 		PlayerPrefs.SetInt("high_grounds_done", 1);
 		PlayGamesPlatform games = PlayGamesPlatform.Activate();
 		Social.localUser.Authenticate(null);
@@ -160,7 +160,7 @@ public class AfterLevelTests
 		Next();
 		Assert.Equal("MAIN", Application.loadedLevelName);
 		Assert.Null(GameObject.Find("GALAXY_END_SCREEN"));
-		Play("H_01", "High Grounds");
+		Play("H_19", "High Grounds");
 		games = PlayGamesPlatform.Activate();
 		Social.localUser.Authenticate(null);
 		Win();

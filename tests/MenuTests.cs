@@ -40,7 +40,7 @@ public class MenuTests : System.IDisposable
 		MENU m = Menu("hello_world_done=1,LVL_S_00_stars=3,LVL_S_01_stars=2,LVL_H_00_stars=1");
 		galaxyInstance[] cards = m.galaxyManager.galaxyInstanceObject.ToArray();
 		Assert.Equal("AALLL", States(m));
-		Assert.Equal(new[] { "5/60", "1/6" }, cards.Take(2).Select(c => c.progressText.text));
+		Assert.Equal(new[] { "5/60", "1/60" }, cards.Take(2).Select(c => c.progressText.text));
 		Assert.True(cards[2].lockedObject.activeSelf && !cards[2].ProgressBar.activeSelf && !cards[0].lockedObject.activeSelf);
 
 		Game.Do("press", "galaxy#3");
@@ -62,7 +62,7 @@ public class MenuTests : System.IDisposable
 	[Fact]
 	public void LevelGridShowsStarsAndOpensLevelsUpToTheNext()
 	{
-		MENU m = Menu("LVL_S_00_stars=3,LVL_S_01_stars=2,LVL_S_01_medal=1,LVL_S_03_medal=1");
+		MENU m = Menu("LVL_S_00_stars=3,LVL_S_01_stars=2,LVL_S_01_medal=1,LVL_S_03_medal=1,hello_world_done=1,LVL_H_01_stars=1");
 		Game.Do("press", "galaxy");
 		Game.Do("wait", "1.5");
 		nwLevelObject[] lv = Enumerable.Range(1, 6).Select(i => Go(i.ToString("000")).GetComponent<nwLevelObject>()).ToArray();
@@ -88,21 +88,52 @@ public class MenuTests : System.IDisposable
 		Game.Do("press", "004");
 		Game.Do("wait", "1.5");
 		Assert.Equal("MAIN", Application.loadedLevelName);
+
+		// After Hello World's grid, High Grounds' shows its own 20 levels.
+		Game.Do("send", "MENU", "PREVIOUS_SCREEN");
+		Centre(1);
+		Game.Do("press", "galaxy#2");
+		Game.Do("wait", "1.5");
+		Assert.Equal(Scenes.Galaxies[1].levels.Select(l => "LVL_" + l), Enumerable.Range(1, 20).Select(i => Go(i.ToString("000")).GetComponent<nwLevelObject>().lvlName));
+		Assert.Equal("1/60", Text("LevelProgress"));
 		Game.Do("press", "003");
 		Game.Do("wait", "1.5");
-		Assert.Equal("LVL_S_02", Application.loadedLevelName);
-		Assert.Equal("Hello World", PlayerPrefs.GetString("currentGalaxy", ""));
+		Assert.Equal("LVL_H_02", Application.loadedLevelName);
+		Assert.Equal("High Grounds", PlayerPrefs.GetString("currentGalaxy", ""));
 	}
 
 	[Fact]
-	public void FirstLevelStartsWithTheIntroScene()
+	public void FirstLevelStartsWithTheIntroSceneAndIsWonAsLevel1WhichOpensLevel2()
 	{
-		Menu();
+		MENU m = Menu();
 		Game.Do("press", "galaxy");
 		Game.Do("wait", "1.5");
 		Game.Do("press", "001");
-		Game.Do("wait", "1.5");
+		Game.Do("wait", "3");
 		Assert.Equal("lvl1_start", Application.loadedLevelName);
+		Game.Do("send", "INTRO", "skipIntro");
+		Game.Do("wait", "16");
+		Keys("WAAWSSWWDD");
+		Assert.True(Until(() => Gui.levelSeqDone));
+		Assert.Equal(3, PlayerPrefs.GetInt("LVL_S_00_stars"));
+		Assert.True(PlayerPrefs.GetInt("LVL_S_00_time") > 0 && PlayerPrefs.GetInt("LVL_S_00_medal") > 0);
+		Assert.DoesNotContain(PlayerPrefs.prefs.Keys, k => k.StartsWith("lvl1_start"));
+		Game.Do("send", "USER INTERFACE", "nextLevel");
+		Game.Do("send", "USER INTERFACE", "nextLevel");
+		Game.Do("wait", "4");
+		Assert.Equal("LVL_S_01", Application.loadedLevelName);
+
+		Game.Do("key", "Escape");
+		Game.Do("wait", "1");
+		Game.Do("press", "MENU_BUTTON");
+		Game.Do("wait", "3");
+		m = Go("MENU").GetComponent<MENU>();
+		Assert.Equal("3/60", m.galaxyManager.galaxyInstanceObject[0].progressText.text);
+		Game.Do("press", "galaxy");
+		Game.Do("wait", "1.5");
+		Game.Do("press", "002");
+		Game.Do("wait", "1.5");
+		Assert.Equal("LVL_S_01", Application.loadedLevelName);
 	}
 
 	[Fact]
@@ -149,7 +180,6 @@ public class MenuTests : System.IDisposable
 
 	[Theory]
 	[InlineData("paymodel=0", "ALLLL")]
-	[InlineData("paymodel=0,LVL_S_00_stars=3,LVL_S_01_stars=3,LVL_S_02_stars=3,LVL_S_03_stars=3,LVL_S_04_stars=3,LVL_S_05_stars=3,LVL_H_00_stars=3,LVL_H_01_stars=3,LVL_E_00_stars=3,LVL_E_01_stars=3,LVL_C_00_stars=3,LVL_C_01_stars=2", "AALLL")]
 	[InlineData("paymodel=0,earth_done=1,core_done=1,V_EA=1", "ALAAA")]
 	[InlineData("paymodel=1", "ALLSS")]
 	[InlineData("paymodel=1,core_bought=123", "ALLAS")]
@@ -160,6 +190,15 @@ public class MenuTests : System.IDisposable
 	public void GalaxyStatesFollowTheSavedProgressAndPayModel(string prefs, string states)
 	{
 		Assert.Equal(states, States(Menu(prefs, 0.5f)));
+	}
+
+	[Fact]
+	public void CoreOpensAt135StarsFromTheGalaxiesBeforeIt()
+	{
+		// 44 three-star levels of Hello World, High Grounds and Earth, then one more: 134 or 135 stars.
+		string Stars(int last) => "paymodel=0," + string.Join(",", Scenes.Galaxies.Take(3).SelectMany(g => g.levels).Take(45).Select((l, i) => "LVL_" + l + "_stars=" + (i < 44 ? 3 : last)));
+		Assert.Equal("AAALL", States(Menu(Stars(2), 0.5f)));
+		Assert.Equal("AAAAL", States(Menu(Stars(3), 0.5f)));
 	}
 
 	[Fact]
@@ -213,7 +252,7 @@ public class MenuTests : System.IDisposable
 		Assert.Equal("AAAAS", States(m));
 		Assert.Equal(123, PlayerPrefs.GetInt("core_bought", 0));
 		Assert.Equal("Payment successful! We hope you enjoy!", Text("LockedLabel"));
-		Assert.Equal("0/6", m.galaxyManager.galaxyInstanceObject[3].progressText.text);
+		Assert.Equal("0/60", m.galaxyManager.galaxyInstanceObject[3].progressText.text);
 		while (!proxy.Next("POST").body.Contains("ec=STORE_EVENT&el=CORE&ea=BUY&ev=99")) { }
 		Assert.Empty(Engine.errors);
 	}
