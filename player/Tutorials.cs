@@ -1,6 +1,6 @@
 // The tutorial levels of the first galaxy (LVL_S_00..LVL_S_03) and the intro scene "lvl1_start": level
 // scenes with their tutorial component wired to its speech bubble, arrows, hand, stars, rotate dummy,
-// anchor and rotation highlighter, as the game's scenes hold them.
+// anchor and rotation highlighter, as the game's scenes hold them; and the controls hint on LVL_S_10.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -14,10 +14,11 @@ static partial class Scenes
 	static partial void RegisterTutorials()
 	{
 		Engine.RegisterScene("lvl1_start", Intro);
-		Engine.RegisterScene("LVL_S_00", () => Hint(Tutorial1(BuildLevel("S_00", Theme.HELLOWORLD, FirstLayout))));
+		Engine.RegisterScene("LVL_S_00", () => Tutorial1(BuildLevel("S_00", Theme.HELLOWORLD, FirstLayout)));
 		Engine.RegisterScene("LVL_S_01", () => Tutorial2(BuildLevel("S_01", Theme.HELLOWORLD, FirstLayout)));
 		Engine.RegisterScene("LVL_S_02", () => Tutorial3(BuildLevel("S_02", Theme.HELLOWORLD, new[] { "*...E.", "2.*.S*" })));
 		Engine.RegisterScene("LVL_S_03", () => Tutorial4(BuildLevel("S_03", Theme.HELLOWORLD, new[] { ".*E*.", ".##..", ".#S..", ".2*..", "..2.." })));
+		Engine.RegisterScene("LVL_S_10", () => Hint(BuildLevel("S_10", Theme.HELLOWORLD)));
 	}
 
 	/// <summary>The tutorial object under the interface: an anchor holding the speech bubble, its label and background.</summary>
@@ -70,25 +71,25 @@ static partial class Scenes
 		return t;
 	}
 
-	/// <summary>The controls hint over level 1 played without the intro: time slows, the game UI hides and a
-	/// slide shows, whose button shows the move guide under the character; ShowGame hands the level back.</summary>
-	static void Hint(tutorial t)
+	/// <summary>The controls hint over a level past the tutorials: time slows, the game UI hides and a slide
+	/// shows, whose button shows the move guide under the character; ShowGame hands the level back.</summary>
+	static void Hint(Level l)
 	{
-		GameObject h = Obj("HINT", t.guiScript.transform, typeof(nwTutorialHint));
+		GameObject h = Obj("HINT", l.gui.transform, typeof(nwTutorialHint));
 		var hint = h.GetComponent<nwTutorialHint>();
-		hint.userInterface = t.guiScript;
-		hint.mainScript = t.mainScript;
-		hint.gameUI = t.guiScript.gameUI;
+		hint.userInterface = l.gui;
+		hint.mainScript = l.main;
+		hint.gameUI = l.gui.gameUI;
 		hint.slideObj = Obj("HINT SLIDE", h.transform);
 		hint.delay0 = 0.1f;
 		hint.timeSlowDown = 0.5f;
 		Label("HINT TEXT", hint.slideObj.transform, "Tap anywhere to move that way");
 		GameObject guide = Rend(Obj("MOVE GUIDE", null, typeof(moveGuide)), Mat("moveGuide"));
-		guide.GetComponent<moveGuide>().uiNW = t.guiScript;
+		guide.GetComponent<moveGuide>().uiNW = l.gui;
 		guide.SetActive(false);
 		var button = Obj("GUIDE_BUTTON", hint.slideObj.transform, typeof(UISprite), typeof(BoxCollider), typeof(guideEnable)).GetComponent<guideEnable>();
 		button.gObject = guide;
-		button.charScript = t.characterScript;
+		button.charScript = l.character;
 	}
 
 	/// <summary>"lvl1_start": the intro part (the character hanging at the portal, falling in, the intro camera
@@ -190,12 +191,14 @@ static partial class Scenes
 		t.speechBG = sp.bg;
 		t.rotateDummy = l.dummy;
 		// The last star hangs over the far wall: flipped upside down (z 180) the character falls up through
-		// the trigger that shows it, takes it and lands on the block above.
+		// the trigger that shows it, takes it and lands on the block above, joined to the portal that hangs there.
 		GameObject[] s = l.cells['*'].ToArray();
 		t.stars = new[] { s[2], s[1], s[0] };
 		s[0].transform.localPosition = new Vector3(2, 2.5f, 0);
 		s[0].SetActive(false);
 		l.Block(new Vector3(2, 3.5f, 0));
+		At(l.Of('E')[0], new Vector3(1, 3, 0)).transform.localEulerAngles = new Vector3(0, 0, 180);
+		l.Block(new Vector3(1, 3.5f, 0));
 		GameObject trigger = At(Obj("TUT TRIGGER", l.levelMain.transform, typeof(BoxCollider), typeof(tutTrigger)), new Vector3(2, 1.5f, 0));
 		trigger.collider.isTrigger = true;
 		var tt = trigger.GetComponent<tutTrigger>();

@@ -92,7 +92,7 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void Tutorial3_AfterAStarPlaysTheTwistGuideAwaitsTheTwistTo270ThenTheLastStars()
+	public void Tutorial3_AfterAStarPlaysTheTwistGuideAwaitsTheTwistTo270ThenTheLastStarsAndThePortal()
 	{
 		Game.Start("LVL_S_02");
 		var t = Go("TUTORIAL").GetComponent<tutorial_level3>();
@@ -126,6 +126,8 @@ public class TutorialTests
 		Game.Do("drag", "1100", "200", "1100", "600");
 		Assert.Equal(new[] { "Excellent!", "Let's get to the [0055ff]PORTAL" }, Said(4).Skip(1));
 		Assert.True(t.stars[2].activeSelf && Main.starsCollectedMax == 3 && !Shown("TUT TRIGGER"));
+		Walk("A");
+		Assert.True(Main.LEVEL_FINISHED);
 		Assert.Empty(Engine.errors);
 	}
 
@@ -168,7 +170,13 @@ public class TutorialTests
 	[Fact]
 	public void Hint_SlowsTimeHidesTheGameShowsItsSlideAndGuideThenShowGameHandsTheLevelBack()
 	{
-		Game.Start("LVL_S_00");
+		Game.Start("MAIN");
+		Game.Do("wait", "3");
+		for (int i = 0; i < 10; i++) PlayerPrefs.SetInt("LVL_S_" + i.ToString("00") + "_stars", 1);
+		Game.Do("press", "galaxy");
+		Game.Do("wait", "1.5");
+		Game.Do("press", "011");
+		Assert.True(Until(() => Application.loadedLevelName == "LVL_S_10"));
 		Transform ch = Main.mainCharacter.transform;
 		Game.Do("wait", "1");
 		Assert.True(Time.timeScale == 0.5f && Main.USER_INTERFACE.gameUI.alpha == 0f && Main.cantRotateX && Main.cantRotateY && Main.cantRotateZ);
