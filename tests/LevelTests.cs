@@ -332,10 +332,11 @@ public class LevelTests
 		Game.Do("wait", "0.5");
 		Assert.Equal("LVL_S_06", Application.loadedLevelName);
 		NoErrors();
-		var hits = new List<string[]>();
-		while (hits.Count < 3) if (proxy.Next("POST").body.Split('&') is var h && h.Contains("ea=HELLO_5[LVL_S_05]")) hits.Add(h);
-		Assert.Equal(new[] { "ec=LEVEL_FALLS", "ec=LEVEL_STARS", "ec=LEVEL_TIME" }, hits.Select(h => h.First(f => f.StartsWith("ec="))).OrderBy(e => e));
-		Assert.Contains("ev=3", hits.First(h => h.Contains("ec=LEVEL_STARS")));
+		// An earlier test's hits for this level may still come in first; this win's come last.
+		var hits = new Dictionary<string, string[]>();
+		while (hits.Count < 3 || !hits["ec=LEVEL_STARS"].Contains("ev=3"))
+			if (proxy.Next("POST").body.Split('&') is var h && h.Contains("ea=HELLO_5[LVL_S_05]")) hits[h.First(f => f.StartsWith("ec="))] = h;
+		Assert.Equal(new[] { "ec=LEVEL_FALLS", "ec=LEVEL_STARS", "ec=LEVEL_TIME" }, hits.Keys.OrderBy(e => e));
 	}
 
 	[Fact]
