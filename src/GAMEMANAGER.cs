@@ -28,8 +28,8 @@ public class GAMEMANAGER : MonoBehaviour {
 	public void nextLevel()
 	{
 		string[] history_levels = PlayerPrefs.GetString("galaxy_history", string.Empty).Split('&');
-		int level_index = System.Array.FindIndex(history_levels, str => str.Trim().ToLower() == GAMEMANAGER.levelName.ToLower());
-		PlayerPrefs.SetString("previousLevel", GAMEMANAGER.levelName);
+		int level_index = System.Array.FindIndex(history_levels, str => str.Trim().ToLower() == levelName.ToLower());
+		PlayerPrefs.SetString("previousLevel", Application.loadedLevelName);
 		if (level_index >= 0 && level_index + 1 < history_levels.Length)
 		{
 			Application.LoadLevel(history_levels[level_index + 1].Trim());
