@@ -195,7 +195,7 @@ static partial class Scenes
 	/// materials and the character's body scroll.</summary>
 	static void AddTronMaterials(Transform level, GameObject[] blocks)
 	{
-		var mats = new[] { new Material("tron_blue"), new Material("tron_cyan"), new Material("tron_purple"), new Material("tron_grid") };
+		var mats = new[] { "tron_blue", "tron_cyan", "tron_purple", "tron_grid" }.Select(n => Mat(n, "nw/CubeShader")).ToArray();
 		var ta = Put<tronMaterialAssign>("tronMaterials", level);
 		ta.mat_blue = mats[0]; ta.mat_cyan = mats[1]; ta.mat_purple = mats[2];
 		ta.blueGameObjects = blocks.Where((b, i) => i % 3 == 0).ToArray();

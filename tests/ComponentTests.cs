@@ -196,6 +196,12 @@ public class ComponentTests : IDisposable
 		Assert.Equal(new[] { "tron_blue", "tron_cyan", "tron_purple", "tron_blue" }, blocks.Take(4).Select(b => b.renderer.sharedMaterial.name));
 		Assert.Equal(0f, blocks[0].renderer.sharedMaterial.GetFloat("_Alpha"));
 		Assert.Null(Go("tronMaterials").GetComponent<tronMaterialAssign>());
+		Game.Do("wait", "2.4");
+		Keys("ADW");
+		Assert.True(Main.characterOccluded);
+		Assert.Contains(tron.Take(3), m => m.GetFloat("_Alpha") > 0.5f);
+		Keys("S");
+		NoErrors();
 
 		Start("MAIN", "1.2");
 		Renderer bg = Go("spaceBG").GetComponent<Renderer>();
