@@ -1,5 +1,6 @@
 // The level scenes ("LVL_" + each level of the Galaxies table), built as the game's level scenes hold
-// them: "_MAIN SCRIPT", "CHARACTER_SYSTEM", "USER INTERFACE", "GALAXY_THEME_MANAGER", "LEVEL" (container,
+// them: "USER INTERFACE" (first, so the achievement banner is set up before nwMAIN reports), "_MAIN SCRIPT",
+// "CHARACTER_SYSTEM", "GALAXY_THEME_MANAGER", "LEVEL" (container,
 // rotate dummy, "LEVEL MAIN" with the blocks and level objects of a layout), "_LEVELCENTER", "_LIGHTS",
 // "CAMERA" and "2D Camera"; and the resources a level loads. Missing art is a blank placeholder.
 using System;
@@ -85,6 +86,7 @@ static partial class Scenes
 				arrowColorHighlight = new Color(0, 1, 0.2f * i, 1), timerColor = new Color(1, 0.2f * i, 0),
 			}).ToArray();
 
+			gui = BuildInterface();
 			GameObject ms = Obj("_MAIN SCRIPT", null, typeof(nwMAIN));
 			main = ms.GetComponent<nwMAIN>();
 			main.currentTheme = theme;
@@ -104,7 +106,6 @@ static partial class Scenes
 			At(Place("Antenna_E", At(Place("Antenna1", qub.transform), new Vector3(0, 0.85f, 0)).transform), new Vector3(0, 0.2f, 0));
 			foreach (Component t in cs.GetComponentsInChildren(typeof(Transform))) t.gameObject.layer = 8;
 
-			gui = BuildInterface();
 			main.USER_INTERFACE = gui;
 			Put<galaxyThemeManager>("GALAXY_THEME_MANAGER").themes = themes;
 

@@ -335,6 +335,7 @@ public class AfterLevelTests
 		Assert.Null(GameObject.Find("ACH BANNER"));
 		Next();
 		Assert.Equal("LVL_S_06", Application.loadedLevelName);
+		Assert.Equal("traveller", Text("ACH TITLE"));
 		Assert.Equal("YOUR_ACHIEVEMENT_ID_HORIZON,YOUR_ACHIEVEMENT_ID_TRAVELLER", Achieved);
 		NoErrors();
 	}
