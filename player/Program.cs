@@ -1,5 +1,6 @@
 // The start: the host's part of the engine. Registers the game's scenes and assets, loads the boot
-// scene and obeys typed commands from standard input, printing what changed.
+// scene (the free build with the argument "freemium") and obeys typed commands from standard input,
+// printing what changed.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -9,8 +10,12 @@ static class Program
 {
 	const string PrefsFile = "playerprefs.txt";
 
-	static void Main()
+	/// <summary>The build's pay model setting: the start argument "freemium" boots the free build.</summary>
+	internal static bool freemium;
+
+	static void Main(string[] args)
 	{
+		freemium = args.Contains("freemium");
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		PlayerPrefs.Load(PrefsFile);
 		int errors = 0;

@@ -96,7 +96,7 @@ static partial class Scenes
 	/// <summary>The boot scene: build settings, the intro movie and the services that persist.</summary>
 	static void Boot()
 	{
-		Obj("gameINFO", null, typeof(gameINFO));
+		Add<gameINFO>("gameINFO").payModel = Program.freemium ? gameINFO.paymentModel.FREEMIUM : gameINFO.paymentModel.PREMIUM;
 		Obj("GameStart", null, typeof(nwGameStart));
 		Obj("CrashReporter", null, typeof(CrashReporter), typeof(nwCrashReporterStart));
 		Obj("eyeTextureBuffer", null, typeof(eyeTextureBuffer));

@@ -15,10 +15,12 @@ using Xunit;
 
 static class Game
 {
-	/// <summary>Forgets all state, registers the player's scenes and loads the given one.</summary>
-	internal static void Start(string scene)
+	/// <summary>Forgets all state, registers the player's scenes and loads the given one (the boot scene of
+	/// the free build when freemium, as the player's start argument gives it).</summary>
+	internal static void Start(string scene, bool freemium = false)
 	{
 		Engine.Reset();
+		Program.freemium = freemium;
 		Scenes.Register();
 		Engine.LoadNow(scene);
 	}

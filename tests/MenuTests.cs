@@ -14,10 +14,12 @@ public class MenuTests : System.IDisposable
 	/// <summary>Leaves no video flag or billing listener of these menus to the next test.</summary>
 	public void Dispose() { nwAdManager.vungleVidReady = false; Unibiller.Reset(); }
 
-	/// <summary>A fresh start on the menu with the given saved prefs ("key=value", ints unless adString).</summary>
-	static MENU Menu(string prefs = "", float wait = 3f, System.Action before = null, string scene = "MAIN")
+	/// <summary>A fresh start on the menu with the given saved prefs ("key=value", ints unless adString); the free
+	/// build boots from "start" as the player's freemium argument starts it.</summary>
+	static MENU Menu(string prefs = "", float wait = 3f, System.Action before = null, string scene = "MAIN", bool freemium = false)
 	{
 		Engine.Reset();
+		Program.freemium = freemium;
 		Unibiller.Reset();
 		before?.Invoke();
 		testDROID.testingEnabled = nwAdManager.moreAppsOpen = nwAdManager.vungleVidReady = nwAdManager.superSonicVidReady = false;
@@ -151,7 +153,6 @@ public class MenuTests : System.IDisposable
 	[InlineData("paymodel=0", "ALLLL")]
 	[InlineData("paymodel=0,LVL_S_00_stars=3,LVL_S_01_stars=3,LVL_S_02_stars=3,LVL_S_03_stars=3,LVL_S_04_stars=3,LVL_S_05_stars=3,LVL_H_00_stars=3,LVL_H_01_stars=3,LVL_E_00_stars=3,LVL_E_01_stars=3,LVL_C_00_stars=3,LVL_C_01_stars=2", "AALLL")]
 	[InlineData("paymodel=0,earth_done=1,core_done=1,V_EA=1", "ALAAA")]
-	[InlineData("paymodel=1", "ALLSS")]
 	[InlineData("paymodel=1,core_bought=123", "ALLAS")]
 	[InlineData("paymodel=1,contentAvailable=9", "AAAAA")]
 	[InlineData("paymodel=1,adString=5557,hello_world_done=1", "AALLL")]
@@ -165,7 +166,7 @@ public class MenuTests : System.IDisposable
 	[Fact]
 	public void OptionsTellWhyTheyAreLockedAndVideosUnlockGalaxies()
 	{
-		MENU m = Menu("paymodel=1,V_EA=1");
+		MENU m = Menu("V_EA=1", 6f, scene: "start", freemium: true);
 		Game.Do("send", "MENU", "SHOW_OPTIONS");
 		Assert.Equal("No internet connection or ADs downloaded", Text("LockedLabel"));
 		Assert.Equal("[00ff00]UNLOCKED", Text("UnlockEA"));
@@ -195,7 +196,9 @@ public class MenuTests : System.IDisposable
 	public void BuyingGoesToTheStoreWhichAnswersUnpaidUntilAPurchaseIsRecorded()
 	{
 		using var proxy = new Listener(line => (200, "ok"));
-		MENU m = Menu("paymodel=1");
+		MENU m = Menu(wait: 6f, scene: "start", freemium: true);
+		Assert.Equal(1, PlayerPrefs.GetInt("paymodel", 0));
+		Assert.Equal(new[] { false, false, false, true, true }, m.galaxyManager.galaxyInstanceObject.Select(c => c.priceTag.activeSelf));
 		Centre(3);
 		Game.Do("press", "galaxy#4");
 		Assert.True(m.nwBuyPopupInstance.popup.activeSelf);

@@ -45,8 +45,7 @@ public class ServiceTests
 	public void FreeBuildReadsTheFourDigitAdSetting(int status, string reply, string stored, int content)
 	{
 		using var proxy = new Listener(line => line.Contains("adconfig") ? (status, reply) : (200, "ok"));
-		Game.Start("start");
-		PlayerPrefs.SetInt("paymodel", 1);
+		Game.Start("start", freemium: true);
 		nwAdManager.adManagerReady = false;
 		proxy.Next("GET http://adconfig.example/TP.php ");
 		while (!nwAdManager.adManagerReady) Engine.Step(1f / 30f);
