@@ -123,8 +123,8 @@ static partial class Scenes
 
 	/// <summary>Menu fades: the start label blinks, the loading label pulses, the music fades in, a popup
 	/// panel starts hidden, the lock button's sprite takes its alpha on the button's event, the galaxy
-	/// arrows follow the galaxy panel, the popup's tween restarts on each show, the achievements tween
-	/// ends on a press; the warp ring (MENU.transition), hidden until the menu flies to a screen.</summary>
+	/// arrows follow the galaxy panel, the achievements tween ends on a press; the warp ring
+	/// (MENU.transition), hidden until the menu flies to a screen.</summary>
 	static void AddMenuFades(MENU m, Transform ui, AudioSource music)
 	{
 		var b = Put<blink>("tapToStart", ui);
@@ -141,10 +141,6 @@ static partial class Scenes
 			var arrow = Place(right ? "galaxyArrowRight" : "galaxyArrowLeft", m.GALAXY_SELECTION.transform, typeof(UITexture)).AddComponent<nwMenuArrow>();
 			arrow.invert = right; arrow.target = m.DRAG.transform;
 		}
-		var popup = Put<TweenScale>("infoPopup", ui);
-		popup.from = Vector3.zero;
-		popup.gameObject.AddComponent<resetTweenOnEnable>().tweener = popup;
-		popup.gameObject.SetActive(false);
 		var ach = Put<TweenPosition>("achievements", ui);
 		ach.to = new Vector3(0, 100, 0); ach.duration = 5;
 		ach.gameObject.AddComponent<achPress>().tweeny = ach;

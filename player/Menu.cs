@@ -168,10 +168,13 @@ static partial class Scenes
 		buy.charCloseTween = Move(bc, Vector3.zero, new Vector3(-600, 0, 0), 0.5f);
 		menu.nwBuyPopupInstance = buy;
 
-		// The rate popup, removed once the rating is settled.
+		// The rate popup, growing in each time it shows, removed once the rating is settled.
 		GameObject rate = Obj("RatePopup", cam, typeof(nwRate));
 		var rp = rate.AddComponent<nwRatePopup>();
 		rp.popup = Off(Obj("popup", rate.transform));
+		var grow = Tw<TweenScale>(rp.popup, 0.3f);
+		grow.from = Vector3.one / 10f;
+		rp.popup.AddComponent<resetTweenOnEnable>().tweener = grow;
 		rp.closeTween = Move(rp.popup, Vector3.zero, new Vector3(0, -1000, 0), 0.25f);
 		rp.textLabel = Label("rateText", rp.popup.transform, "Enjoying the game? Please rate it!");
 		rp.dnText = Label("rateThanks", rp.popup.transform);

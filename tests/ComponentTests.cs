@@ -121,14 +121,6 @@ public class ComponentTests : IDisposable
 		Assert.InRange(Go("achievements").transform.localPosition.y, 1, 20);
 		Game.Do("press", "achievements");
 		Near(100, Go("achievements").transform.localPosition.y);
-		GameObject popup = Go("infoPopup");
-		popup.SetActive(true);
-		Near(Vector3.zero, popup.transform.localScale);
-		Game.Do("wait", "0.5");
-		Near(Vector3.one * 0.5f, popup.transform.localScale);
-		popup.SetActive(false);
-		popup.SetActive(true);
-		Near(Vector3.zero, popup.transform.localScale);
 
 		Game.Do("wait", "0.5");
 		Assert.False(Shown("Transition"));

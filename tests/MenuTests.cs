@@ -304,6 +304,11 @@ public class MenuTests : System.IDisposable
 		Assert.Equal(new[] { "https://www.facebook.com/examplegame", "https://twitter.com/examplegame" }, Application.openedUrls);
 		Game.Do("wait", "3.5");
 		Assert.False(rate.popup.activeSelf);
+		Assert.Equal(1f, rate.popup.transform.localScale.x, 3);
+		Game.Do("send", "RatePopup", "enablePopup");
+		Assert.InRange(rate.popup.transform.localScale.x, 0.1f, 0.25f);
+		Game.Do("wait", "0.3");
+		Assert.Equal(1f, rate.popup.transform.localScale.x, 3);
 		Game.Do("send", "RatePopup", "closePanel");
 		Game.Do("wait", "0.5");
 		Assert.Equal(-1, PlayerPrefs.GetInt("rate", 0));
