@@ -123,8 +123,8 @@ static partial class Scenes
 
 	/// <summary>Menu fades: the start label blinks, the loading label pulses, the music fades in, a popup
 	/// panel starts hidden, the lock button's sprite takes its alpha on the button's event, the galaxy
-	/// arrows follow the galaxy panel, the popup's tween restarts on each show, the achievements tween
-	/// ends on a press; the warp ring (MENU.transition), hidden until the menu flies to a screen.</summary>
+	/// arrows follow the galaxy panel, the achievements tween ends on a press; the warp ring
+	/// (MENU.transition), hidden until the menu flies to a screen.</summary>
 	static void AddMenuFades(MENU m, Transform ui, AudioSource music)
 	{
 		var b = Put<blink>("tapToStart", ui);
@@ -141,10 +141,6 @@ static partial class Scenes
 			var arrow = Place(right ? "galaxyArrowRight" : "galaxyArrowLeft", m.GALAXY_SELECTION.transform, typeof(UITexture)).AddComponent<nwMenuArrow>();
 			arrow.invert = right; arrow.target = m.DRAG.transform;
 		}
-		var popup = Put<TweenScale>("infoPopup", ui);
-		popup.from = Vector3.zero;
-		popup.gameObject.AddComponent<resetTweenOnEnable>().tweener = popup;
-		popup.gameObject.SetActive(false);
 		var ach = Put<TweenPosition>("achievements", ui);
 		ach.to = new Vector3(0, 100, 0); ach.duration = 5;
 		ach.gameObject.AddComponent<achPress>().tweeny = ach;
@@ -195,7 +191,7 @@ static partial class Scenes
 	/// materials and the character's body scroll.</summary>
 	static void AddTronMaterials(Transform level, GameObject[] blocks)
 	{
-		var mats = new[] { new Material("tron_blue"), new Material("tron_cyan"), new Material("tron_purple"), new Material("tron_grid") };
+		var mats = new[] { "tron_blue", "tron_cyan", "tron_purple", "tron_grid" }.Select(n => Mat(n, "nw/CubeShader")).ToArray();
 		var ta = Put<tronMaterialAssign>("tronMaterials", level);
 		ta.mat_blue = mats[0]; ta.mat_cyan = mats[1]; ta.mat_purple = mats[2];
 		ta.blueGameObjects = blocks.Where((b, i) => i % 3 == 0).ToArray();

@@ -121,14 +121,6 @@ public class ComponentTests : IDisposable
 		Assert.InRange(Go("achievements").transform.localPosition.y, 1, 20);
 		Game.Do("press", "achievements");
 		Near(100, Go("achievements").transform.localPosition.y);
-		GameObject popup = Go("infoPopup");
-		popup.SetActive(true);
-		Near(Vector3.zero, popup.transform.localScale);
-		Game.Do("wait", "0.5");
-		Near(Vector3.one * 0.5f, popup.transform.localScale);
-		popup.SetActive(false);
-		popup.SetActive(true);
-		Near(Vector3.zero, popup.transform.localScale);
 
 		Game.Do("wait", "0.5");
 		Assert.False(Shown("Transition"));
@@ -196,6 +188,12 @@ public class ComponentTests : IDisposable
 		Assert.Equal(new[] { "tron_blue", "tron_cyan", "tron_purple", "tron_blue" }, blocks.Take(4).Select(b => b.renderer.sharedMaterial.name));
 		Assert.Equal(0f, blocks[0].renderer.sharedMaterial.GetFloat("_Alpha"));
 		Assert.Null(Go("tronMaterials").GetComponent<tronMaterialAssign>());
+		Game.Do("wait", "2.4");
+		Keys("ADW");
+		Assert.True(Main.characterOccluded);
+		Assert.Contains(tron.Take(3), m => m.GetFloat("_Alpha") > 0.5f);
+		Keys("S");
+		NoErrors();
 
 		Start("MAIN", "1.2");
 		Renderer bg = Go("spaceBG").GetComponent<Renderer>();
