@@ -1,8 +1,8 @@
 // The level scenes ("LVL_" + each level of the Galaxies table), built as the game's level scenes hold
 // them: "USER INTERFACE" (first, so the achievement banner is set up before nwMAIN reports), "_MAIN SCRIPT",
-// "CHARACTER_SYSTEM", "GALAXY_THEME_MANAGER", "LEVEL" (container,
-// rotate dummy, "LEVEL MAIN" with the blocks and level objects of a layout), "_LEVELCENTER", "_LIGHTS",
-// "CAMERA" and "2D Camera"; and the resources a level loads. Missing art is a blank placeholder.
+// "CHARACTER_SYSTEM", "GALAXY_THEME_MANAGER", "LEVEL" (container, rotate dummy, "LEVEL MAIN" with the blocks
+// and level objects of a layout), "_LEVELCENTER", "_LIGHTS", "CAMERA" and "2D Camera"; and the resources a
+// level loads. Missing art is a blank placeholder.
 using System;
 using System.Collections.Generic;
 using System.Linq;
