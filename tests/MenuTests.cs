@@ -107,7 +107,7 @@ public class MenuTests : System.IDisposable
 	[Fact]
 	public void FirstLevelStartsWithTheIntroSceneAndIsWonAsLevel1WhichOpensLevel2()
 	{
-		MENU m = Menu();
+		Menu();
 		Game.Do("press", "galaxy");
 		Game.Do("wait", "1.5");
 		Game.Do("press", "001");
@@ -129,8 +129,7 @@ public class MenuTests : System.IDisposable
 		Game.Do("wait", "1");
 		Game.Do("press", "MENU_BUTTON");
 		Game.Do("wait", "3");
-		m = Go("MENU").GetComponent<MENU>();
-		Assert.Equal("3/60", m.galaxyManager.galaxyInstanceObject[0].progressText.text);
+		Assert.Equal("3/60", Go("MENU").GetComponent<MENU>().galaxyManager.galaxyInstanceObject[0].progressText.text);
 		Game.Do("press", "galaxy");
 		Game.Do("wait", "1.5");
 		Game.Do("press", "002");
