@@ -120,6 +120,7 @@ public class nwGameCenter : MonoBehaviour
 			{
 				textLabel.text="Achievements & Leaderboard - Logging in";
 				textLabel.alpha=1;
+				authTime=Time.time;
 				authenticating=true;
 				Social.localUser.Authenticate(Authenticated);
 			}
