@@ -382,7 +382,7 @@ public class nwLevelSelection : MonoBehaviour
 				levelObj.levelActive = false;
 			
 			//show the golden watch if we completed the level in time/steps
-			if(watchRes > 0 && levelObj.levelActive && !levelObj.goldenWatch.gameObject.activeSelf)
+			if(watchRes > 0 && levelObj.levelActive)
 				levelObj.goldenWatch.gameObject.SetActive(true);
 			else if(levelObj.goldenWatch.gameObject.activeSelf)
 				levelObj.goldenWatch.gameObject.SetActive(false);

@@ -64,7 +64,7 @@ public class MenuTests : System.IDisposable
 	[Fact]
 	public void LevelGridShowsStarsAndOpensLevelsUpToTheNext()
 	{
-		MENU m = Menu("LVL_S_00_stars=3,LVL_S_01_stars=2,LVL_S_01_medal=1,LVL_S_03_medal=1,hello_world_done=1,LVL_H_01_stars=1");
+		MENU m = Menu("LVL_S_00_stars=3,LVL_S_01_stars=2,LVL_S_01_medal=1,LVL_S_03_medal=1,hello_world_done=1,LVL_H_01_stars=1,LVL_H_01_medal=1");
 		Game.Do("press", "galaxy");
 		Game.Do("wait", "1.5");
 		nwLevelObject[] lv = Enumerable.Range(1, 6).Select(i => Go(i.ToString("000")).GetComponent<nwLevelObject>()).ToArray();
@@ -98,6 +98,7 @@ public class MenuTests : System.IDisposable
 		Game.Do("wait", "1.5");
 		Assert.Equal(Scenes.Galaxies[1].levels.Select(l => "LVL_" + l), Enumerable.Range(1, 20).Select(i => Go(i.ToString("000")).GetComponent<nwLevelObject>().lvlName));
 		Assert.Equal("1/60", Text("LevelProgress"));
+		Assert.True(Go("002").GetComponent<nwLevelObject>().goldenWatch.gameObject.activeSelf);
 		Game.Do("press", "003");
 		Game.Do("wait", "1.5");
 		Assert.Equal("LVL_H_02", Application.loadedLevelName);
