@@ -30,6 +30,7 @@ public class nwGetMoreGames : MonoBehaviour
 		{
 			ChartboostSDK.Chartboost.didCacheMoreApps -= didCacheMoreApps;
 			ChartboostSDK.Chartboost.didFailToLoadMoreApps -=noApps;
+			eventsBound=false;
 		}
 	}
 	

@@ -368,8 +368,11 @@ public class MenuTests : System.IDisposable
 	[Fact]
 	public void MoreGamesFailsToShowAndTheAdManagerClosesIt()
 	{
-		Menu(wait: 4f, scene: "start");
+		MENU m = Menu(wait: 4f, scene: "start");
 		Assert.Equal("MAIN", Application.loadedLevelName);
+		m.unloadEvents();
+		m.getMoreGames.gameObject.SetActive(false);
+		m.getMoreGames.gameObject.SetActive(true);
 		Game.Do("send", "MoreGames", "showAds");
 		Assert.False(nwAdManager.moreAppsOpen);
 		Assert.Equal(Time.time, nwAdManager.moreAppsCloseTime, 1);
