@@ -25,7 +25,7 @@ public class nwVUNGLE : MonoBehaviour {
 	/// </summary>
 	void Start () {
 		// Destroy Duplicates
-		if(instance == null){
+		if(instance == null || instance == this){
 			DontDestroyOnLoad(this);
 			
 			VungleAndroid.init("VUNGLE_APP_ID");
