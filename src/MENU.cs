@@ -1435,7 +1435,7 @@ public class MENU : MonoBehaviour
 					quitInt++;
 				}
 				backPressTime = Time.time;
-				if(quitInt < 2)
+				if(quitInt < 1)
 				{
 					galaxyLockedLabel.text = "Press BACK again to quit the game";
 					galaxyLockedTextTween.Reset();

@@ -157,8 +157,6 @@ public class MenuTests : System.IDisposable
 		Assert.Equal("Press BACK again to quit the game", Text("LockedLabel"));
 		Game.Do("wait", "3.5");
 		Game.Do("key", "Escape");
-		Game.Do("wait", "2");
-		Game.Do("key", "Escape");
 		Assert.False(Application.quitRequested);
 		Game.Do("wait", "2");
 		Game.Do("key", "Escape");
