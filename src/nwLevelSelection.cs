@@ -160,8 +160,9 @@ public class nwLevelSelection : MonoBehaviour
 			// Lock x steps by column of four: IDs 1..4 give 20, 12, 4, -4.
 			float tpLockPos = 20-((ID-1)%4)*8;
 			lockPos.x = tpLockPos;
+			lLO.levelLock.transform.localPosition = lockPos;
 			
-			Vector3 locPos = lLO.meshHolder.gameObject.transform.position;
+			Vector3 locPos = lLO.meshHolder.gameObject.transform.localPosition;
 			lLO.levelLabel.alpha = 0.25f;
 			lLO.border.gameObject.SetActive(false);
 			lLO.levelImageHolder.alpha = 0.5f;
