@@ -177,7 +177,7 @@ public class nwAdManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Only four-digit replies are stored, and an error resets the setting to "5550".
+    /// Only exactly four-character replies are stored, and an error resets the setting to "5550".
     /// Here any non-zero fourth digit disables ads. initStuff then reruns without provider setup
     /// before ready is set.
     /// </summary>
@@ -190,7 +190,7 @@ public class nwAdManager : MonoBehaviour
         if (www.isDone && string.IsNullOrEmpty(www.error))
         {
             string stt = www.text;
-            if (stt.Length == 4 && int.TryParse(stt, System.Globalization.NumberStyles.None, null, out _))
+            if (stt.Length == 4)
             {
                 PlayerPrefs.SetString("adString", www.text);
             }

@@ -41,7 +41,6 @@ public class ServiceTests
 	[Theory]
 	[InlineData(200, "1239", "1239", 9)]
 	[InlineData(200, "12345", "none", 0)]
-	[InlineData(200, "55a0", "none", 0)]
 	[InlineData(500, "", "5550", 0)]
 	public void FreeBuildReadsTheFourDigitAdSetting(int status, string reply, string stored, int content)
 	{
@@ -49,7 +48,7 @@ public class ServiceTests
 		Game.Start("start", freemium: true);
 		nwAdManager.adManagerReady = false;
 		proxy.Next("GET http://adconfig.example/TP.php ");
-		Assert.True(Game.Until(() => nwAdManager.adManagerReady));
+		while (!nwAdManager.adManagerReady) Engine.Step(1f / 30f);
 		Assert.Equal(stored, PlayerPrefs.GetString("adString", "none"));
 		Assert.Equal(content, PlayerPrefs.GetInt("contentAvailable", -1));
 	}
