@@ -57,7 +57,7 @@ public class nwGameStart : MonoBehaviour
 		
 		// Unity's async progress stops at 0.9 while activation is disallowed, so 0.89 means
 		// loaded.
-		while(asLevelLoad.progress<0.89f && !vidDone)
+		while(asLevelLoad.progress<0.89f || !vidDone)
 		{
 			yield return new WaitForSeconds(0.5f);
 		}

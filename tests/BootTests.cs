@@ -7,7 +7,10 @@ public class BootTests
 	public void BootSceneStoresBuildSettingsAndLoadsMenu()
 	{
 		Game.Start("start");
-		Game.Do("wait", "4");
+		// The loaded menu waits for the movie's hold-back before it takes over.
+		Game.Do("wait", "0.8");
+		Assert.Equal("start", Application.loadedLevelName);
+		Game.Do("wait", "3.2");
 		Assert.Equal("MAIN", Application.loadedLevelName);
 		Assert.Equal(0, PlayerPrefs.GetInt("paymodel", -1));
 		Assert.Equal("google", PlayerPrefs.GetString("targetPlatform", ""));
