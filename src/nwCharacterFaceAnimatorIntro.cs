@@ -18,8 +18,6 @@ public class nwCharacterFaceAnimatorIntro : MonoBehaviour {
 	
 	void Start ()
 	{
-		// Removes this component on its first frame, so Update never runs.
-		Destroy (this);
 		
 		
 	

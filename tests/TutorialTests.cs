@@ -207,7 +207,12 @@ public class TutorialTests
 		nwCharacter ch = Main.charScript;
 		Transform root = ch.transform.GetChild(0);
 		var end = Go("INTRO").GetComponent<introEnd>();
-		Game.Do("wait", "1.5");
+		// The intro face's clip plays as its scene loads; the face follows it over the sheet's tiles.
+		var face = Go("INTRO FACE").GetComponent<nwCharacterFaceAnimatorIntro>();
+		face.introAnim.Play("introAnim");
+		var tiles = new HashSet<Vector2>();
+		for (int i = 0; i < 6; i++) { Game.Do("wait", "0.25"); tiles.Add(face.targetMaterial.mainTextureOffset); }
+		Assert.True(tiles.Count > 2);
 		Assert.True(ch.isAttached && ch.transform.position == new Vector3(0, 6, 0) && root.localScale == Vector3.zero);
 		Assert.True(Camera.main == end.introCam && !end.GameCamera.enabled && Main.USER_INTERFACE.gameUI.alpha == 0f);
 		Assert.False(Shown("music") || Shown("TUTORIAL"));
