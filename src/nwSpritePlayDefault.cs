@@ -40,7 +40,8 @@ public class nwSpritePlayDefault : MonoBehaviour {
 		if(!manualStart){
 			
 			index = 0 + indexOffset;
-			StartCoroutine(updateTiling());
+			StopCoroutine ("updateTiling");
+			StartCoroutine ("updateTiling");
 		}else{
 			// A manual player stays inactive until startPlayer or goToFrame drives it.
 			gameObject.SetActive(false);
@@ -53,7 +54,7 @@ public class nwSpritePlayDefault : MonoBehaviour {
 		index = 1 + indexOffset;
 		
 		StopCoroutine ("updateTiling");
-		StartCoroutine(updateTiling());
+		StartCoroutine ("updateTiling");
 	}
 
 	void OnEnable () {
@@ -63,7 +64,7 @@ public class nwSpritePlayDefault : MonoBehaviour {
 			
 			gameObject.SetActive(true);
 			StopCoroutine ("updateTiling");
-			StartCoroutine(updateTiling());
+			StartCoroutine ("updateTiling");
 		}
 	}
 	

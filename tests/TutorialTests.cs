@@ -102,7 +102,12 @@ public class TutorialTests
 		Assert.False(Shown("ROTATION GUIDE") || Shown("TWIST ARROW"));
 		Assert.Equal("001100", string.Concat(t.rotationHL.arrows.Select(a => a.gameObject.activeSelf ? 1 : 0)));
 
-		Walk("D");
+		// Shown, the guide's sprite plays its sheet a tile each 0.1 s wait, not two: tile 3 to 5 half a second on.
+		Game.Do("key", "D");
+		Assert.True(Until(() => Shown("ROTATION GUIDE")));
+		Game.Do("wait", "0.5");
+		Vector2 o = guide.rotate1.renderer.material.mainTextureOffset;
+		Assert.InRange(13 - 4 * Mathf.RoundToInt(4 * o.y) + Mathf.RoundToInt(4 * o.x), 3, 5);
 		Assert.Equal("We need to twist the planet [00ff00]VERTICALLY[ffffff] to get to the next [ffcc00]STAR", Speech);
 		Assert.True(Shown("ROTATION GUIDE") && Shown("TWIST ARROW"));
 		var frames = new HashSet<Vector2>();
