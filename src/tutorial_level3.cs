@@ -133,8 +133,7 @@ public class tutorial_level3 : MonoBehaviour {
 		
 		speechText.text = "Well done!";
 		
-		// Uses != rather than <, so it relies on the maximum rising one star at a time.
-		while(mainScript.starsCollectedMax != 2) //kol netikai
+		while(mainScript.starsCollectedMax < 2) //kol netikai
 		{	
 			yield return new WaitForSeconds(0.2f);
 		}
@@ -146,7 +145,7 @@ public class tutorial_level3 : MonoBehaviour {
 		
 		rotateHint = true;
 		
-		while(mainScript.starsCollectedMax != 3) //kol netikai
+		while(mainScript.starsCollectedMax < 3) //kol netikai
 		{	
 			yield return new WaitForSeconds(0.2f);
 		} 
