@@ -23,8 +23,8 @@ public class tutorial_level4 : MonoBehaviour {
 	public GameObject arrowHR;
 	
 	/// <summary>
-	/// Last completed tutorial block. Case N in Tutorial resumes at step N+1, so a restart skips
-	/// every block already finished.
+	/// Last completed tutorial block. Case N in Tutorial resumes at step N+1 (case 11, the intro
+	/// speech done, at step 1), so a restart skips every block already finished.
 	/// </summary>
 	private int respawnStage = 0;
 	/// <summary>
@@ -155,7 +155,7 @@ public class tutorial_level4 : MonoBehaviour {
 				
 				yield return new WaitForSeconds(3f);
 			
-				respawnStage = 1;
+				respawnStage = 11;
 		}
 			
 		if(step <= 1){

@@ -265,18 +265,18 @@ public class TutorialTests
 	[Fact]
 	public void Tutorial4_AFallResumesAfterTheLastCompletedStep()
 	{
-		// The intro speech done (stage 1), she falls off a wrong twist while the first star is asked for:
-		// the tutorial goes on at the next step, the swipe left of her, the star pickup counted as done.
+		// The intro speech done, she falls off a wrong twist while the first star is asked for: the tutorial
+		// asks for that star again, and the swipe left of her follows its pickup.
 		Game.Start("LVL_S_03");
 		Game.Do("wait", "11");
 		Assert.Equal("", Arrows);
 		Game.Do("drag", "1100", "600", "1100", "200");
 		Game.Do("wait", "4");
 		Assert.Equal((1, 0), (Main.falls, Main.starsCollectedMax));
-		Assert.Equal(("Let's start by picking up the closest [ffcc00]STAR![ffffff]", "LT"), (Speech, Arrows));
-		Game.Do("drag", "200", "200", "200", "600");
-		Game.Do("wait", "2");
-		Assert.Equal("HL", Arrows);
+		Assert.Equal(("Let's start by picking up the closest [ffcc00]STAR![ffffff]", ""), (Speech, Arrows));
+		Walk("S");
+		Game.Do("wait", "1");
+		Assert.Equal("LT", Arrows);
 	}
 
 	[Fact]
