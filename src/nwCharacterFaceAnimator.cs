@@ -108,7 +108,7 @@ public class nwCharacterFaceAnimator : MonoBehaviour {
 		// Stops any running loop first, so calling startPlayer again does not run two loops that
 		// advance index twice per step.
 		StopCoroutine ("updateTiling");
-		StartCoroutine (updateTiling ());
+		StartCoroutine ("updateTiling");
 	}
 
 
