@@ -14,8 +14,8 @@ public class tutorialAchievement : MonoBehaviour{
 		yield return new WaitForSeconds(1f);
 		
 		try{
-			// Reports only while the flag is unset, but always in debug builds. The flag is set
-			// even if reporting threw.
+			// Reports only while the flag is unset, but always in debug builds. A throw leaves the
+			// flag unset, so the next start reports again.
 			if(PlayerPrefs.GetInt("spacecadet", 0) != 1 || Debug.isDebugBuild)
 			{
 				nwUI.nwSocial.ReportProgress("spacecadet", 100, (bool result) => 
@@ -23,7 +23,7 @@ public class tutorialAchievement : MonoBehaviour{
 						return;
 					});	
 			}
-		}catch{}
+		}catch{ yield break; }
 		
 		PlayerPrefs.SetInt("spacecadet", 1);
 	}
