@@ -101,6 +101,7 @@ public class introEnd: MonoBehaviour {
 	IEnumerator fadeRoutine(){
 		QualitySettings.shadowDistance = 55f;
 		yield return new WaitForSeconds(8f);
+		nAdd = 2f;
 		StartCoroutine(end_intro());
 	}
 
