@@ -109,11 +109,9 @@ public class tutorial : MonoBehaviour {
 		
 		speechText.text = "Hello There! - My name is [ff7700]QUB[ffffff]";
 		
+		skip = false;
 		yield return new WaitForSeconds(2f);
 		
-		skip = false;
-		// skip is cleared just above, so this wait only shortens if a key is held during this
-		// frame's Update.
 		if(!skip){yield return new WaitForSeconds(2.0f);}
 		skip = false;
 		
