@@ -252,9 +252,8 @@ public class tutorial_level2 : MonoBehaviour
 			
 			if(nopraise == true)
 			{
-				// Yaw back within ±5 of zero: eulerAngles are in 0..360, so this holds only for
-				// 0..5 degrees, which means turned back to the start.
-				if(rotateDummy.transform.localEulerAngles.y + 5 < 10)
+				// Yaw back within ±5 of zero, on either side of 360: turned back to the start.
+				if((rotateDummy.transform.localEulerAngles.y + 5) % 360 < 10)
 				{
 					
 					speechText.text = "You got it!";
