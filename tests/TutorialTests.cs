@@ -102,7 +102,12 @@ public class TutorialTests
 		Assert.False(Shown("ROTATION GUIDE") || Shown("TWIST ARROW"));
 		Assert.Equal("001100", string.Concat(t.rotationHL.arrows.Select(a => a.gameObject.activeSelf ? 1 : 0)));
 
-		Walk("D");
+		// Shown, the guide's sprite plays its sheet a tile each 0.1 s wait, not two: tile 3 to 5 half a second on.
+		Game.Do("key", "D");
+		Assert.True(Until(() => Shown("ROTATION GUIDE")));
+		Game.Do("wait", "0.5");
+		Vector2 o = guide.rotate1.renderer.material.mainTextureOffset;
+		Assert.InRange(13 - 4 * Mathf.RoundToInt(4 * o.y) + Mathf.RoundToInt(4 * o.x), 3, 5);
 		Assert.Equal("We need to twist the planet [00ff00]VERTICALLY[ffffff] to get to the next [ffcc00]STAR", Speech);
 		Assert.True(Shown("ROTATION GUIDE") && Shown("TWIST ARROW"));
 		var frames = new HashSet<Vector2>();
@@ -207,7 +212,12 @@ public class TutorialTests
 		nwCharacter ch = Main.charScript;
 		Transform root = ch.transform.GetChild(0);
 		var end = Go("INTRO").GetComponent<introEnd>();
-		Game.Do("wait", "1.5");
+		// The intro face's clip plays as its scene loads; the face follows it over the sheet's tiles.
+		var face = Go("INTRO FACE").GetComponent<nwCharacterFaceAnimatorIntro>();
+		face.introAnim.Play("introAnim");
+		var tiles = new HashSet<Vector2>();
+		for (int i = 0; i < 6; i++) { Game.Do("wait", "0.25"); tiles.Add(face.targetMaterial.mainTextureOffset); }
+		Assert.True(tiles.Count > 2);
 		Assert.True(ch.isAttached && ch.transform.position == new Vector3(0, 6, 0) && root.localScale == Vector3.zero);
 		Assert.True(Camera.main == end.introCam && !end.GameCamera.enabled && Main.USER_INTERFACE.gameUI.alpha == 0f);
 		Assert.False(Shown("music") || Shown("TUTORIAL"));
@@ -255,18 +265,18 @@ public class TutorialTests
 	[Fact]
 	public void Tutorial4_AFallResumesAfterTheLastCompletedStep()
 	{
-		// The intro speech done (stage 1), she falls off a wrong twist while the first star is asked for:
-		// the tutorial goes on at the next step, the swipe left of her, the star pickup counted as done.
+		// The intro speech done, she falls off a wrong twist while the first star is asked for: the tutorial
+		// asks for that star again, and the swipe left of her follows its pickup.
 		Game.Start("LVL_S_03");
 		Game.Do("wait", "11");
 		Assert.Equal("", Arrows);
 		Game.Do("drag", "1100", "600", "1100", "200");
 		Game.Do("wait", "4");
 		Assert.Equal((1, 0), (Main.falls, Main.starsCollectedMax));
-		Assert.Equal(("Let's start by picking up the closest [ffcc00]STAR![ffffff]", "LT"), (Speech, Arrows));
-		Game.Do("drag", "200", "200", "200", "600");
-		Game.Do("wait", "2");
-		Assert.Equal("HL", Arrows);
+		Assert.Equal(("Let's start by picking up the closest [ffcc00]STAR![ffffff]", ""), (Speech, Arrows));
+		Walk("S");
+		Game.Do("wait", "1");
+		Assert.Equal("LT", Arrows);
 	}
 
 	[Fact]
