@@ -83,11 +83,9 @@ for(int i = 0; i < TT.childCount; i++) {
         			Transform T = TT.GetChild(i);
 					T.gameObject.layer = 11;
 					if(T.childCount > 0) recursiveFix(T);
-					// Tests the parent TT, not the child, so qub_character is found only if it has
-					// a child.
-					if(TT.gameObject.name == "qub_character"){
-					winCharMeshRenderer = TT.gameObject.GetComponent(typeof(SkinnedMeshRenderer)) as SkinnedMeshRenderer;
-					meshRender = TT.gameObject.renderer;
+					if(T.gameObject.name == "qub_character"){
+					winCharMeshRenderer = T.gameObject.GetComponent(typeof(SkinnedMeshRenderer)) as SkinnedMeshRenderer;
+					meshRender = T.gameObject.renderer;
 					}
    
 };

@@ -401,5 +401,15 @@ public class ComponentTests : IDisposable
 		Assert.Equal("idle", anim.Playing.Single());
 		Assert.Equal(WrapMode.Loop, anim.wrapMode);
 		NoErrors();
+
+		// A body mesh without child transforms, as a skinned mesh usually comes, is found as well.
+		Game.Start("LVL_S_05");
+		Go("Antenna1").transform.parent = Go("CHARACTER").transform;
+		Win();
+		Game.Do("wait", "0.5");
+		body = Go("char_holder").transform.GetChild(0).GetChild(0).renderer;
+		Assert.True(body.enabled);
+		Assert.Equal(Main.charMaterials, body.sharedMaterials);
+		NoErrors();
 	}
 }
