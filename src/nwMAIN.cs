@@ -201,6 +201,7 @@ public class nwMAIN : MonoBehaviour
         // is not yet lowered; unpausing restores it at once.
         set
         {
+            pause = value;
             if (value)
             {
                 pausedTime = Time.realtimeSinceStartup;
@@ -210,8 +211,6 @@ public class nwMAIN : MonoBehaviour
             {
                 setPause();
             }
-
-            pause = value;
         }
     }
 

@@ -412,6 +412,7 @@ public class LevelTests
 		Assert.Equal(1, PlayerPrefs.GetInt("controls"));
 		Assert.Equal(1, PlayerPrefs.GetInt("soundOn"));
 		Game.Do("send", "USER INTERFACE", "pauseMenu");
+		Assert.Equal(1f, Time.timeScale);
 		Game.Do("wait", "1.5");
 		Assert.False(Main.PAUSE);
 		Assert.Equal(1f, Time.timeScale);
