@@ -754,13 +754,15 @@ public class nwGUI : MonoBehaviour
 			}
 		}
 		
-		// The greater-or-equal test also overwrites the stored time on an equal star count, and
-		// adds to totalStarsCollected again on every replay of the same count.
-		if(PlayerPrefs.GetInt(GAMEMANAGER.levelName + "_stars", 0) <= mainScript.starsCollected)
+		// On an equal star count the stored time is kept unless this one is faster; the total
+		// grows by the stars gained over the stored count.
+		int savedStars = PlayerPrefs.GetInt(GAMEMANAGER.levelName + "_stars", 0);
+		if(savedStars <= mainScript.starsCollected)
 		{
 			PlayerPrefs.SetInt(GAMEMANAGER.levelName + "_stars", mainScript.starsCollected);
-			PlayerPrefs.SetInt(GAMEMANAGER.levelName + "_time", (int)(Mathf.RoundToInt(mainScript.levelTime)));
-			PlayerPrefs.SetInt("totalStarsCollected", mainScript.starsCollected + PlayerPrefs.GetInt("totalStarsCollected"));
+			if(savedStars < mainScript.starsCollected || Mathf.RoundToInt(mainScript.levelTime) < PlayerPrefs.GetInt(GAMEMANAGER.levelName + "_time", int.MaxValue))
+				PlayerPrefs.SetInt(GAMEMANAGER.levelName + "_time", (int)(Mathf.RoundToInt(mainScript.levelTime)));
+			PlayerPrefs.SetInt("totalStarsCollected", mainScript.starsCollected - savedStars + PlayerPrefs.GetInt("totalStarsCollected"));
 			
 			string wh = PlayerPrefs.GetString("win_history", string.Empty);
 			wh += mainScript.starsCollected.ToString();

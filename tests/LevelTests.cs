@@ -377,6 +377,12 @@ public class LevelTests
 		Game.Do("wait", "3");
 		Keys("B");
 		Assert.Equal("LVL_S_05", Application.loadedLevelName);
+		// A slower win with as many stars keeps the best time.
+		int time = PlayerPrefs.GetInt("LVL_S_05_time", -1);
+		Game.Do("wait", "6");
+		Keys("N");
+		Assert.True(Until(() => Gui.levelSeqDone, 8f));
+		Assert.Equal(time, PlayerPrefs.GetInt("LVL_S_05_time", -1));
 		NoErrors();
 	}
 
