@@ -117,9 +117,8 @@ public class nwGalaxyEndScreen : MonoBehaviour
 		cupAward_add.mainTexture=cupAward.mainTexture;
 		
 		stars.text=totalStarsCollected+"/"+60.ToString();
-		// Example: 250 seconds shows as 4'10''; minutes are rounded, not truncated, so 170 seconds
-		// shows 3'50''.
-		time.text=Mathf.Round(time_collected/60).ToString()+"'"+(time_collected%60).ToString()+"''";
+		// Example: 250 seconds shows as 4'10''.
+		time.text=Mathf.Floor(time_collected/60).ToString()+"'"+(time_collected%60).ToString()+"''";
 		gamescore=getTotalScore();
 		score.text=gamescore.ToString();
 		
@@ -228,6 +227,7 @@ public class nwGalaxyEndScreen : MonoBehaviour
 			{
 				if(Social.localUser.authenticated)
 				{
+					Social.ReportScore((long)gamescore,current_leaderboard,delegate(bool result) {	} );
 					Social.ShowLeaderboardUI();
 				}
 			}

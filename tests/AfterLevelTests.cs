@@ -78,7 +78,7 @@ public class AfterLevelTests
 		Assert.Equal("HIGH GROUNDS finished!", Text("GALAXY COMPLETE"));
 		Assert.Equal("4/60", Text("STARS"));
 		float time = 19 * 50 + PlayerPrefs.GetInt("LVL_H_19_time");
-		Assert.Equal(Mathf.Round(time / 60) + "'" + time % 60 + "''", Text("TIME"));
+		Assert.Equal(Mathf.Floor(time / 60) + "'" + time % 60 + "''", Text("TIME"));
 		Assert.Equal(Mathf.Round(5f / 60f * (10000f - time / 20f) * 12).ToString(), Text("SCORE"));
 		Assert.Same(end.characterTextures[1], end.character.mainTexture);
 		Assert.Same(end.cupTextures[0], end.cupAward_add.mainTexture);
@@ -90,6 +90,7 @@ public class AfterLevelTests
 		Game.Do("send", "GALAXY_END_SCREEN", "submitLeaderboard");
 		Assert.True(Social.localUser.authenticated);
 		Assert.Equal(1, games.shownLeaderboards);
+		Assert.Equal((long.Parse(Text("SCORE")), "LEADERBOARD_ID_HIGH"), games.scores.Single());
 		Game.Do("send", "GALAXY_END_SCREEN", "nextLevel2");
 		Game.Do("wait", "0.5");
 		Assert.Equal("MAIN", Application.loadedLevelName);
