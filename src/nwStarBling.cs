@@ -41,6 +41,7 @@ public class nwStarBling : MonoBehaviour {
 		}else if (bling == 2){
 			// At speed 8 the fade-in takes 0.125 s and the fade-out takes 0.25 s.
 			nAlpha -= speed * Time.deltaTime * 0.5f;
+			if(nAlpha < 0.0f) nAlpha = 0.0f;
 			
 			if(nAlpha <= 0.0f && destroyAfter){
 				Destroy(targetW);
@@ -48,8 +49,6 @@ public class nwStarBling : MonoBehaviour {
 			}
 		}
 		
-		// nAlpha keeps falling below zero when the object is not destroyed, so it is clamped
-		// before use.
 		float a = Mathf.Clamp01(nAlpha);
 		
 		targetW.color =  new Color(a,a,a,a);
