@@ -328,9 +328,8 @@ public class nwGUI : MonoBehaviour
 		Debug.Log("width: " + width + " height:" + height);
 		
 		Texture2D tex = new Texture2D(width, height, TextureFormat.RGB24, false);
-		// The rectangle is 60% of the screen, centred and shifted by cbias. A large offset can
-		// push it past the screen edges.
-		tex.ReadPixels(new Rect((Screen.width - width) / 2 + (int)cbias.x, (int)cbias.y + (Screen.height - height) / 2, width, height), 0, 0);
+		// The rectangle is 60% of the screen, centred and shifted by cbias, kept on the screen.
+		tex.ReadPixels(new Rect(Mathf.Clamp((Screen.width - width) / 2 + (int)cbias.x, 0, Screen.width - width), Mathf.Clamp((int)cbias.y + (Screen.height - height) / 2, 0, Screen.height - height), width, height), 0, 0);
 		tex.Apply();
 		EP_TEX.mainTexture = tex;
 		
@@ -1107,12 +1106,18 @@ public class nwGUI : MonoBehaviour
 		if (givenAward >= 0 && givenAward > lastAward)
 		{
 			PlayerPrefs.SetInt("lastAward_" + currentGalaxy, givenAward);
-			// When the award is not shown, nothing else here advances the level.
+			// When the award is not shown, the level goes on as without one.
 			if (totalStarsCollected < 50 || galaxyDone)
 			{
 				galaxyCompleted = galaxyDone;
 				showAward();
 				winUI.gameObject.SetActive(false);
+			}
+			else
+			{
+				blackFade.alpha = 1f;
+				characterWin3D.SetActive(false);
+				gameManager.nextLevel();
 			}
 		}
 		else
@@ -1200,8 +1205,10 @@ public class nwGUI : MonoBehaviour
 	public void moveBR()
 	{
 		Debug.Log("moving right" + arrowDown);
-		// Unlike the other move handlers, this one does not check arrowDown.
-		charScript.MoveCharacter(nwCharacter.MOVE_DIRECTION.RIGHT);
+		if(arrowDown)
+		{
+			charScript.MoveCharacter(nwCharacter.MOVE_DIRECTION.RIGHT);
+		}
 	}
 	
 	public void casinoLose()

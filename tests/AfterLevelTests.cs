@@ -98,7 +98,7 @@ public class AfterLevelTests
 		NoErrors();
 	}
 
-	/// <summary>Past 50 stars a new award is kept without a screen and the next press goes on; once the
+	/// <summary>Past 50 stars a new award is kept without a screen and the press goes on; once the
 	/// galaxy is done the award screen tells it is completed.</summary>
 	[Fact]
 	public void AwardRules()
@@ -109,10 +109,8 @@ public class AfterLevelTests
 		Win();
 		Next();
 		Assert.Null(GameObject.Find("AWARD_UI"));
-		Assert.Equal("LVL_S_05", Application.loadedLevelName);
-		Assert.Equal(1, PlayerPrefs.GetInt("lastAward_Hello_World", -1));
-		Next();
 		Assert.Equal("LVL_S_06", Application.loadedLevelName);
+		Assert.Equal(1, PlayerPrefs.GetInt("lastAward_Hello_World", -1));
 
 		Play("S_05");
 		Saved(0, 3, 3);
