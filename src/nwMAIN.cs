@@ -624,6 +624,7 @@ public class nwMAIN : MonoBehaviour
             if (Time.time - lastActivityTime > 60)
             {
                 Screen.sleepTimeout = -2;
+                sysTimeout = true;
             }
 
         if (delayedStart)
@@ -642,7 +643,10 @@ public class nwMAIN : MonoBehaviour
             lastActivityTime = Time.time;
 
             if (sysTimeout)
+            {
                 Screen.sleepTimeout = -1;
+                sysTimeout = false;
+            }
         }
 
         if (LEVEL_FINISHED)
