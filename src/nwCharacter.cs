@@ -435,11 +435,11 @@ public class nwCharacter : MonoBehaviour {
 	float stepSpeedMult = 1;
 	
 	/// <summary>
-	/// Does nothing unless the orientation target is already zero.
+	/// Does nothing when the orientation target is already zero.
 	/// </summary>
 	public void resetOrientation(bool doStep = false)
 	{
-		if(Vector3.zero != char_orientTarget)
+		if(Vector3.zero == char_orientTarget)
 		{
 			return;
 		}

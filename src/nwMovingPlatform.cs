@@ -60,6 +60,7 @@ public class nwMovingPlatform : MonoBehaviour {
 		
 		mainScript = GameObject.Find("_MAIN SCRIPT").GetComponent(typeof(nwMAIN)) as nwMAIN;
 		initialPos = transform.localPosition;
+		previousPosition = transform.position;
 		normalizedDir = direction.normalized;
 		destination = initialPos+(direction.normalized) * travelDistance;
 		

@@ -31,7 +31,9 @@ public class nwShadowScript : MonoBehaviour {
 		
 		LEVEL = GameObject.Find ("LEVEL");
 		
-		mainScript = GameObject.Find ("_MAIN SCRIPT").GetComponent (typeof(nwMAIN)) as nwMAIN;
+		GameObject mainObject = GameObject.Find ("_MAIN SCRIPT");
+		if (mainObject != null)
+			mainScript = mainObject.GetComponent (typeof(nwMAIN)) as nwMAIN;
 
 		// If any lookup fails, the shadow stays unparented and charScript stays null.
 		if ((mainScript == null) || (CHARACTER == null) || (LEVEL == null))
@@ -44,6 +46,10 @@ public class nwShadowScript : MonoBehaviour {
 	}
 	
 	void Update () {
+
+		// Without the lookups Start made, there is nothing to follow.
+		if (charScript == null)
+			return;
 
 		// Destroy shadow if level completed
 		if (mainScript.LEVEL_FINISHED)

@@ -93,7 +93,7 @@ public class rotationHighlighter : MonoBehaviour {
 	float camDown;
 	bool pressed;
 	
-	float releaseTime;
+	float releaseTime = -10f;
 	
 	float camDiv = 1;
 	
@@ -148,7 +148,7 @@ public class rotationHighlighter : MonoBehaviour {
 			camDown = -8f;
 			camDiv = 5f;
 		}
-		else if(!pressed && Time.time - pressTime<1)
+		else if(!pressed && Time.time - releaseTime<1)
 		{	
 			camDown = 3f;
 			camDiv = 1f;

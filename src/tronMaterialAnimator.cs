@@ -13,9 +13,10 @@ public class tronMaterialAnimator : MonoBehaviour {
 	
 	void Start () {
 		
-		// Find returns null when qub_character is missing, and the GetComponent call would then
-		// throw instead of leaving cxist false.
-		charRend = GameObject.Find("qub_character").GetComponent(typeof(Renderer)) as Renderer;
+		// Without qub_character, charRend stays null and cxist false.
+		GameObject charObj = GameObject.Find("qub_character");
+		if(charObj != null)
+			charRend = charObj.GetComponent(typeof(Renderer)) as Renderer;
 		if(charRend != null)
 			cxist = true;
 		
