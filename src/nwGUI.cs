@@ -328,9 +328,8 @@ public class nwGUI : MonoBehaviour
 		Debug.Log("width: " + width + " height:" + height);
 		
 		Texture2D tex = new Texture2D(width, height, TextureFormat.RGB24, false);
-		// The rectangle is 60% of the screen, centred and shifted by cbias. A large offset can
-		// push it past the screen edges.
-		tex.ReadPixels(new Rect((Screen.width - width) / 2 + (int)cbias.x, (int)cbias.y + (Screen.height - height) / 2, width, height), 0, 0);
+		// The rectangle is 60% of the screen, centred and shifted by cbias, kept on the screen.
+		tex.ReadPixels(new Rect(Mathf.Clamp((Screen.width - width) / 2 + (int)cbias.x, 0, Screen.width - width), Mathf.Clamp((int)cbias.y + (Screen.height - height) / 2, 0, Screen.height - height), width, height), 0, 0);
 		tex.Apply();
 		EP_TEX.mainTexture = tex;
 		
@@ -754,13 +753,15 @@ public class nwGUI : MonoBehaviour
 			}
 		}
 		
-		// The greater-or-equal test also overwrites the stored time on an equal star count, and
-		// adds to totalStarsCollected again on every replay of the same count.
-		if(PlayerPrefs.GetInt(GAMEMANAGER.levelName + "_stars", 0) <= mainScript.starsCollected)
+		// On an equal star count the stored time is kept unless this one is faster; the total
+		// grows by the stars gained over the stored count.
+		int savedStars = PlayerPrefs.GetInt(GAMEMANAGER.levelName + "_stars", 0);
+		if(savedStars <= mainScript.starsCollected)
 		{
 			PlayerPrefs.SetInt(GAMEMANAGER.levelName + "_stars", mainScript.starsCollected);
-			PlayerPrefs.SetInt(GAMEMANAGER.levelName + "_time", (int)(Mathf.RoundToInt(mainScript.levelTime)));
-			PlayerPrefs.SetInt("totalStarsCollected", mainScript.starsCollected + PlayerPrefs.GetInt("totalStarsCollected"));
+			if(savedStars < mainScript.starsCollected || Mathf.RoundToInt(mainScript.levelTime) < PlayerPrefs.GetInt(GAMEMANAGER.levelName + "_time", int.MaxValue))
+				PlayerPrefs.SetInt(GAMEMANAGER.levelName + "_time", (int)(Mathf.RoundToInt(mainScript.levelTime)));
+			PlayerPrefs.SetInt("totalStarsCollected", mainScript.starsCollected - savedStars + PlayerPrefs.GetInt("totalStarsCollected"));
 			
 			string wh = PlayerPrefs.GetString("win_history", string.Empty);
 			wh += mainScript.starsCollected.ToString();
@@ -1105,12 +1106,18 @@ public class nwGUI : MonoBehaviour
 		if (givenAward >= 0 && givenAward > lastAward)
 		{
 			PlayerPrefs.SetInt("lastAward_" + currentGalaxy, givenAward);
-			// When the award is not shown, nothing else here advances the level.
+			// When the award is not shown, the level goes on as without one.
 			if (totalStarsCollected < 50 || galaxyDone)
 			{
 				galaxyCompleted = galaxyDone;
 				showAward();
 				winUI.gameObject.SetActive(false);
+			}
+			else
+			{
+				blackFade.alpha = 1f;
+				characterWin3D.SetActive(false);
+				gameManager.nextLevel();
 			}
 		}
 		else
@@ -1198,8 +1205,10 @@ public class nwGUI : MonoBehaviour
 	public void moveBR()
 	{
 		Debug.Log("moving right" + arrowDown);
-		// Unlike the other move handlers, this one does not check arrowDown.
-		charScript.MoveCharacter(nwCharacter.MOVE_DIRECTION.RIGHT);
+		if(arrowDown)
+		{
+			charScript.MoveCharacter(nwCharacter.MOVE_DIRECTION.RIGHT);
+		}
 	}
 	
 	public void casinoLose()

@@ -201,6 +201,7 @@ public class nwMAIN : MonoBehaviour
         // is not yet lowered; unpausing restores it at once.
         set
         {
+            pause = value;
             if (value)
             {
                 pausedTime = Time.realtimeSinceStartup;
@@ -210,8 +211,6 @@ public class nwMAIN : MonoBehaviour
             {
                 setPause();
             }
-
-            pause = value;
         }
     }
 
@@ -625,6 +624,7 @@ public class nwMAIN : MonoBehaviour
             if (Time.time - lastActivityTime > 60)
             {
                 Screen.sleepTimeout = -2;
+                sysTimeout = true;
             }
 
         if (delayedStart)
@@ -643,7 +643,10 @@ public class nwMAIN : MonoBehaviour
             lastActivityTime = Time.time;
 
             if (sysTimeout)
+            {
                 Screen.sleepTimeout = -1;
+                sysTimeout = false;
+            }
         }
 
         if (LEVEL_FINISHED)
