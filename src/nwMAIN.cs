@@ -504,7 +504,7 @@ public class nwMAIN : MonoBehaviour
 
         // The camera is pulled back more on small screens: the height term (screenHeight - 7) is
         // clamped to [-3, 2] and halved, so the shift stays within -1.5 to +1 units.
-        Camera.main.transform.localPosition += new Vector3(0, CAMERA_Y, -CAMERA_ZOOM - Mathf.Clamp((float)-7 + screenHeight, -3, 2) / 2f);
+        Camera.main.transform.localPosition += new Vector3(0, CAMERA_Y, -CAMERA_ZOOM - Mathf.Clamp(-7 + screenHeight, -3, 2) / 2f);
 
         startScore = PlayerPrefs.GetInt("playerScore");
         extraScore = 0;
@@ -540,7 +540,7 @@ public class nwMAIN : MonoBehaviour
                 continue;
 
             if (t.GetComponent(typeof(Renderer)) != null)
-                ((Material)t.renderer.sharedMaterial).SetFloat("_Alpha", 0f);
+                t.renderer.sharedMaterial.SetFloat("_Alpha", 0f);
 
             if (t.transform.childCount > 1)
                 resetMaterials(t.gameObject);
