@@ -455,7 +455,7 @@ public class nwMAIN : MonoBehaviour
         if (nwAnalytics.Instance != null && nwAnalytics.Instance.dataString.Length > 10)
             nwAnalytics.Instance.dispatchData();
 
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         USER_INTERFACE.debugLabel.gameObject.SetActive(false);
 
@@ -644,7 +644,7 @@ public class nwMAIN : MonoBehaviour
 
             if (sysTimeout)
             {
-                Screen.sleepTimeout = -1;
+                Screen.sleepTimeout = SleepTimeout.NeverSleep;
                 sysTimeout = false;
             }
         }
@@ -1475,7 +1475,7 @@ public class nwMAIN : MonoBehaviour
             clickwPos.y = clickwPos.y + 0.1f;
 
             Vector3 pos2 = charScript.transform.position - clickwPos;
-            pos2.y = 00f;
+            pos2.y = 0f;
 
             if (Vector3.Distance(charScript.transform.position, clickwPos) > 0f)
             {
