@@ -1610,36 +1610,36 @@ public class nwMAIN : MonoBehaviour
         yOffsetArray[4] = new Vector3(0f, 0f, -0.2f);
         yOffsetArray[5] = new Vector3(0f, 0f, 0.2f);
 
-        Vector3 pos2;
+        Vector3 rayDir;
 
-        Vector3 pos3 = Camera.main.transform.position;
+        Vector3 camPos = Camera.main.transform.position;
 
         // Only the first offset, the character centre, is cast; the other entries are unused.
         int i = 0;
         {
-            pos2 = mainCharacter.transform.position + yOffsetArray[i];
-            pos2 = (pos2 - Camera.main.transform.position).normalized;
+            rayDir = mainCharacter.transform.position + yOffsetArray[i];
+            rayDir = (rayDir - Camera.main.transform.position).normalized;
 
             // Rays go from the camera to the character; the first hit that is not one of the
             // excluded tags marks the character as hidden, and CubeShader blocks are added for
             // fading.
-            RaycastHit[] RCH = Physics.RaycastAll(pos3, pos2, Vector3.Distance(Camera.main.transform.position, mainCharacter.transform.position));
+            RaycastHit[] RCH = Physics.RaycastAll(camPos, rayDir, Vector3.Distance(Camera.main.transform.position, mainCharacter.transform.position));
             int i2 = 0;
-            bool b = false;
+            bool occluded = false;
             for (; i2 < RCH.Length; i2++)
             {
-                RaycastHit ray = RCH[i2];
+                RaycastHit hit = RCH[i2];
 
-                if (ray.collider != null && ray.collider.tag != "Player" && ray.collider.tag != "Crumbling" && ray.collider.tag != "Finish" && ray.collider.tag != "itemStar" && ray.collider.tag != "MovingPlatform")
+                if (hit.collider != null && hit.collider.tag != "Player" && hit.collider.tag != "Crumbling" && hit.collider.tag != "Finish" && hit.collider.tag != "itemStar" && hit.collider.tag != "MovingPlatform")
                 {
-                    if (!transparentObjects.Contains(ray.collider.gameObject) && ray.collider.gameObject.renderer != null && ray.collider.gameObject.renderer.sharedMaterial.shader.name.Contains("CubeShader"))
-                        transparentObjects.Add(ray.collider.gameObject);
-                    b = true;
+                    if (!transparentObjects.Contains(hit.collider.gameObject) && hit.collider.gameObject.renderer != null && hit.collider.gameObject.renderer.sharedMaterial.shader.name.Contains("CubeShader"))
+                        transparentObjects.Add(hit.collider.gameObject);
+                    occluded = true;
                     break;
                 }
             }
-            if (b != characterOccluded)
-                characterOccluded = b;
+            if (occluded != characterOccluded)
+                characterOccluded = occluded;
         }
     }
 
