@@ -1859,8 +1859,8 @@ public class nwMAIN : MonoBehaviour
     #region free movement
     Vector3 PATH_FIND_SCREENSPACE()
     {
-        Vector3 RETURN, RETURN2;
-        Vector3 RETURN3 = Vector3.zero;
+        Vector3 RETURN2;
+        Vector3 RETURN = Vector3.zero;
 
         Vector3 CSPOS = Camera.main.WorldToScreenPoint(charScript.transform.position - Vector3.up / 2f);
 
@@ -1871,28 +1871,26 @@ public class nwMAIN : MonoBehaviour
         {
             if (Input.mousePosition.y < CSPOS.y)
             {
-                RETURN3 = new Vector3(0, 0, 1);
+                RETURN = new Vector3(0, 0, 1);
                 RETURN2 = new Vector3(1, 0, 0);
             }
             else
             {
-                RETURN3 = new Vector3(1, 0, 0);
+                RETURN = new Vector3(1, 0, 0);
                 RETURN2 = new Vector3(0, 0, 1);
             }
         }
         else
             if (Input.mousePosition.y < CSPOS.y)
         {
-            RETURN3 = new Vector3(-1, 0, 0);
+            RETURN = new Vector3(-1, 0, 0);
             RETURN2 = new Vector3(0, 0, -1);
         }
         else
         {
-            RETURN3 = new Vector3(0, 0, -1);
+            RETURN = new Vector3(0, 0, -1);
             RETURN2 = new Vector3(-1, 0, 0);
         }
-
-        RETURN = RETURN3;
 
         return RETURN;
     }
