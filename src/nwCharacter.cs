@@ -774,8 +774,7 @@ public class nwCharacter : MonoBehaviour {
 		charIsMovingTime = Time.time;
 		
 		Vector3 pushDir = (pushTransform.transform.position - (transform.position + Vector3.up/2)).normalized;
-		Vector3 extraCharPos = pushDir;
-		charPos -= (extraCharPos.normalized);
+		charPos -= (pushDir.normalized);
 		
 
 	}
@@ -1212,9 +1211,7 @@ public class nwCharacter : MonoBehaviour {
 			{
 				return;
 			}
-			nwPortal p_script = (nwPortal)col.gameObject.GetComponent(typeof(nwPortal));
-
-			portal = p_script;
+			portal = (nwPortal)col.gameObject.GetComponent(typeof(nwPortal));
 			if(portal != null)
 			{
 				if(portal.destinationPortal == null)
@@ -1996,8 +1993,7 @@ public class nwCharacter : MonoBehaviour {
 			charAnim = CHARACTER_ANIM.STEP;
 		}
 		
-		bool underItem;
-		underItem = movingOverItem && !overFinish; 
+		bool underItem = movingOverItem && !overFinish; 
 		
 		if(underItem)
 		{
