@@ -642,29 +642,29 @@ public class nwCharacter : MonoBehaviour {
 		yield return new WaitForSeconds(0.4f);
 		
 		
+		float distToColY = 5;
 		float distToCol = 5;
-		float distToColXZ = 5;
 		
 		for(int x=0;x<20;x++)
 		{
-			distToCol = Vector3.Distance(
+			distToColY = Vector3.Distance(
 				new Vector3(transform.position.y,0,0)
 				,new Vector3(mainScript.levelEndObject.transform.position.y,0,0)
 			);
 			
-			distToColXZ = Vector3.Distance(
+			distToCol = Vector3.Distance(
 				transform.position
 				,mainScript.levelEndObject.transform.position
 			);
 			
-			if(mainScript.isRotating || distToCol < 0.35f || distToColXZ > 0.55f || isMoving || Time.time-charIsMovingTime < 0.6f)
+			if(mainScript.isRotating || distToColY < 0.35f || distToCol > 0.55f || isMoving || Time.time-charIsMovingTime < 0.6f)
 			{
 				yield return new WaitForSeconds(0.1f);
 			}
 		}
 		invokingFinish=false;
 		
-		if(mainScript.isRotating || distToCol < 0.35f || distToColXZ > 1f || isMoving)
+		if(mainScript.isRotating || distToColY < 0.35f || distToCol > 1f || isMoving)
 		{
 			yield break;
 		}
@@ -1178,11 +1178,11 @@ public class nwCharacter : MonoBehaviour {
 		// These compare single axes only (x, y and z each), using Vector2 distances as absolute
 		// differences; the trigger counts only when the contact is mostly vertical, with each
 		// horizontal offset at most half the vertical one.
-		float distXZ = Vector2.Distance(new Vector3(transform.position.x,0),new Vector3(col.transform.position.x,0));
+		float distX = Vector2.Distance(new Vector3(transform.position.x,0),new Vector3(col.transform.position.x,0));
 		float distY = Vector2.Distance(new Vector3(transform.position.y,0),new Vector3(col.transform.position.y,0));
 		float distZ = Vector2.Distance(new Vector3(transform.position.z,0),new Vector3(col.transform.position.z,0));
 		
-		if(distXZ > distY/2f || distZ > distY/2f)
+		if(distX > distY/2f || distZ > distY/2f)
 		{
 			return;
 		}
