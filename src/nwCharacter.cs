@@ -389,7 +389,7 @@ public class nwCharacter : MonoBehaviour {
 	
 	Quaternion rotationQuat = Quaternion.identity;
 	float _dontUpdateCharTime = 0;
-	float dontUpdateCharStart = -0;
+	float dontUpdateCharStart = 0;
 	
 	public float dontUpdateCharTime
 	{
