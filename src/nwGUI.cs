@@ -760,7 +760,7 @@ public class nwGUI : MonoBehaviour
 		{
 			PlayerPrefs.SetInt(GAMEMANAGER.levelName + "_stars", mainScript.starsCollected);
 			if(savedStars < mainScript.starsCollected || Mathf.RoundToInt(mainScript.levelTime) < PlayerPrefs.GetInt(GAMEMANAGER.levelName + "_time", int.MaxValue))
-				PlayerPrefs.SetInt(GAMEMANAGER.levelName + "_time", (int)(Mathf.RoundToInt(mainScript.levelTime)));
+				PlayerPrefs.SetInt(GAMEMANAGER.levelName + "_time", Mathf.RoundToInt(mainScript.levelTime));
 			PlayerPrefs.SetInt("totalStarsCollected", mainScript.starsCollected - savedStars + PlayerPrefs.GetInt("totalStarsCollected"));
 			
 			string wh = PlayerPrefs.GetString("win_history", string.Empty);
