@@ -91,7 +91,7 @@ public class nwLevelEnd : MonoBehaviour {
 		if(tweenLights > 0){
 			// Dips from 1 to 0.75 and back over the first second: at 0.5 s sin(pi/2)*0.25 gives
 			// 0.75; after 1 s the clamp holds it at 1.
-			float normalLerpTime = 1-Mathf.Sin(Mathf.Clamp01((Time.time-tweenStart)/1f)*3.1415927f)*0.25f;
+			float normalLerpTime = 1-Mathf.Sin(Mathf.Clamp01((Time.time-tweenStart)/1f)*Mathf.PI)*0.25f;
 			for(int i = 0; i < lightsForAnimation.Length; i++){
 				lightsForAnimation[i].intensity = defaultIntensity[i]*normalLerpTime;
 				RenderSettings.ambientLight = ambientColor*new Color(normalLerpTime,normalLerpTime,1);
