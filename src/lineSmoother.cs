@@ -20,21 +20,21 @@ public class lineSmoother : MonoBehaviour {
 		LR = GetComponent(typeof(LineRenderer)) as LineRenderer;
 
 		int velikost = 0;
-		Vector3 ff = positions[0];
+		Vector3 previousPoint = positions[0];
 		
 		foreach (Vector3 mP in positions)
 		{
 
 			// About three samples per unit of segment length; a zero-length segment gives VEL 0.
-			int VEL = Mathf.RoundToInt(Vector3.Distance(mP, ff))*3;
+			int VEL = Mathf.RoundToInt(Vector3.Distance(mP, previousPoint))*3;
 			for (int c = 0; c <= VEL; c++)
 			{
 				// Index starts at 1; the vertex count must cover every sample plus one.
-				LR.SetPosition(velikost+1, Vector3.Lerp(ff, mP, (c+0.1f)/VEL));
+				LR.SetPosition(velikost+1, Vector3.Lerp(previousPoint, mP, (c+0.1f)/VEL));
 				velikost++;
 			}
 			
-			ff = mP;
+			previousPoint = mP;
 		}
 
 	}
