@@ -101,19 +101,19 @@ public class nwGalaxyEndScreen : MonoBehaviour
 		
 		// Counts how many award thresholds are met, minus one; clamped to 0..2 so it always
 		// indexes the first three cup textures.
-		int searchString=-1;
+		int cupIndex=-1;
 		for(int i=0;i<cupTextures.Length;i++)
 		{
 			int enough=PlayerPrefs.GetInt("award"+i.ToString(),1000);
 			
 			if(totalStarsCollected>=enough)
 			{
-				searchString++;
+				cupIndex++;
 			}
 		}
 		
-		searchString=Mathf.Clamp(searchString,0,2);
-		cupAward.mainTexture=cupTextures[searchString];
+		cupIndex=Mathf.Clamp(cupIndex,0,2);
+		cupAward.mainTexture=cupTextures[cupIndex];
 		cupAward_add.mainTexture=cupAward.mainTexture;
 		
 		stars.text=totalStarsCollected+"/"+60.ToString();
@@ -152,26 +152,26 @@ public class nwGalaxyEndScreen : MonoBehaviour
 		}
 		
 		
-		string text="redshift";
+		string achievement="redshift";
 		
 		if(galaxy=="high_grounds")
 		{
-			text="qgrav";
+			achievement="qgrav";
 		}
 		else if(galaxy=="earth")
 		{
-			text="mverse";
+			achievement="mverse";
 		}
 		else if(galaxy=="core")
 		{
-			text="voyager";
+			achievement="voyager";
 		}
 		else if(galaxy=="tr0n")
 		{
-			text="operator";
+			achievement="operator";
 		}
 		
-		nwSocial.ReportProgress(text, 100, delegate(bool result) {
+		nwSocial.ReportProgress(achievement, 100, delegate(bool result) {
 
 			});
 	
