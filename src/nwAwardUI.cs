@@ -56,13 +56,13 @@ public class nwAwardUI : MonoBehaviour {
 	void Start () {
 		// "High Grounds" becomes "high_grounds". Unlisted galaxies keep the material's current
 		// texture.
-		string cgff = PlayerPrefs.GetString("currentGalaxy", string.Empty).Replace(" ","_").ToLower();
-		Debug.Log("CurrentGalaxy:"+ cgff);
-		if (cgff == "hello_world") character.material.mainTexture = characterTextures[0];
-		if (cgff == "high_grounds") character.material.mainTexture = characterTextures[1];
-		if (cgff == "earth") character.material.mainTexture = characterTextures[2];
-		if (cgff == "tr0n") character.material.mainTexture = characterTextures[3];
-		if (cgff == "core") character.material.mainTexture = characterTextures[0];
+		string galaxy = PlayerPrefs.GetString("currentGalaxy", string.Empty).Replace(" ","_").ToLower();
+		Debug.Log("CurrentGalaxy:"+ galaxy);
+		if (galaxy == "hello_world") character.material.mainTexture = characterTextures[0];
+		if (galaxy == "high_grounds") character.material.mainTexture = characterTextures[1];
+		if (galaxy == "earth") character.material.mainTexture = characterTextures[2];
+		if (galaxy == "tr0n") character.material.mainTexture = characterTextures[3];
+		if (galaxy == "core") character.material.mainTexture = characterTextures[0];
 		
 		
 		xcolor.a = 1f;
@@ -111,8 +111,8 @@ public class nwAwardUI : MonoBehaviour {
 			audio.clip = galaxySound;
 			
 			string aname = "redshift";
-			if (cgff == "high_grounds") aname= "qgrav";
-			if (cgff == "earth") aname= "mverse";
+			if (galaxy == "high_grounds") aname= "qgrav";
+			if (galaxy == "earth") aname= "mverse";
 			
 			
 			// Cups 0, 1 and 2 give 0, 30 and 60.
@@ -125,7 +125,7 @@ public class nwAwardUI : MonoBehaviour {
 		} else 
 		{
 			audio.clip = cupSound;
-			praise.text = cgff.ToUpper().Replace("_", " ") + "- COMPLETED!";
+			praise.text = galaxy.ToUpper().Replace("_", " ") + "- COMPLETED!";
 			praiseH.text = "Well done!";
 			awardBG.gameObject.SetActive(true);
 			galaxyCompleteParticles.gameObject.SetActive(true);
