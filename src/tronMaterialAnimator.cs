@@ -7,18 +7,18 @@ public class tronMaterialAnimator : MonoBehaviour {
 	
 	Renderer charRend;
 	
-	bool cxist;
+	bool charExists;
 	
 	Vector2 offset = Vector2.zero;
 	
 	void Start () {
 		
-		// Without qub_character, charRend stays null and cxist false.
+		// Without qub_character, charRend stays null and charExists false.
 		GameObject charObj = GameObject.Find("qub_character");
 		if(charObj != null)
 			charRend = charObj.GetComponent(typeof(Renderer)) as Renderer;
 		if(charRend != null)
-			cxist = true;
+			charExists = true;
 		
 	}
 	
@@ -26,7 +26,7 @@ public class tronMaterialAnimator : MonoBehaviour {
 	
 
 		
-		if(cxist)
+		if(charExists)
 			charRend.sharedMaterials[0].SetTextureOffset("_AnimTex",-offset);
 		
 		for(int q=0;q<tronMaterials.Length; q++)
