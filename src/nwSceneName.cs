@@ -28,17 +28,17 @@ public class nwSceneName : MonoBehaviour {
 			}
 			
 			string data_history = PlayerPrefs.GetString("galaxy_history", string.Empty);
-			int num = 0;
+			int levelIndex = 0;
 			string[] datarow = data_history.Split('&');
-			// num is the scene's index in the '&' history list, or the entry count when the scene
-			// is absent.
+			// levelIndex is the scene's index in the '&' history list, or the entry count when the
+			// scene is absent.
 			foreach (string d in datarow) {
 				if(d.ToLower() == GAMEMANAGER.levelName.ToLower())
 					break;
-				num++;
+				levelIndex++;
 			}
 			
-			myLabel.text = "LEVEL: "+name+"_"+num;
+			myLabel.text = "LEVEL: "+name+"_"+levelIndex;
 			
 			if(Debug.isDebugBuild)
 				myLabel.text = Application.loadedLevelName;
