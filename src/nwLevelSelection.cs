@@ -378,7 +378,7 @@ public class nwLevelSelection : MonoBehaviour
 				levelObj.levelActive = true;
 			}
 				
-			// Outside the STABLE state every level is locked, overriding the rules above.
+			// Outside the AVAILABLE state every level is locked, overriding the rules above.
 			if(Galaxy.currentGalaxy.galaxyState != Galaxy.GALAXY_STATE.AVAILABLE)
 				levelObj.levelActive = false;
 			
