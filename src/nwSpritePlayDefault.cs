@@ -131,7 +131,7 @@ public class nwSpritePlayDefault : MonoBehaviour {
 		
 		// Example for a 2x2 sheet at index 1: indexProper is 3, x = (1 - 4/2) + 3/2 (integer 1) =
 		// 0, and y = (3/2 as integer) * 0.5 = 0.5.
-		int indexProper = (int)(rows * columns - index);
+		int indexProper = rows * columns - index;
 		
 		Vector2 offset = new Vector2((1.0f - ((indexProper+1f)/columns)) + (indexProper/columns), ((indexProper/columns)) * 1.0f/rows);
 		

@@ -13,7 +13,7 @@ public class screenSizeScaler : MonoBehaviour {
 		
 		// Example: 1080 px at 360 dpi gives 3 - 3 = 0, so scale stays 1; each extra inch of width
 		// adds mult/50.
-		float rat = (float)Screen.width / (float)dpi - 3;
+		float rat = (float)Screen.width / dpi - 3;
 		
 		rat = rat * mult / 50 + 1f;
 		

@@ -13,7 +13,7 @@ public class uiTextureAddBlink : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 	
-		uiT = GetComponent<UITexture>() as UITexture;
+		uiT = GetComponent<UITexture>();
 	}
 	
 	
