@@ -27,7 +27,7 @@ public class introScript : MonoBehaviour {
 		
 		charScript.charAnimations.Stop();
 		charScript.charAnimations.Play("portal");
-		base.audio.Play();
+		audio.Play();
 		
 		yield return new WaitForSeconds(1.5f);
 		
@@ -37,8 +37,8 @@ public class introScript : MonoBehaviour {
 		
 		yield return new WaitForSeconds(0.2f);
 		
-		base.audio.clip = fall;
-		base.audio.Play();
+		audio.clip = fall;
+		audio.Play();
 		
 		yield return new WaitForSeconds(1f);
 		
