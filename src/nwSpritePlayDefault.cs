@@ -29,12 +29,12 @@ public class nwSpritePlayDefault : MonoBehaviour {
 
 	void Start () {
 		// For a 2x2 sheet the scale is 0.5 by 0.5 plus tileOffset, so one cell fills the mesh.
-		Vector2 offset = new Vector2(1.0f/columns, 1.0f/rows);
+		Vector2 size = new Vector2(1.0f/columns, 1.0f/rows);
 		if(!noScale){
 			if(!sharedMaterial){
-				targetMesh.renderer.material.SetTextureScale ("_MainTex", offset + tileOffset);
+				targetMesh.renderer.material.SetTextureScale ("_MainTex", size + tileOffset);
 			}else{
-				targetMesh.renderer.sharedMaterial.SetTextureScale ("_MainTex", offset + tileOffset);
+				targetMesh.renderer.sharedMaterial.SetTextureScale ("_MainTex", size + tileOffset);
 			}
 		}
 		if(!manualStart){
