@@ -29,12 +29,12 @@ public class nwSpritePlayDefault : MonoBehaviour {
 
 	void Start () {
 		// For a 2x2 sheet the scale is 0.5 by 0.5 plus tileOffset, so one cell fills the mesh.
-		Vector2 offset = new Vector2(1.0f/columns, 1.0f/rows);
+		Vector2 size = new Vector2(1.0f/columns, 1.0f/rows);
 		if(!noScale){
 			if(!sharedMaterial){
-				targetMesh.renderer.material.SetTextureScale ("_MainTex", offset + tileOffset);
+				targetMesh.renderer.material.SetTextureScale ("_MainTex", size + tileOffset);
 			}else{
-				targetMesh.renderer.sharedMaterial.SetTextureScale ("_MainTex", offset + tileOffset);
+				targetMesh.renderer.sharedMaterial.SetTextureScale ("_MainTex", size + tileOffset);
 			}
 		}
 		if(!manualStart){
@@ -131,7 +131,7 @@ public class nwSpritePlayDefault : MonoBehaviour {
 		
 		// Example for a 2x2 sheet at index 1: indexProper is 3, x = (1 - 4/2) + 3/2 (integer 1) =
 		// 0, and y = (3/2 as integer) * 0.5 = 0.5.
-		int indexProper = (int)(rows * columns - index);
+		int indexProper = rows * columns - index;
 		
 		Vector2 offset = new Vector2((1.0f - ((indexProper+1f)/columns)) + (indexProper/columns), ((indexProper/columns)) * 1.0f/rows);
 		
