@@ -61,18 +61,18 @@ public class nwGalaxyManager : MonoBehaviour
 			// The cup index found here is computed but not applied to anything.
 			if(galaxyProgress>PlayerPrefs.GetInt("award0",30))//if finished
 			{
-				int searchString=-1;
+				int cupIndex=-1;
 				for(int i=0;i<3;i++)
 				{
 					int enough=PlayerPrefs.GetInt("award"+i.ToString(),100);
 					
 					if(galaxyProgress>=enough)
 					{
-						searchString++;
+						cupIndex++;
 					}
 				}
 				
-				searchString=Mathf.Clamp(searchString,0,2);
+				cupIndex=Mathf.Clamp(cupIndex,0,2);
 			
 			}
 			

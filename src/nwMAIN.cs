@@ -623,7 +623,7 @@ public class nwMAIN : MonoBehaviour
         if (!sysTimeout)
             if (Time.time - lastActivityTime > 60)
             {
-                Screen.sleepTimeout = -2;
+                Screen.sleepTimeout = SleepTimeout.SystemSetting;
                 sysTimeout = true;
             }
 

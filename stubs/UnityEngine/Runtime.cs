@@ -60,7 +60,7 @@ namespace UnityEngine
 		public static int sleepTimeout { get; set; }
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1; }
+	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	public static class PlayerPrefs
 	{
